@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class BlinkStar : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

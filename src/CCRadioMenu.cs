@@ -1,0 +1,36 @@
+/*
+ * Keeps one child radio button selected. Awake collects the IRadioButton children, and each
+ * selection unselects the previous button before selecting the new one.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+
+public class CCRadioMenu : TabTale.GameView
+{
+	List<IRadioButton> m_ButtonList;
+	IRadioButton m_SelectedButton;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		
+		IRadioButton[] enabledImages = transform.GetComponentsInChildren<IRadioButton>();
+		m_ButtonList = new List<IRadioButton>(enabledImages);
+	}
+
+	void OnButtonSelected(IRadioButton button)
+	{
+		// Choosing the current button again calls neither SetUnSelected nor SetSelected.
+		if ( m_SelectedButton == button )
+			return;
+
+
+		if(m_SelectedButton != null)
+		{
+			m_SelectedButton.SetUnSelected();
+		}
+
+		m_SelectedButton = button;
+		m_SelectedButton.SetSelected();
+	}
+}

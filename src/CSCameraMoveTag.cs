@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CSCameraMoveTag : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+
+
+
+public class GameObjectState
+{
+	Vector3 position;
+	Quaternion rotation;
+	Vector3 scale;
+	Transform parent;
+	Transform m_target;
+	public void Save(Transform trans)
+	{	position = trans.position;
+		rotation = trans.rotation;
+		scale = trans.localScale;
+		parent = trans.parent;
+		m_target = trans;
+	} 
+	public void Load()
+	{	if( m_target == null) return;
+		m_target.position = position;
+		m_target.rotation = rotation;
+		m_target.localScale = scale;
+		m_target.parent = parent;
+	}
+}

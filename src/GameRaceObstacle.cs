@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class GameRaceObstacle : MonoBehaviour {
+
+    public static System.Action<GameObstacleId, GameObject> onTriggerPuppy;
+
+	public GameObstacleId mObstacleId;
+
+    void Start(){
+		if(mObstacleId != GameObstacleId.Bone &&
+            mObstacleId != GameObstacleId.Finish &&
+           (int)mObstacleId != 0){
+			gameObject.layer = LayerMask.NameToLayer("Obstacle");
+		}
+
+        
+    }
+
+    
+    void OnTriggerEnter(Collider other){
+        Debug.LogWarning("GameRaceObstacle --> OnTriggerEnter --> collider tag is: " + other.tag + "-----"+ mObstacleId);
+        if (other.tag != "Player")
+            return;
+        
+        if (onTriggerPuppy != null)
+            onTriggerPuppy(mObstacleId, gameObject );
+    }
+}

@@ -1,0 +1,38 @@
+/*
+ * Create loads the gift canvas prefab under the UI camera, binds that camera to the canvas and
+ * plays a sound. The PlayPartycle coroutine, when started, waits four seconds and then returns to
+ * the Map scene.
+ */
+using UnityEngine;
+using System.Collections;
+using TabTale;
+
+public class SceneSendGift : GameView
+{
+    [Inject]
+    public GameMainController m_MainCtrl{get;set;}
+
+    protected override void Start()
+    {
+        base.Start();
+    }
+
+    private IEnumerator PlayPartycle()
+    {
+        yield return new WaitForSeconds(4f);
+        GameMainController.EnterScene(GameSceneID.Map);
+    }
+
+
+    public static SceneSendGift Create() 
+    {
+        Camera mainCamera = GameMainController.UICamera;
+        SceneSendGift Temp = CCLoad.LoadResource<SceneSendGift>("scene_gift_canvas", mainCamera.transform, true);
+        // The loaded Canvas renders through the UI camera that it was parented under.
+        Temp.GetComponent<Canvas>().worldCamera = mainCamera;
+        CCSound.Play("1.12");
+        return Temp;
+    }
+
+
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class SpaStainTracesControl : MonoBehaviour
+{
+     private GameObject mHead;
+     private GameObject mBody;
+    // Use this for initialization
+    void Start()
+    {
+        mHead = GameObject.FindWithTag("Head_Model");
+        mBody = GameObject.FindWithTag("Body_Model");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,54 @@
+/*
+ * Checks which of the current scene's items are finished by reading every check-list item under
+ * this popup during Init, hiding the image of each unfinished one. Each finished item adds an
+ * equal share to a running total, which then sets the bar fill and a rounded-up percentage.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TabTale.Zenmenia
+{
+	/// <summary>
+	///  各地图完成物品检查popupView
+	/// </summary>
+	[RequireComponent(typeof(AppModalView))]
+	public class GameCheckPopupView : CCPopupView {
+
+		/// <summary>
+		/// Running sum of the shares of finished items, from 0 to about 1.
+		/// </summary>
+		private float procress = 0f;
+
+		private float procressNum = 0f;
+
+		public Text ProcressText; 
+		public Image ProcressImage;
+
+		protected override void Init ()
+		{
+			base.Init ();
+			GameCheckListItem[] items = this.transform.GetComponentsInChildren<GameCheckListItem> ();
+			// With no items the bar and text keep their scene values.
+			if (items.Length == 0) {
+				return;
+			}
+			// Share of one item, e.g. 4 items gives 0.25 each.
+			procressNum = 1f / items.Length;
+			for (int i = 0; i < items.Length; i++) {
+				SetItem (items[i]);
+			}
+
+			ProcressImage.fillAmount = procress;
+			// CeilToInt rounds up, e.g. 2 of 3 finished gives 66.67, shown as 67%.
+			ProcressText.text = Mathf.CeilToInt (procress * 100).ToString () + "%";
+		}
+
+		private void SetItem(GameCheckListItem pItem){
+			if (!m_MainCtrl.gameData.GetCurSceneItemFinish (pItem.ItemID)) {
+				pItem.transform.GetComponent<Image> ().enabled = false;
+			} else {
+				procress += procressNum;
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+/*
+ * Parameterless StrangeIoC signal with no payload.
+ */
+using strange.extensions.signal.impl;
+
+public class UpdateRvButtonSignal : Signal
+{
+}
