@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TabTale.Zenmenia;
 
-public class BedroomDragItem : CCScrollDragButton,IGameItem
+public class BedroomDragItem : CCDragButton,IGameItem
 {
     private Image mDragImage;
 

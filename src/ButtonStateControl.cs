@@ -129,7 +129,7 @@ public class ButtonStateControl : TabTale.GameView
         base.Start();
         // This runs only when no id-based Init set an id, and it needs an IGameItem component on
         // the parent to read the id from.
-        if (itemType == mItemType.GameItem && m_ItemID == GameItemID.None)
+        if (itemType == mItemType.GameItemID && m_ItemID == GameItemID.None)
         {
             IGameItem m_GachaponItem = transform.parent.GetComponent<IGameItem>();
             m_ItemID = m_GachaponItem.ItemID;
@@ -144,7 +144,7 @@ public class ButtonStateControl : TabTale.GameView
     /// </summary>
     void UpdateState()
     {
-        if (itemType == mItemType.GameItem)
+        if (itemType == mItemType.GameItemID)
         {
             IsLocked = StoreData.Instance.IsItemLocked(m_ItemID);
         }

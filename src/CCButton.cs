@@ -75,7 +75,7 @@ public class CCButton : GameView, IPointerDownHandler, IPointerClickHandler, IPo
 		float d = (!press) ? 1f : 1.1f;
 		if (press)
 		{
-			CCSound.Play("1.01", null);
+			CCSound.Play("1.01");
 		}
 		base.transform.localScale = this._localScale * d;
 	}

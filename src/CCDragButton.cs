@@ -144,7 +144,7 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerClickHandler,
 		float d = (!press) ? 1f : 1.1f;
 		if (press)
 		{
-			CCSound.Play("1.01", null);
+			CCSound.Play("1.01");
 		}
 		base.transform.localScale = this._localScale * d;
 		this.onPress(this, press);

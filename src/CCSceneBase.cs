@@ -106,7 +106,7 @@ public class CCSceneBase : GameView, IBackButtonListener
 			}
 		}
 
-		if (m_GameData.lastSceneId == GameSceneID.Non) {
+		if (m_GameData.lastSceneId == GameSceneID.None) {
 			OnLoadingFinished();
 		}
 
@@ -284,7 +284,7 @@ public class CCSceneBase : GameView, IBackButtonListener
 	{
 		Time.timeScale = 1;
 
-		if (ID == GameSceneID.Non) {
+		if (ID == GameSceneID.None) {
 			backButtonService.DefaultBackButtonAction();
 		}
 

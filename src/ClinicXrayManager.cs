@@ -51,7 +51,7 @@ public class ClinicXrayManager : MonoBehaviour {
 			HiedBone(pChildID);
 		}
 		isHiedBone = true;
-		GameItemIDColliderObject[] arr = CCCollider.GetComponents<GameItemIDColliderObject>(GameMainController.UICamera, pTarScreenPos);
+		var arr = CCCollider.GetComponents<GameItemIDColliderObject>(GameMainController.UICamera, pTarScreenPos);
 
 		foreach(GameItemIDColliderObject comp in arr) 
 		{

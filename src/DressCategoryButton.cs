@@ -9,7 +9,7 @@ using System;
 using Spine;
 using strange.extensions.signal.impl;
 
-public class DressCategoryButton : CCScrollDragButton
+public class DressCategoryButton : CCDragButton
 {
     [SerializeField]
     private DressType m_DressType;

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Spine;
 using System;
 
-public class DressItemButton : CCScrollDragButton
+public class DressItemButton : CCDragButton
 {
     /// <summary>
     /// Shared across all tiles. SetUnSelected clears it only when it points at this tile.

@@ -5,7 +5,6 @@ using strange.extensions.mediation.impl;
 using TabTale;
 using P31RestKit;
 using TabTale.Zenmenia;
-using IndexEnum = CCDressItemData.IndexEnum;
 
 
 //--------------------------------------------

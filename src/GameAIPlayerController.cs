@@ -6,7 +6,7 @@ using TabTale;
 public class GameAIPlayerController : GameView {
 
     [Inject]
-    public Zenmenia.GameData m_GameData { get; set; }
+    public TabTale.Zenmenia.GameData m_GameData { get; set; }
 
     private const float Init_PosY = 0.01f;
     private const float Min_Speed = 0.1f;

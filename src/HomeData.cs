@@ -773,27 +773,27 @@ public class HomeData
     
     
 
-    public static Color GetColor(AssetColorType pTargetColorType)
+    public static Color GetColor(CCColorType pTargetColorType)
     {
         Color color = Color.white;
         switch (pTargetColorType)
         {
-            case AssetColorType.Color_Blue:
+            case CCColorType.Blue:
                 color = new Color(0f, 30f / 255f, 1f,1f);
                 break;
-            case AssetColorType.Color_Red:
+            case CCColorType.Red:
                 color = new Color(252f / 255f, 18f / 255f, 43f / 255f, 1f);
                 break;
-            case AssetColorType.Color_Green:
+            case CCColorType.Green:
                 color = new Color(15f / 255f, 1f, 45f / 255f, 1f);
                 break;
-            case AssetColorType.Color_Purple:
+            case CCColorType.Purple:
                 color = new Color(147f / 255f, 18f / 255f, 252f / 255f, 1f);
                 break;
-            case AssetColorType.Color_Yellow:
+            case CCColorType.Yellow:
                 color = new Color(150f / 255f, 50f / 255f, 0f, 1f);
                 break;
-            case AssetColorType.Default:
+            case CCColorType.None:
                 color.a = 0f;
                 break;
             default:

@@ -185,7 +185,7 @@ public class HomeGiftEffect : GameView
     }
     void SetIcon()
     {
-        if(m_CharacterID!= GameCharacterID.Null)
+        if(m_CharacterID!= GameCharacterID.None)
         {
             switch(m_CharacterID)
             { 
@@ -259,7 +259,7 @@ public class HomeGiftEffect : GameView
 	{
 
 		CCScrollControl scrollContril=FindObjectOfType(typeof(CCScrollControl))as CCScrollControl;
-        if (m_CharacterID != GameCharacterID.Null)
+        if (m_CharacterID != GameCharacterID.None)
         {
             HomeButtonCharacter CharacterButton = HomeButtonCharacter.Create(m_CharacterID,scrollContril.DragRoot.transform);
             CharacterButton.Sprite.transform.localScale = GiftIcon.transform.localScale;

@@ -161,7 +161,7 @@ public class HomePrompt : GameView
         }
         else
         {
-            if (storeData.IsPurchased(TabTale.Zenmenia.GameProductID.AllItems))
+            if (storeData.IsPurchased(GameProductID.AllItems))
             {
                 HomeGiftEffect.ShowGift();//unlocked gift
             }

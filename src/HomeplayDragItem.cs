@@ -9,7 +9,7 @@ using CCPhysics;
 using TabTale;
 using System;
 
-public class HomeplayDragItem : CCScrollDragButton,IGameItem
+public class HomeplayDragItem : CCDragButton,IGameItem
 {
 	private Image mDragImage;
 	[SerializeField]

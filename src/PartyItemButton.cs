@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.signal.impl;
 
-public class PartyItemButton : CCScrollDragButton
+public class PartyItemButton : CCDragButton
 {
 	#region inner Signal && injectors signal
 	[Inject]

@@ -221,7 +221,7 @@ public class PartySceneManager:CCSceneBase
 		m_MainController.SetTouchEnable (true);
 	}
 
-	protected override void OnButtonClick (TabTale.Zenmenia.CCButton button)
+	protected override void OnButtonClick (CCButton button)
 	{
 		base.OnButtonClick (button);
 		switch (button.ButtonID) {

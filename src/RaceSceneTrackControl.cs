@@ -108,7 +108,7 @@ public class RaceSceneTrackControl : GameView {
 			}else{
 				int index = Random.Range(0, barrieModels.Count);
 				obj = CCTool.AddChild(mCache, barrieModels[index].gameObject);
-				if (barrieModels [index].modeltype == ModelType.BorderType) {
+				if (barrieModels [index].modeltype == ModelType.SignalLine) {
 					offsetPos = Random.Range (-1, 2) * 9;
 				} 
 				obj.transform.localPosition = new Vector3(offsetPos, 0, i*GenerBarrierInterval + 150);

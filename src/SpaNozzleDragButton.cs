@@ -5,7 +5,7 @@ using TabTale;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class SpaNozzleDragButton : TabTale.Zenmenia.GameItemBaseDragButton
+public class SpaNozzleDragButton : GameItemBaseDragButton
 {
     public Sprite m_DragIcon;
     public ParticleSystem m_Particle;

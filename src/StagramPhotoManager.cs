@@ -499,7 +499,7 @@ public class StagramPhotoManager : CCPopupView
 		// Logged before AddItem, so the count excludes this photo.
 		CCFlurry.Count("Boostagram_Pictures_Saved_Count","Count", m_StagramStateModel.ItemsCount(),"Game_Duration",CCBehavior.GameDuration);
 		// The model receives only the file name, not the full path.
-		m_StagramStateModel.AddItem(m_SaveImageName);
+		m_StagramStateModel.AddItem(m_SaveImageName, false);
 	}
 
 

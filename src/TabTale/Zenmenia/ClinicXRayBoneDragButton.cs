@@ -112,7 +112,7 @@ namespace TabTale.Zenmenia
 				transform.localScale = Vector3.one * targetScale;
 			}
 
-			GameItemIDColliderObject[] arr = CCCollider.GetComponents<GameItemIDColliderObject>(
+			var arr = CCCollider.GetComponents<GameItemIDColliderObject>(
                                                                      GameMainController.TabtaleCamera,
 			                                                         GameMainController.TabtaleCamera.WorldToScreenPoint(transform.position));
 			foreach(GameItemIDColliderObject comp in arr) {

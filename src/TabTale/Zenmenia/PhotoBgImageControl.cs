@@ -46,7 +46,7 @@ namespace TabTale.Zenmenia
 
 		protected override void OnUnRegister ()
 		{
-			if (selfBgType == PhotoBgType.OnePose) {
+			if (selfBgType == PhotoBgType.ImageBg) {
 				bgImageMoveSignal.RemoveListener (OnPosMoveEvent);
 			}
 			initBgImageSignal.RemoveListener (InitBgImageEvent);
@@ -56,7 +56,7 @@ namespace TabTale.Zenmenia
 		private bool isSelfType;
 		void InitBgImageEvent(PhotoBgType pType,bool pNeedOrder){
 			isSelfType = pType == selfBgType;
-			if (pType == PhotoBgType.OnePose) {
+			if (pType == PhotoBgType.ImageBg) {
 				bgImageMoveSignal.AddListener (OnPosMoveEvent);
 			} else {
 				bgImageMoveSignal.RemoveListener (OnPosMoveEvent);

@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.Application: host-set folders, platform, language and network; LoadLevel runs host-registered scene builders.
+using System;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+    public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, Russian = 30 }
+
+    public class Application
+    {
+        public static string persistentDataPath { get { return Host.Folder("persistent"); } }
+        public static string temporaryCachePath { get { return Host.Folder("cache"); } }
+        public static string dataPath { get { return Host.Folder("data"); } }
+
+        public static RuntimePlatform platform { get; internal set; }
+        public static SystemLanguage systemLanguage { get; internal set; }
+        public static NetworkReachability internetReachability { get; internal set; }
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+
+        public static string loadedLevelName { get; internal set; }
+        public static int loadedLevel { get; internal set; }
+        // Loads are synchronous here.
+        public static bool isLoadingLevel { get { return false; } }
+
+        static Application() { ResetState(); }
+
+        internal static void ResetState()
+        {
+            platform = RuntimePlatform.WindowsPlayer;
+            systemLanguage = SystemLanguage.English;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            loadedLevelName = "";
+            loadedLevel = 0;
+        }
+
+        // Destroys everything not kept by DontDestroyOnLoad, then builds the scene (an unknown name gives an empty scene).
+        public static void LoadLevel(string name) { Load(name, Host.SceneIndex(name)); }
+        public static void LoadLevel(int index) { Load(Host.SceneName(index), index); }
+
+        static void Load(string name, int index)
+        {
+            World.DestroySceneObjects();
+            loadedLevelName = name ?? "";
+            loadedLevel = index;
+            var build = Host.SceneBuilder(name);
+            if (build == null) return;
+            try { build(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
+        public static void OpenURL(string url) { Host.LastOpenedUrl = url; }
+        public static void Quit() { Host.QuitRequested = true; }
+    }
+}
