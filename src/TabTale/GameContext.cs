@@ -74,6 +74,7 @@ public class GameContext : BaseContext
 		// State models are singletons, so every consumer reads and writes the same record.
 		injectionBinder.Bind<GameRecordStateModel>().ToSingleton();
         injectionBinder.Bind<StagramStateModel>().ToSingleton();
+        injectionBinder.Bind<RateUsStateModel>().ToSingleton();
     }
 
 	private void BindCustomDatas(){
@@ -108,6 +109,7 @@ public class GameContext : BaseContext
 
         injectionBinder.Bind<TallenorUICategoryData>().CrossContext();
 		injectionBinder.Bind<TallenorMakeupPaintKit> ().CrossContext ();
+		injectionBinder.Bind<GamePluginManager>().ToSingleton();
 		
 		injectionBinder.Bind<ShowOrHideToolTipSignal>().ToSingleton();
 		injectionBinder.Bind<UpdateRvButtonSignal>().ToSingleton();

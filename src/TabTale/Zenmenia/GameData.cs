@@ -672,6 +672,7 @@ namespace TabTale.Zenmenia
 			targetSceneName = new Dictionary<GameSceneID, string> ();
 			targetSceneName.Add(GameSceneID.CoverPage,"CoverPage");
 			targetSceneName.Add(GameSceneID.Map,"HomeSelect");
+			targetSceneName.Add(GameSceneID.Home,"Home");
 			targetSceneName.Add(GameSceneID.Clinic,"Clinic");
 			targetSceneName.Add(GameSceneID.Spa,"Spa");
 			targetSceneName.Add (GameSceneID.HomePlay, "HomePlay");
