@@ -95,6 +95,12 @@ static class GameWorld
 		return go;
 	}
 
+	// What the game's context hands out for T (a service, a signal, a state model).
+	public static T Instance<T>()
+	{
+		return ((strange.extensions.context.impl.CrossContext)strange.extensions.context.impl.Context.firstContext).injectionBinder.GetInstance<T>();
+	}
+
 	public static T Get<T>(object target, string field)
 	{
 		return (T)FindField(target.GetType(), field).GetValue(target);
