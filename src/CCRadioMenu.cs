@@ -1,6 +1,6 @@
 /*
  * Keeps one child radio button selected. Awake collects the IRadioButton children, and each
- * selection unselects the previous button before selecting the new one.
+ * selection (RadioMenuSignal) unselects the previous button before selecting the new one.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -9,6 +9,21 @@ public class CCRadioMenu : TabTale.GameView
 {
 	List<IRadioButton> m_ButtonList;
 	IRadioButton m_SelectedButton;
+
+	[Inject]
+	public RadioMenuSignal m_SelectedSignal { get; set; }
+
+	protected override void AddListeners()
+	{
+		base.AddListeners();
+		m_SelectedSignal.AddListener(OnButtonSelected);
+	}
+
+	protected override void RemoveListeners()
+	{
+		m_SelectedSignal.RemoveListener(OnButtonSelected);
+		base.RemoveListeners();
+	}
 
 	protected override void Awake()
 	{

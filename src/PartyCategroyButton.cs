@@ -12,7 +12,7 @@ public class PartyItemClickedSignal : Signal<PartyCategory>
 	
 }
 
-public class PartyCategoryButton : CCButton
+public class PartyCategoryButton : CCButton, IRadioButton
 {
 	#region inner Signal && injectors signal
 	[Inject]
@@ -105,6 +105,7 @@ public class PartyCategoryButton : CCButton
 			CCSound.Play (m_SoundType);
 			onCategoryClick (this);
 			SetSelected ();
+			m_SelectedSinal.Dispatch (this);
 		}
 	}
 

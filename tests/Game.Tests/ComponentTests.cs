@@ -1,0 +1,199 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+// The behaviours that scenes and prefabs attach, each built as a scene would hold it.
+public class ComponentTests
+{
+	static void NoException()
+	{
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static void Near(float expected, float actual)
+	{
+		Assert.InRange(actual, expected - 0.1f, expected + 0.1f);
+	}
+
+	[Fact]
+	public void RadioMenuKeepsOneChoice()
+	{
+		GameWorld.Start();
+		GameObject menu = new GameObject("Menu");
+		menu.SetActive(false);
+		PartyCategoryButton first = GameWorld.Child(menu, "First").AddComponent<PartyCategoryButton>();
+		PartyCategoryButton second = GameWorld.Child(menu, "Second").AddComponent<PartyCategoryButton>();
+		menu.AddComponent<CCRadioMenu>();
+		menu.SetActive(true);
+		Host.Step();
+
+		PointerHost.Click(first.gameObject, Vector2.zero);
+		Assert.True(first.GetSelectedState());
+		PointerHost.Click(second.gameObject, Vector2.zero);
+		Assert.True(second.GetSelectedState());
+		Assert.False(first.GetSelectedState());
+		NoException();
+	}
+
+	[Fact]
+	public void NextButtonPopsInPulsesAndHoldsWhilePressed()
+	{
+		GameWorld.Start();
+		SceneNextButton next = new GameObject("Next").AddComponent<SceneNextButton>();
+		Host.Step();
+		next.Show();
+		Assert.Equal(Vector3.zero, next.transform.localScale);
+		Host.Run(1.05f);
+		Near(1f, next.transform.localScale.x);
+		Host.Run(0.5f);
+		Assert.InRange(next.transform.localScale.x, 1.01f, 1.1f);
+
+		PointerHost.Down(next.gameObject, Vector2.zero);
+		float held = next.transform.localScale.x;
+		Host.Run(0.5f);
+		Near(held, next.transform.localScale.x);
+		PointerHost.Up(next.gameObject, Vector2.zero);
+		Near(1f, next.transform.localScale.x);
+		Host.Run(1f);
+		Near(1.1f, next.transform.localScale.x);
+		NoException();
+	}
+
+	[Fact]
+	public void LoopingTweensRunAndStartOverAfterADisable()
+	{
+		Host.Reset();
+		GameObject scaled = new GameObject("Scaled");
+		scaled.SetActive(false);
+		TweenAllScale scale = scaled.AddComponent<TweenAllScale>();
+		scale.initScale = Vector3.one;
+		scale.targetScale = Vector3.one * 2f;
+		scale.time = 1f;
+		scale.isPingPong = true;
+		scale.isLoop = true;
+		GameObject faded = new GameObject("Faded", typeof(RectTransform), typeof(Image));
+		faded.SetActive(false);
+		TweenColor color = faded.AddComponent<TweenColor>();
+		color.initColor = Color.white;
+		color.targetColor = Color.clear;
+		color.time = 1f;
+		GameObject panel = new GameObject("Panel");
+		GameObject guide = new GameObject("Guide");
+		guide.SetActive(false);
+		GameWorld.Set(guide.AddComponent<GuideSpinRotate>(), "needRootePanl", panel.transform);
+		GameObject pulsing = new GameObject("Pulsing");
+		pulsing.AddComponent<RandomScal>();
+		GameObject balloon = new GameObject("Balloon");
+		balloon.AddComponent<balloonAnimation>();
+		scaled.SetActive(true);
+		faded.SetActive(true);
+		guide.SetActive(true);
+
+		Host.Run(0.82f);
+		Assert.InRange(panel.transform.localPosition.x, -5f, 0f);
+		Assert.InRange(panel.transform.localEulerAngles.z, 300f, 320f);
+		Host.Run(0.12f);
+		Near(2f, scaled.transform.localScale.x);
+		Near(0f, faded.GetComponent<Image>().color.a);
+		Host.Run(0.6f);
+		Near(0.8f, pulsing.transform.localScale.x);
+		Assert.InRange(panel.transform.localPosition.x, 55f, 65f);
+		Assert.True(balloon.transform.localPosition.y > 0.01f);
+		Host.Run(0.4f);
+		Near(1f, scaled.transform.localScale.x);
+
+		Host.Run(0.5f);
+		scaled.SetActive(false);
+		scaled.SetActive(true);
+		Assert.Equal(Vector3.one, scaled.transform.localScale);
+		Host.Run(0.98f);
+		Near(2f, scaled.transform.localScale.x);
+		NoException();
+	}
+
+	[Fact]
+	public void SpriteFramesAdvanceLoopOrStopAndNeedAnImage()
+	{
+		Host.Reset();
+		Sprite[] frames = { Resources.Load<Sprite>("f0"), Resources.Load<Sprite>("f1"), Resources.Load<Sprite>("f2") };
+		GameObject looping = new GameObject("Looping", typeof(RectTransform), typeof(Image));
+		looping.SetActive(false);
+		SpriteAnimationControl loop = looping.AddComponent<SpriteAnimationControl>();
+		GameWorld.Set(loop, "mSprites", frames);
+		GameWorld.Set(loop, "mAnimSpeed", 10f);
+		loop.mCurAnimWrap = SpriteAnimationControl.AnimWrapModel.Loop;
+		loop.mIsCanPlay = true;
+		GameObject once = Object.Instantiate(looping);
+		once.GetComponent<SpriteAnimationControl>().mCurAnimWrap = SpriteAnimationControl.AnimWrapModel.Once;
+		GameObject bare = new GameObject("Bare");
+		bare.AddComponent<SpriteAnimationControl>();
+		looping.SetActive(true);
+		once.SetActive(true);
+
+		Host.Run(0.15f, 0.05f);
+		Assert.Equal(1, loop.mCurFramIndex);
+		Assert.Same(frames[1], looping.GetComponent<Image>().sprite);
+		Host.Run(0.2f, 0.05f);
+		Assert.Equal(0, loop.mCurFramIndex);
+		Assert.True(loop.IsPlaying);
+		Assert.Same(frames[2], once.GetComponent<Image>().sprite);
+		Assert.False(once.GetComponent<SpriteAnimationControl>().IsPlaying);
+		Assert.Null(bare.GetComponent<SpriteAnimationControl>());
+	}
+
+	[Fact]
+	public void UnscaledWaitRunsWhileTimeIsStopped()
+	{
+		Host.Reset();
+		bool done = false;
+		new GameObject("Waiter").AddComponent<Waiter>().StartCoroutine(Wait(2f, () => done = true));
+		Time.timeScale = 0f;
+		Host.Run(1.9f);
+		Assert.False(done);
+		Host.Run(0.2f);
+		Assert.True(done);
+	}
+
+	static IEnumerator Wait(float seconds, System.Action then)
+	{
+		yield return new CCWait(seconds);
+		then();
+	}
+
+	class Waiter : MonoBehaviour
+	{
+	}
+
+	[Fact]
+	public void LogoAndTextFollowTheLanguage()
+	{
+		GameWorld.Start();
+		Host.SetLanguage(SystemLanguage.Chinese);
+		GameObject chinese = new GameObject("LogoChinese", typeof(RectTransform), typeof(Image));
+		chinese.SetActive(false);
+		chinese.AddComponent<GameInitLogoView>().IsChinese = true;
+		GameObject other = new GameObject("Logo", typeof(RectTransform), typeof(Image));
+		other.AddComponent<GameInitLogoView>();
+		chinese.SetActive(true);
+		GameObject label = new GameObject("Label", typeof(RectTransform), typeof(Text));
+		label.GetComponent<Text>().text = "txt_title";
+		label.AddComponent<GameUILocalizeView>();
+		GameObject icon = new GameObject("Icon", typeof(RectTransform), typeof(Image));
+		icon.AddComponent<GameUILocalizeView>().key = "UI/title_icon";
+		Host.Step();
+		Assert.True(chinese.GetComponent<Image>().enabled);
+		Assert.False(other.GetComponent<Image>().enabled);
+		Assert.Equal(GameLocalization.Get("txt_title"), label.GetComponent<Text>().text);
+		Assert.Same(Resources.Load<Sprite>(GameLocalization.Get("UI/title_icon")), icon.GetComponent<Image>().sprite);
+
+		label.GetComponent<Text>().text = "changed";
+		label.SetActive(false);
+		label.SetActive(true);
+		Assert.Equal(GameLocalization.Get("txt_title"), label.GetComponent<Text>().text);
+		NoException();
+	}
+}
