@@ -196,4 +196,128 @@ public class ComponentTests
 		Assert.Equal(GameLocalization.Get("txt_title"), label.GetComponent<Text>().text);
 		NoException();
 	}
+
+	[Fact]
+	public void EffectsRemoveThemselvesWhenDone()
+	{
+		Host.Reset();
+		GameObject animated = new GameObject("Animated");
+		animated.AddComponent<Animation>().Play("pop");
+		animated.AddComponent<AnimationDestory>();
+		GameObject still = new GameObject("Still");
+		still.AddComponent<AnimationDestory>();
+		GameObject sparks = new GameObject("Sparks");
+		ParticleSystem particles = sparks.AddComponent<ParticleSystem>();
+		sparks.AddComponent<ParticleAutoDestory>();
+		Host.Run(0.5f);
+		Assert.True(animated != null);
+		Assert.True(sparks != null);
+		particles.Stop();
+		Host.Run(0.6f);
+		Assert.True(animated == null);
+		Assert.True(sparks == null);
+		Assert.True(still != null);
+	}
+
+	class VerticalGradient : Gradient
+	{
+	}
+
+	[Fact]
+	public void ColourAndTextureEffectsChangeTheirMaterials()
+	{
+		Host.Reset();
+		Color red = new Color(1, 0, 0, 1), blue = new Color(0, 0, 1, 1);
+		GameObject lights = new GameObject("Lights");
+		GameWorld.Set(lights.AddComponent<RandomChangeMashColor>(), "m_Colors", new[] { red, blue });
+		MeshRenderer bulb = GameWorld.Child(lights, "Bulb").AddComponent<MeshRenderer>();
+		bulb.sharedMaterial = new Material(Shader.Find("Tint"));
+		bulb.sharedMaterial.SetColor("_TintColor", new Color(1, 1, 1, 0.5f));
+
+		GameObject lamp = new GameObject("Lamp");
+		MeshRenderer lampRenderer = lamp.AddComponent<MeshRenderer>();
+		lampRenderer.sharedMaterials = new[] { new Material(Shader.Find("Lamp")), new Material(Shader.Find("Lamp")), new Material(Shader.Find("Lamp")), new Material(Shader.Find("Lamp")) };
+		Color[] lampColors = { red, blue, Color.green, Color.white, Color.black, Color.yellow };
+		GameWorld.Set(lamp.AddComponent<Lamp3Ctrl>(), "m_LempColor", lampColors);
+
+		GameObject noodles = new GameObject("Noodles");
+		GameWorld.Child(noodles, "Mesh").AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Noodle"));
+		noodles.AddComponent<NoddleUVAnim>();
+		Host.Step();
+
+		Color tint = bulb.material.GetColor("_TintColor");
+		Assert.True(tint.r == 1 && tint.b == 0 || tint.r == 0 && tint.b == 1);
+		Assert.Equal(0.5f, tint.a);
+		Assert.Equal(red, lampRenderer.materials[1].GetColor("_Discolor"));
+		Assert.Equal(Color.green, lampRenderer.materials[3].GetColor("_Discolor"));
+		Host.Run(0.26f);
+		Assert.Equal(Color.white, lampRenderer.materials[1].GetColor("_Discolor"));
+		Host.Run(0.25f);
+		Assert.Equal(Color.clear, lampRenderer.materials[2].GetColor("_Discolor"));
+		Host.Run(0.25f);
+		Assert.Equal(blue, lampRenderer.materials[2].GetColor("_Discolor"));
+		Material noodleMaterial = noodles.GetComponentInChildren<SkinnedMeshRenderer>().material;
+		Near(0.05f * (Time.frameCount - 1), noodleMaterial.mainTextureOffset.y);
+		Assert.Equal(0f, noodleMaterial.mainTextureOffset.x);
+
+		GameObject label = new GameObject("Label", typeof(RectTransform), typeof(Text));
+		VerticalGradient gradient = label.AddComponent<VerticalGradient>();
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { new Vector3(0, 0, 0), new Vector3(0, 100, 0), new Vector3(0, 25, 0) };
+		gradient.ModifyMesh(mesh);
+		Assert.Equal(new Color32(0, 0, 0, 255), mesh.colors32[0]);
+		Assert.Equal(new Color32(255, 255, 255, 255), mesh.colors32[1]);
+		Assert.InRange(mesh.colors32[2].r, 63, 64);
+	}
+
+	[Fact]
+	public void MotionFollowsPathsAndRigs()
+	{
+		Host.Reset();
+		GameObject a = new GameObject("A"), b = new GameObject("B");
+		a.transform.position = new Vector3(4, 0, 0);
+		b.transform.position = new Vector3(0, 4, 0);
+		GameObject mask = new GameObject("Mask");
+		GameObject shadow = GameWorld.Child(mask, "Shadow");
+		MapMaskMove move = mask.AddComponent<MapMaskMove>();
+		GameWorld.Set(move, "m_AnimPath", new[] { a.transform, b.transform });
+		GameWorld.Set(move, "m_ChildTrans", shadow.transform);
+		Host.Step();
+		Host.Run((4f + Vector3.Distance(a.transform.position, b.transform.position)) / 2f - 0.05f);
+		Vector3 end = mask.transform.position;
+		Assert.True(Vector3.Distance(end, a.transform.position) < 0.2f || Vector3.Distance(end, b.transform.position) < 0.2f);
+
+		Camera camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
+		camera.tag = "MainCamera";
+		GameObject rig = new GameObject("Rig");
+		Animation rigAnimation = rig.AddComponent<Animation>();
+		rigAnimation.AddClip(new AnimationClip { length = 2f }, "fly");
+		GameObject mover = GameWorld.Child(rig, "Mover"), target = GameWorld.Child(rig, "Target");
+		target.transform.localPosition = new Vector3(0, 0, 10);
+		CameraFollowControl follow = rig.AddComponent<CameraFollowControl>();
+		GameWorld.Set(follow, "m_MoveTrans", mover.transform);
+		GameWorld.Set(follow, "m_LookTrans", target.transform);
+		Host.Step();
+		follow.PlayAnimation();
+		mover.transform.localPosition = new Vector3(3, 0, 0);
+		Host.Run(1f);
+		Assert.Equal(new Vector3(3, 0, 0), camera.transform.localPosition);
+		Host.Run(1.2f);
+		mover.transform.localPosition = new Vector3(5, 0, 0);
+		Host.Run(0.5f);
+		Assert.Equal(new Vector3(3, 0, 0), camera.transform.localPosition);
+
+		GameObject roll = new GameObject("Roll");
+		Animation rollAnimation = roll.AddComponent<Animation>();
+		roll.AddComponent<HomePlayJuanZhiAnim>();
+		Host.Step();
+		Assert.True(rollAnimation.IsPlaying("juanzhi_start"));
+		Host.Run(1.5f);
+		Assert.True(rollAnimation.IsPlaying("juanzhi_loop"));
+		Host.Run(2f);
+		Assert.True(rollAnimation.IsPlaying("juanzhi_loop"));
+		Host.Run(1f);
+		Assert.True(rollAnimation.IsPlaying("juanzhi_end"));
+		NoException();
+	}
 }

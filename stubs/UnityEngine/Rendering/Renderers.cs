@@ -167,5 +167,6 @@ namespace UnityEngine
         public int vertexCount { get { return vertices.Length; } }
 
         public void SetColors(List<Color32> inColors) { m_Colors = inColors.ToArray(); }
+        public Color32[] colors32 { get { return m_Colors; } }
     }
 }
