@@ -320,4 +320,48 @@ public class ComponentTests
 		Assert.True(rollAnimation.IsPlaying("juanzhi_end"));
 		NoException();
 	}
+
+	[Fact]
+	public void SideMenuPagesFourItemsAtATime()
+	{
+		GameWorld.Start();
+		GameObject menu = new GameObject("Menu", typeof(RectTransform));
+		menu.SetActive(false);
+		RectTransform content = GameWorld.Child(menu, "Content").AddComponent<RectTransform>();
+		content.sizeDelta = new Vector2(200, 400);
+		GameObject gridObject = GameWorld.Child(content.gameObject, "Grid");
+		gridObject.AddComponent<RectTransform>();
+		GridLayoutGroup grid = gridObject.AddComponent<GridLayoutGroup>();
+		grid.spacing = new Vector2(0, 20);
+		for (int i = 0; i < 9; i++)
+			GameWorld.Child(grid.gameObject, "Item" + i).AddComponent<CCDragButton>();
+		CCButton prev = GameWorld.Button(menu, GameButtonID.Grid_Prev);
+		CCButton next = GameWorld.Button(menu, GameButtonID.Grid_Next);
+		GameWorld.Set(menu.AddComponent<SceneRightMenu>(), "m_Content", content);
+		menu.SetActive(true);
+		Host.Step();
+		Assert.Equal(1200f, grid.GetComponent<RectTransform>().GetHeight());
+		Assert.Equal(-10f, grid.transform.localPosition.y);
+		Assert.False(prev.enabled);
+		Assert.True(next.enabled);
+
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Assert.False(GameMainController.Instance.GetTouchEnable());
+		Host.Run(0.35f);
+		Assert.True(GameMainController.Instance.GetTouchEnable());
+		Near(390f, grid.transform.localPosition.y);
+		Assert.True(prev.enabled);
+
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Host.Run(0.35f);
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Near(790f, grid.transform.localPosition.y);
+		Assert.False(next.enabled);
+		Assert.True(GameMainController.Instance.GetTouchEnable());
+
+		PointerHost.Click(prev.gameObject, Vector2.zero);
+		Host.Run(0.35f);
+		Near(390f, grid.transform.localPosition.y);
+		NoException();
+	}
 }
