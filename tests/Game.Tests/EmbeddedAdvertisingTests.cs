@@ -128,6 +128,12 @@ public class EmbeddedAdvertisingTests
 			Assert.Equal("Farm", index.AppDatas[1].Name);
 			Assert.Equal("farm.png", index.AppDatas[1].ContentImage);
 			Assert.Equal(server.Files["/ads/index.json"], File.ReadAllBytes(cache));
+
+			// Offline, the network is not tried and the cached copy is read.
+			Host.SetInternet(NetworkReachability.NotReachable);
+			Assert.Equal("Doubutsuen", ReadIndex(url).AppDatas[0].Name);
+			Assert.Equal(2, server.Requests);
+			Host.SetInternet(NetworkReachability.ReachableViaLocalAreaNetwork);
 			server.Dispose();
 
 			var cached = ReadIndex(url);
