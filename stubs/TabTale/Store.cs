@@ -1,6 +1,8 @@
-// Stand-in for the publisher SDK's store: billing answers unpaid (nothing is owned, a purchase fails), the
-// product config maps an id to itself, the inventory is a state model; purchase and restore signals.
-// For tests only: BillingService.PaidForTests (nothing else sets it) makes IsPurchased answer true.
+// Stand-in for the publisher SDK's store: billing answers unpaid (nothing is owned, a purchase never
+// succeeds), the product config maps an id to itself, the inventory is a state model; purchase and restore
+// signals.
+// For tests only: BillingService.PaidForTests (nothing else sets it) makes IsPurchased answer true and a
+// purchase the test reports through IAPPurchaseDoneSignal succeed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,30 +48,57 @@ namespace TabTale
 		public BuyItemResultCode resultCode;
 	}
 
-	// The answer of StoreManager.BuyItem: Done calls back with the result.
+	// The answer of StoreManager.BuyItem: Done calls back with the result once the store has answered.
 	public class BuyItemPromise
 	{
-		readonly BuyItemResult result;
+		BuyItemResult result;
+		Action<BuyItemResult> onDone;
 
-		internal BuyItemPromise(BuyItemResult result)
+		internal void Answer(BuyItemResult answer)
 		{
-			this.result = result;
+			result = answer;
+			if (onDone != null)
+				onDone(result);
 		}
 
 		public void Done(Action<BuyItemResult> onDone)
 		{
-			if (onDone != null)
+			this.onDone = onDone;
+			if (result != null && onDone != null)
 				onDone(result);
 		}
 	}
 
 	public class StoreManager
 	{
-		// No store here: every purchase fails.
+		readonly List<BuyItemPromise> pending = new List<BuyItemPromise>();
+
+		[Inject]
+		public IAPPurchaseDoneSignal purchaseDoneSignal { get; set; }
+
+		[PostConstruct]
+		public void Init()
+		{
+			purchaseDoneSignal.AddListener(OnPurchaseDone);
+		}
+
+		// No store here: a purchase waits for the store's report (IAPPurchaseDoneSignal, which only a
+		// test dispatches as the SDK would) and succeeds only if the billing stand-in is set paid.
 		public BuyItemPromise BuyItem(string itemId)
 		{
-			Debug.Log("[StoreManager] BuyItem " + itemId + ": no store, purchase failed");
-			return new BuyItemPromise(new BuyItemResult { resultCode = BuyItemResultCode.Failed });
+			Debug.Log("[StoreManager] BuyItem " + itemId + ": waiting for the store");
+			BuyItemPromise promise = new BuyItemPromise();
+			pending.Add(promise);
+			return promise;
+		}
+
+		void OnPurchaseDone(PurchaseIAPResult report)
+		{
+			bool paid = report.result == PurchaseIAPResultCode.Success && BillingService.PaidForTests;
+			List<BuyItemPromise> answered = new List<BuyItemPromise>(pending);
+			pending.Clear();
+			foreach (BuyItemPromise promise in answered)
+				promise.Answer(new BuyItemResult { resultCode = paid ? BuyItemResultCode.Success : BuyItemResultCode.Failed });
 		}
 	}
 

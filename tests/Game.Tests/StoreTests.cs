@@ -1,0 +1,347 @@
+// The store, the locks, rewarded videos and the shared popups, driven through the game's start,
+// plain scenes (the scene base with a GoStore button) and popups shown by name.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class StoreTests
+{
+	static readonly GameProductID[] Products = { GameProductID.FullVersion, GameProductID.Spa, GameProductID.Clinic,
+		GameProductID.AllItems, GameProductID.NoAds, GameProductID.Park, GameProductID.BedRoom };
+
+	// The start with the store popups registered by their Resources names, then the Map.
+	static GameObject Start()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("Panel_MainStore", MainStore);
+		Host.RegisterPrefab("Panel_MiniStore", MiniStore);
+		Host.RegisterPrefab("Panel_SceneLock", SceneLock);
+		return Enter(GameSceneID.Map);
+	}
+
+	// Enters a scene as the game does; its manager is the scene base with a GoStore button.
+	static GameObject Enter(GameSceneID id)
+	{
+		GameObject manager = null;
+		Host.RegisterScene(GameData.Instance.GetSceneName(id), () =>
+		{
+			manager = GameWorld.Scene();
+			manager.AddComponent<CCSceneBase>();
+			GameWorld.Button(manager, GameButtonID.GoStore);
+		});
+		GameMainController.EnterScene(id);
+		Host.Run(1.5f);
+		return manager;
+	}
+
+	static void Click(GameObject go)
+	{
+		PointerHost.Click(go, Vector2.zero);
+	}
+
+	static void Click(GameButtonID id)
+	{
+		Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id).gameObject);
+	}
+
+	static T Open<T>() where T : Object
+	{
+		return Object.FindObjectOfType<T>();
+	}
+
+	static IList<string> Shown { get { return ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames; } }
+
+	static void NoExceptions()
+	{
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	// A popup prefab: the modal view, the popup's own view and its buttons.
+	static T Popup<T>(string name, params GameButtonID[] buttons) where T : CCPopupView
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<AppModalView>();
+		foreach (GameButtonID id in buttons)
+			GameWorld.Button(go, id);
+		return go.AddComponent<T>();
+	}
+
+	static StoreItemButton Product(GameObject parent, GameProductID id)
+	{
+		StoreItemButton button = GameWorld.Child(parent, id.ToString()).AddComponent<StoreItemButton>();
+		GameWorld.Set(button, "m_ProductID", id);
+		GameWorld.Set(button, "price", GameWorld.Child(button.gameObject, "price").AddComponent<Text>());
+		if (id == GameProductID.NoAds)
+			GameWorld.Set(button, "Name", GameWorld.Child(button.gameObject, "Name").AddComponent<Text>());
+		return button;
+	}
+
+	static Object MainStore()
+	{
+		MainStoreManager store = Popup<MainStoreManager>("Panel_MainStore", GameButtonID.Popup_Close, GameButtonID.Store_God, GameButtonID.Store_Reset);
+		GameObject go = store.gameObject;
+		GameObject left = GameWorld.Child(go, "PosLeftBottom");
+		left.transform.localPosition = new Vector3(-400, -300, 0);
+		GameObject center = GameWorld.Child(go, "PosCenterBottom");
+		center.transform.localPosition = new Vector3(0, -300, 0);
+		GameWorld.Set(store, "m_PosLeftBottom", left);
+		GameWorld.Set(store, "m_PosCenterBottom", center);
+		CCButton restore = GameWorld.Button(go, GameButtonID.Store_Restore);
+		restore.gameObject.AddComponent<RestoreButtonView>();
+		GameWorld.Set(store, "m_RestoreBtn", restore.gameObject);
+		foreach (GameProductID id in Products)
+			Product(go, id);
+		return go;
+	}
+
+	static Object MiniStore()
+	{
+		MiniStoreManager store = Popup<MiniStoreManager>("Panel_MiniStore", GameButtonID.Popup_Close, GameButtonID.Store_Gostore);
+		GameObject go = store.gameObject;
+		GameWorld.Set(store, "m_ItemSpa", Product(go, GameProductID.Spa).gameObject);
+		GameWorld.Set(store, "m_ItemClinic", Product(go, GameProductID.Clinic).gameObject);
+		GameWorld.Set(store, "m_ItemParty", Product(go, GameProductID.Park).gameObject);
+		GameWorld.Set(store, "m_ItemSing", Product(go, GameProductID.BedRoom).gameObject);
+		GameWorld.Set(store, "m_ItemAllitems", Product(go, GameProductID.AllItems).gameObject);
+		return go;
+	}
+
+	static Object SceneLock()
+	{
+		SceneLockManager popup = Popup<SceneLockManager>("Panel_SceneLock", GameButtonID.Store_Ministore);
+		GameObject go = popup.gameObject;
+		GameWorld.Set(popup, "m_BackButton", GameWorld.Button(go, GameButtonID.Scene_Back));
+		GameObject timer = GameWorld.Child(go, "TimeCountDown");
+		GameWorld.Child(timer, "Text").AddComponent<Text>();
+		GameWorld.Set(popup, "m_TimeCountDown", timer);
+		return go;
+	}
+
+	// Job 1: GoStore opens the main store, sliding in on the Map, with the billing prices; the back
+	// key closes it with OnPopupClosedSingnal("store").
+	[Fact]
+	public void MainStoreOpensFromGoStoreWithPricesAndClosesByBack()
+	{
+		GameObject map = Start();
+		List<string> closed = new List<string>();
+		GameWorld.Instance<OnPopupClosedSingnal>().AddListener(closed.Add);
+
+		Click(map.transform.Find("GoStore").gameObject);
+		Host.Run(0.25f);
+		MainStoreManager store = Open<MainStoreManager>();
+		Assert.InRange(store.transform.position.y, -299f, -1f);
+		Host.Run(0.5f);
+		Assert.Equal(Vector3.zero, store.transform.position);
+		Assert.Equal(Vector3.one, store.transform.localScale);
+		Assert.All(store.GetComponentsInChildren<StoreItemButton>(), b => Assert.Equal("$1.99", GameWorld.Get<Text>(b, "price").text));
+
+		GameWorld.Instance<BackButtonService>().PressBack();
+		Host.Run(1f);
+		Assert.True(store == null);
+		Assert.Equal(new[] { "store" }, closed);
+		Assert.Equal(new[] { "Panel_MainStore" }, Shown);
+		NoExceptions();
+	}
+
+	static StoreItemButton Item(Component store, GameProductID id)
+	{
+		return store.GetComponentsInChildren<StoreItemButton>(true).First(b => b.ProductID == id);
+	}
+
+	static string Key(GameProductID id)
+	{
+		return StoreData.Instance.GetProductKey(id);
+	}
+
+	static void Paid()
+	{
+		BillingService.PaidForTests = true;
+		GameWorld.Instance<IAPPurchaseDoneSignal>().Dispatch(new PurchaseIAPResult { result = PurchaseIAPResultCode.Success });
+	}
+
+	// The daily park unlock time, as the game keeps it.
+	static void DailyUnlockAt(System.DateTime time)
+	{
+		GameMainController.Record.SetData("DailyPresentTime", time.ToString("G"));
+	}
+
+	// Job 2: offline a product asks for the connection popup; unpaid nothing becomes owned; paid,
+	// the purchase signal fills the inventory, the buttons show unlocked and the scenes open.
+	[Fact]
+	public void BuyingAProductNeedsConnectionAndPaymentThenUnlocks()
+	{
+		GameObject map = Start();
+		Click(map.transform.Find("GoStore").gameObject);
+		Host.Run(1f);
+		StoreItemButton spa = Item(Open<MainStoreManager>(), GameProductID.Spa);
+		InventoryStateModel inventory = GameWorld.Instance<InventoryStateModel>();
+
+		Host.SetInternet(NetworkReachability.NotReachable);
+		Click(spa.gameObject);
+		Assert.Equal(1, GameWorld.Instance<NetworkCheck>().NoConnectionPopupCount);
+		Host.SetInternet(NetworkReachability.ReachableViaLocalAreaNetwork);
+		Click(spa.gameObject);
+		Assert.False(inventory.HasItem(Key(GameProductID.Spa)));
+		Assert.True(StoreData.Instance.IsSceneLocked(GameSceneID.Spa));
+		Assert.Equal("$1.99", GameWorld.Get<Text>(spa, "price").text);
+
+		Click(spa.gameObject);
+		Paid();
+		BillingService.PaidForTests = false;
+		Assert.All(Products, id => Assert.True(inventory.HasItem(Key(id))));
+		Assert.Equal("txt_store_product_unlocked", GameWorld.Get<Text>(spa, "price").text);
+		foreach (GameSceneID id in new[] { GameSceneID.Spa, GameSceneID.Clinic, GameSceneID.Bedroom })
+			Assert.False(StoreData.Instance.IsSceneLocked(id));
+		NoExceptions();
+	}
+
+	// The full version follows from the six singles together, not from five.
+	[Fact]
+	public void FullVersionFollowsFromAllSixSingles()
+	{
+		Start();
+		InventoryStateModel inventory = GameWorld.Instance<InventoryStateModel>();
+		GameProductID[] singles = Products.Skip(1).ToArray();
+		foreach (GameProductID id in singles.Skip(1))
+			inventory.SetQuantity(Key(id), 1);
+		Assert.False(StoreData.Instance.IsPurchased(GameProductID.FullVersion));
+		inventory.SetQuantity(Key(singles[0]), 1);
+		Assert.True(StoreData.Instance.IsPurchased(GameProductID.FullVersion));
+		Assert.True(inventory.HasItem(Key(GameProductID.FullVersion)));
+		NoExceptions();
+	}
+
+	// Job 3: the store hides its restore button; in test mode God grants every product and Reset
+	// clears PlayerPrefs and the saved game; out of test mode both are hidden.
+	[Fact]
+	public void StoreTestButtonsGrantEverythingAndReset()
+	{
+		Start();
+		Enter(GameSceneID.Feed);
+		GameMainController.Instance.ShowPopup("Panel_MainStore");
+		Host.Run(1f);
+		MainStoreManager store = Open<MainStoreManager>();
+		Assert.False(GameWorld.Get<GameObject>(store, "m_RestoreBtn").activeSelf);
+
+		Click(GameButtonID.Store_God);
+		InventoryStateModel inventory = GameWorld.Instance<InventoryStateModel>();
+		Assert.All(Products, id => Assert.True(inventory.HasItem(Key(id))));
+		Assert.Equal("txt_store_product_unlocked", GameWorld.Get<Text>(Item(store, GameProductID.Park), "price").text);
+
+		string db = Application.persistentDataPath + "/DB/game.db";
+		System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/DB");
+		System.IO.File.WriteAllText(db, "saved");
+		PlayerPrefs.SetInt("kept", 1);
+		Click(GameButtonID.Store_Reset);
+		Assert.False(PlayerPrefs.HasKey("kept"));
+		Assert.False(System.IO.File.Exists(db));
+
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+		GameData.TestMode = false;
+		GameMainController.Instance.ShowPopup("Panel_MainStore");
+		Host.Run(1f);
+		GameData.TestMode = true;
+		Assert.DoesNotContain(Open<MainStoreManager>().GetComponentsInChildren<CCButton>(), b => b.ButtonID == GameButtonID.Store_God || b.ButtonID == GameButtonID.Store_Reset);
+		NoExceptions();
+	}
+
+	// Job 4 (and job 1's locked-scene close): in a locked Spa the lock hands over to the mini store,
+	// which shows only the Spa product; Gostore swaps to the main store, whose close reopens the
+	// lock; a paid purchase in the mini store closes it and leaves the scene open.
+	[Fact]
+	public void MiniStoreShowsTheSceneProductSwapsToMainStoreAndClosesOnPurchase()
+	{
+		Start();
+		Enter(GameSceneID.Spa);
+		Host.Run(1.5f);
+		MiniStoreManager mini = Open<MiniStoreManager>();
+		Assert.Equal(new[] { "Panel_SceneLock", "Panel_MiniStore" }, Shown);
+		Assert.Equal(new[] { GameProductID.Spa }, mini.GetComponentsInChildren<StoreItemButton>().Select(b => b.ProductID));
+
+		Click(GameButtonID.Store_Gostore);
+		Host.Run(1f);
+		Assert.True(mini == null);
+		Assert.NotNull(Open<MainStoreManager>());
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+		Assert.Equal(new[] { "Panel_SceneLock", "Panel_MiniStore", "Panel_MainStore", "Panel_SceneLock" }, Shown);
+
+		Click(GameButtonID.Store_Ministore);
+		Host.Run(1f);
+		mini = Open<MiniStoreManager>();
+		Click(Item(mini, GameProductID.Spa).gameObject);
+		Paid();
+		Host.Run(1f);
+		Assert.True(mini == null);
+		Assert.Equal("Panel_MiniStore", Shown.Last());
+		Assert.False(GameWorld.Instance<IModalityManager>().IsModalPresent);
+		NoExceptions();
+	}
+
+	// Job 5: a locked scene's lock goes back to the Map; the hand-over to the mini store happens
+	// once per scene; in HomePlay it counts down to the daily unlock and closes when the time is up.
+	[Fact]
+	public void SceneLockCountsDownInHomePlayHandsOverOnceAndGoesBack()
+	{
+		Start();
+		DailyUnlockAt(System.DateTime.Now.AddHours(1).AddMinutes(5));
+		Enter(GameSceneID.HomePlay);
+		Host.Run(1.5f);
+		Assert.Equal(new[] { "Panel_SceneLock", "Panel_MiniStore" }, Shown);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(3f);
+		Assert.Equal(new[] { "Panel_SceneLock", "Panel_MiniStore", "Panel_SceneLock" }, Shown);
+		SceneLockManager popup = Open<SceneLockManager>();
+		Assert.Matches("^01:0[45]:[0-5][0-9]$", GameWorld.Get<GameObject>(popup, "m_TimeCountDown").GetComponentInChildren<Text>().text);
+
+		int updates = 0;
+		GameWorld.Instance<StoreUpdatePriceSignal>().AddListener(() => updates++);
+		DailyUnlockAt(System.DateTime.Now.AddSeconds(-1));
+		Host.Run(2f);
+		Assert.True(popup == null);
+		Assert.Equal(1, updates);
+
+		DailyUnlockAt(System.DateTime.Now.AddHours(1));
+		Enter(GameSceneID.Spa);
+		GameWorld.Instance<BackButtonService>().PressBack();
+		Host.Run(1.5f);
+		Assert.Equal(GameSceneID.Map, GameData.Instance.CurSceneID);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
+		NoExceptions();
+	}
+
+	// Job 6: the park is free once "DailyPresentTime" has passed; the countdown shows the time
+	// left each second and at zero asks for a price update and hides itself.
+	[Fact]
+	public void DailyCountDownRunsToTheParkUnlock()
+	{
+		GameObject map = Start();
+		Assert.False(StoreData.Instance.IsSceneLocked(GameSceneID.HomePlay));
+		DailyUnlockAt(System.DateTime.Now.AddMinutes(2));
+		Assert.True(StoreData.Instance.IsSceneLocked(GameSceneID.HomePlay));
+
+		GameObject timer = GameWorld.Child(map, "DailyCountDown");
+		timer.SetActive(false);
+		DailySendCountDown countDown = timer.AddComponent<DailySendCountDown>();
+		Text text = GameWorld.Child(timer, "Text").AddComponent<Text>();
+		GameWorld.Set(countDown, "m_CountDownText", text);
+		int updates = 0;
+		GameWorld.Instance<StoreUpdatePriceSignal>().AddListener(() => updates++);
+		timer.SetActive(true);
+		Host.Run(1.5f);
+		Assert.Matches("^00:0[12]:[0-5][0-9]$", text.text);
+
+		DailyUnlockAt(System.DateTime.Now.AddSeconds(-1));
+		Host.Run(1.5f);
+		Assert.Equal(1, updates);
+		Assert.False(timer.activeSelf);
+		Assert.False(StoreData.Instance.IsSceneLocked(GameSceneID.HomePlay));
+		NoExceptions();
+	}
+}
