@@ -1,0 +1,252 @@
+// Photo feed jobs: the snapshot popup ("Panel_takephoto"), its stickers, the feed ("Panel_mobile")
+// and the album pick. The popups' prefabs are built here the way their Unity prefabs hold them.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class PhotoFeedTests
+{
+	static StagramStateModel Feed { get { return GameWorld.Instance<StagramStateModel>(); } }
+
+	static void NoExceptions()
+	{
+		foreach (string l in Host.Log) if (l.StartsWith("Exception:") || l.StartsWith("Error:")) System.Console.WriteLine("LOG " + l);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static void Click(GameObject button)
+	{
+		PointerHost.Click(button, Vector2.zero);
+		Host.StepFrames(1);
+	}
+
+	static GameObject Find(GameObject root, string name)
+	{
+		return root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+	}
+
+	static T Rect<T>(GameObject parent, string name, float w, float h) where T : Component
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent.transform, false);
+		((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
+		return go.AddComponent<T>();
+	}
+
+	// The Bedroom scene with its star bar under the UI camera, the camera finale prefab and the
+	// snapshot button; entered through the game's scene travel.
+	static GameObject EnterBedroom()
+	{
+		GameObject manager = null;
+		Host.RegisterScene("Bedroom", () =>
+		{
+			manager = GameWorld.Scene();
+			GameObject bar = GameWorld.Child(GameObject.FindWithTag("UICamera"), "ProcessBar");
+			bar.AddComponent<GameProcessBarManager>().autoSendGift = false;
+			GameObject anim = new GameObject("CameraAnim");
+			anim.AddComponent<Animation>().AddClip(new AnimationClip(), "camera001");
+			GameWorld.Child(anim, "camera001");
+			GameWorld.Child(anim, "camera001.target").transform.position = new Vector3(0, 1, 5);
+			manager.AddComponent<BedroomSceneManager>();
+			GameWorld.Set(manager.GetComponent<BedroomSceneManager>(), "mMainCameraAnimGamobjectPrefabs", anim);
+			GameWorld.Button(GameWorld.Child(manager, "UI"), GameButtonID.Photo_ScreenShot);
+		});
+		GameMainController.EnterScene(GameSceneID.Bedroom);
+		Host.Run(1.5f);
+		return manager;
+	}
+
+	// "Panel_takephoto": the photo (an Image under a Mask under the captured panel, the "Mask"
+	// collider on the UI layer the stickers drop on), the sticker palette with its paging arrows,
+	// the drag panel, the guide tips, the selection border and the popup's buttons.
+	static GameObject MakeTakePhoto()
+	{
+		GameObject popup = new GameObject("Panel_takephoto", typeof(RectTransform));
+		StagramPhotoManager manager = popup.AddComponent<StagramPhotoManager>();
+		RectTransform panel = Rect<RectTransform>(popup, "PhotoPanel", 2, 1.5f);
+		panel.localPosition = new Vector3(-1, 0, 0);
+		Mask mask = Rect<Mask>(panel.gameObject, "Mask", 2, 1.5f);
+		mask.gameObject.layer = 8;
+		mask.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 1.5f, 0.1f);
+		Image photo = Rect<Image>(mask.gameObject, "Photo", 2, 1.5f);
+		GameObject palette = Rect<GridLayoutGroup>(popup, "Stickers", 1, 3).gameObject;
+		palette.transform.localPosition = new Vector3(2.5f, 0, 0);
+		foreach (GameItemID id in new[] { GameItemID.Sticker_heart, GameItemID.Sticker_star })
+		{
+			DragStickerItem sticker = Rect<DragStickerItem>(palette, id.ToString(), 0.8f, 0.8f);
+			sticker.gameObject.AddComponent<Image>();
+			sticker.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.1f);
+			GameWorld.Set(sticker, "m_ItemID", id);
+		}
+		GameWorld.Button(palette, GameButtonID.Grid_Next);
+		GameWorld.Button(palette, GameButtonID.Grid_Prev);
+		GameObject border = Rect<BoaderDragControl>(popup, "SelectBorder", 0.8f, 0.8f).gameObject;
+		GameWorld.Button(border, GameButtonID.Photo_Deleted_Sticker).name = "left_top_btn";
+		GameWorld.Button(popup, GameButtonID.Photo_SavePhoto);
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		GameWorld.Set(manager, "stickerParent", palette);
+		GameWorld.Set(manager, "m_MainPhoto", photo);
+		GameWorld.Set(manager, "mDragPanel", GameWorld.Child(popup, "DragPanel").transform);
+		GameWorld.Set(manager, "mTipsPanel", GameWorld.Child(popup, "Tips"));
+		GameWorld.Set(manager, "mGuideSpin", GameWorld.Child(popup, "Guide_Spin"));
+		GameWorld.Set(manager, "mGuideZoom", GameWorld.Child(popup, "Guide_Zoom"));
+		GameWorld.Set(manager, "mSelectBorder", border);
+		GameWorld.Set(manager, "mBoaderDragControl", border.GetComponent<BoaderDragControl>());
+		return popup;
+	}
+
+	// "ItemButtonState": the lock / free-video marks a locked item button loads.
+	static GameObject MakeItemButtonState()
+	{
+		GameObject state = new GameObject("ItemButtonState");
+		ButtonStateControl control = state.AddComponent<ButtonStateControl>();
+		GameWorld.Set(control, "m_FreeObj", GameWorld.Child(state, "Free"));
+		GameWorld.Set(control, "m_LockObj", GameWorld.Child(state, "Lock"));
+		return state;
+	}
+
+	static void StartWithPopups()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("Panel_takephoto", MakeTakePhoto);
+		Host.RegisterPrefab("ItemButtonState", MakeItemButtonState);
+	}
+
+	// The popup shown by name over a plain scene whose dialog camera stands 5 units before the
+	// dialog canvas, as the scene places it.
+	static StagramPhotoManager ShowTakePhoto()
+	{
+		GameWorld.Scene();
+		GameMainController.TabtaleCamera.transform.position = new Vector3(0, 0, -5);
+		GameMainController.Instance.ShowPopup("Panel_takephoto");
+		Host.Run(1f);
+		return Object.FindObjectOfType<StagramPhotoManager>();
+	}
+
+	static Vector2 ScreenPoint(Vector3 world)
+	{
+		return GameMainController.TabtaleCamera.WorldToScreenPoint(world);
+	}
+
+	// A drag of the sticker from where it is to a screen point, as the finger gives it.
+	static void DragSticker(GameObject sticker, Vector2 to)
+	{
+		Vector2 from = ScreenPoint(sticker.transform.position);
+		PointerHost.Down(sticker, from);
+		PointerHost.BeginDrag(sticker, from);
+		PointerHost.EndDrag(sticker, to);
+		PointerHost.Up(sticker, to);
+		Host.StepFrames(1);
+	}
+
+	[Fact]
+	public void StickersDropOnThePhotoScaleTurnDeleteAndPage()
+	{
+		StartWithPopups();
+		RewardedAds.VideoReadyForTests = true;
+		StagramPhotoManager popup = ShowTakePhoto();
+		GameObject palette = GameWorld.Get<GameObject>(popup, "stickerParent");
+		Transform photo = GameWorld.Get<Image>(popup, "m_MainPhoto").transform;
+		GameObject border = GameWorld.Get<GameObject>(popup, "mSelectBorder");
+		GameObject heart = Find(palette, "Sticker_heart");
+
+		DragSticker(heart, new Vector2(5, 5));
+		Host.Run(1f);
+		Assert.Same(palette.transform, heart.transform.parent);
+
+		DragSticker(heart, ScreenPoint(photo.position));
+		Assert.Same(photo, heart.transform.parent);
+		Assert.Same(heart, popup.mCurSelectSticker);
+		Assert.True(border.activeSelf);
+		Assert.Same(heart.transform, border.transform.parent);
+		Assert.Single(palette.GetComponentsInChildren<DragStickerItem>(), s => s.name == "Sticker_heart");
+
+		Vector2 centre = ScreenPoint(heart.transform.position);
+		PointerHost.BeginDrag(border, centre + new Vector2(100, 0));
+		PointerHost.Drag(border, centre + new Vector2(200, 0), new Vector2(100, -100));
+		PointerHost.EndDrag(border, centre + new Vector2(200, 0));
+		Assert.Equal(Mathf.Sqrt(2f), heart.transform.localScale.x, 3);
+		Assert.Equal(45f, Mathf.Abs(Mathf.DeltaAngle(0, heart.transform.localEulerAngles.z)), 1);
+		Assert.Contains("Guide_Spin", GameMainController.Record.GetStickerControlTips());
+
+		Click(Find(popup.gameObject, "left_top_btn"));
+		Host.Run(1f);
+		Assert.True(heart == null);
+		Assert.Null(popup.mCurSelectSticker);
+		Assert.False(border.activeSelf);
+
+		// The star is locked: a press asks for its video; once watched it drops like the others.
+		GameObject star = Find(palette, "Sticker_star");
+		GameElementData asked = null;
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(d => asked = d);
+		DragSticker(star, ScreenPoint(photo.position));
+		Assert.Same(palette.transform, star.transform.parent);
+		Assert.Equal("Sticker_star", asked.key);
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(true, asked);
+		DragSticker(star, ScreenPoint(photo.position));
+		Assert.Same(photo, star.transform.parent);
+
+		Click(Find(popup.gameObject, "Grid_Next"));
+		Host.Run(1f);
+		Assert.Equal(450f, palette.transform.localPosition.y, 1);
+		Click(Find(popup.gameObject, "Grid_Prev"));
+		Host.Run(1f);
+		Assert.Equal(-150f, palette.transform.localPosition.y, 1);
+		NoExceptions();
+	}
+
+	static StagramPhotoManager OpenTakePhoto(GameObject scene)
+	{
+		Click(Find(scene, "Photo_ScreenShot"));
+		Host.Run(1f);
+		return Object.FindObjectOfType<StagramPhotoManager>();
+	}
+
+	static string[] Shots()
+	{
+		return Directory.GetFiles(Application.persistentDataPath, "*_shot_*.png");
+	}
+
+	[Fact]
+	public void SnapshotSavedToTheFeedThenTheFinaleGoesToTheMap()
+	{
+		StartWithPopups();
+		// The Bedroom is bought, so its lock popup stays away.
+		BillingService.PaidForTests = true;
+		GameObject scene = EnterBedroom();
+		string saved = null;
+		int closed = 0;
+		GameWorld.Instance<SaveImageSignal>().AddListener(p => saved = p);
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().AddListener(() => closed++);
+
+		StagramPhotoManager popup = OpenTakePhoto(scene);
+		Assert.Contains("Panel_takephoto", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames);
+		Texture shot = GameWorld.Get<Image>(popup, "m_MainPhoto").sprite.texture;
+		Assert.Equal(4f / 3f, (float)shot.width / shot.height, 2);
+		Click(Find(popup.gameObject, "Popup_Close"));
+		Host.Run(1f);
+		Assert.Empty(Shots());
+		Assert.Null(saved);
+
+		GameMainController.UICamera.GetComponentInChildren<GameProcessBarManager>().SetValue(100);
+		Host.Run(5f);
+		popup = OpenTakePhoto(scene);
+		Click(Find(popup.gameObject, "Photo_SavePhoto"));
+		string file = Path.GetFileName(Assert.Single(Shots()));
+		Assert.StartsWith("Bedroom_shot_", file);
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(Shots()[0]).Take(4));
+		Assert.Equal(file, Feed.GetItems().Single().imageUrl);
+		Assert.Contains(file, File.ReadAllText(Directory.GetFiles(Application.persistentDataPath, "StagramStateModel.json").Single()));
+		Assert.Equal(Shots()[0], saved);
+		Assert.Equal(saved, PhotoAlbum.SavedPaths.Last());
+		Host.Run(2f);
+		Assert.Equal(1, closed);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
+		NoExceptions();
+	}
+}
