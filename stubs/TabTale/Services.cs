@@ -1,5 +1,5 @@
 // Stand-ins for the publisher SDK's small services: network check, Android permissions (a desktop host holds
-// every permission), app info, general parameters (no config: defaults), DictionaryMapper, and the sound
+// every permission, but those a test puts in RefusedForTests), app info, general parameters (no config: defaults), DictionaryMapper, and the sound
 // manager (records what plays per layer and whether all layers are muted; no audio).
 using System;
 using System.Collections.Generic;
@@ -32,9 +32,12 @@ namespace TabTale
 	{
 		static AndroidPermissionsWrapper instance;
 
+		// For tests only: permissions the user refuses. Cleared by Host.Reset.
+		public static readonly HashSet<string> RefusedForTests = new HashSet<string>();
+
 		static AndroidPermissionsWrapper()
 		{
-			Host.ResetHooks.Add(() => instance = null);
+			Host.ResetHooks.Add(() => { instance = null; RefusedForTests.Clear(); });
 		}
 
 		public static AndroidPermissionsWrapper Instance
@@ -51,15 +54,15 @@ namespace TabTale
 
 		public bool CheckSelfPermission(string permission)
 		{
-			return true;
+			return !RefusedForTests.Contains(permission);
 		}
 
-		// Answers at once: every permission asked for is granted.
+		// Answers at once: every permission asked for is granted, but the refused ones.
 		public void RequestPermissions(string[] permissions)
 		{
 			bool[] granted = new bool[permissions.Length];
 			for (int i = 0; i < granted.Length; i++)
-				granted[i] = true;
+				granted[i] = !RefusedForTests.Contains(permissions[i]);
 			if (OnRequestPermissionsResultEvent != null)
 				OnRequestPermissionsResultEvent(permissions, granted);
 		}

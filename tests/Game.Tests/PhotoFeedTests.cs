@@ -249,4 +249,173 @@ public class PhotoFeedTests
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
 		NoExceptions();
 	}
+
+	// A feed post's item: time and likes texts, the picture, and the delete button two levels down.
+	static GameObject MakeFeedItem()
+	{
+		GameObject item = new GameObject("StagramItem", typeof(RectTransform));
+		StagramMessageItem view = item.AddComponent<StagramMessageItem>();
+		GameWorld.Set(view, "timeText", GameWorld.Child(item, "Time").AddComponent<Text>());
+		GameWorld.Set(view, "peoplelikeText", GameWorld.Child(item, "Likes").AddComponent<Text>());
+		GameWorld.Set(view, "stagramMainImage", GameWorld.Child(item, "Picture").AddComponent<RawImage>());
+		view.deletedBtn = GameWorld.Button(GameWorld.Child(item, "Bar"), GameButtonID.Mobile_DeletedItem);
+		return item;
+	}
+
+	// "Panel_mobile": the empty panel, the scrolled grid of posts, the delete confirmation and the
+	// popup's buttons; the item prefabs are assets beside it.
+	static GameObject MakeFeed()
+	{
+		GameObject popup = new GameObject("Panel_mobile", typeof(RectTransform));
+		MobilestagramManager manager = popup.AddComponent<MobilestagramManager>();
+		GameObject scroll = GameWorld.Child(popup, "Scroll");
+		ScrollRect rect = scroll.AddComponent<ScrollRect>();
+		GameObject grid = Rect<GridLayoutGroup>(scroll, "Grid", 600, 573).gameObject;
+		GameObject sure = GameWorld.Child(popup, "SecondSure");
+		SecondSurePanelControl control = sure.AddComponent<SecondSurePanelControl>();
+		GameObject surePanel = GameWorld.Child(sure, "Panel");
+		GameWorld.Set(control, "mMask", GameWorld.Child(sure, "Mask"));
+		GameWorld.Set(control, "mMainPanel", surePanel);
+		GameWorld.Set(control, "mSureBtn", GameWorld.Button(surePanel, GameButtonID.Popup_Sure));
+		GameWorld.Set(control, "mNotBtn", GameWorld.Button(surePanel, GameButtonID.None));
+		GameWorld.Button(popup, GameButtonID.Mobile_EnterPhoto);
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		GameWorld.Set(manager, "stagramItemPrefab", MakeFeedItem());
+		GameWorld.Set(manager, "stagramSpericalItem", MakeFeedItem());
+		GameWorld.Set(manager, "itemGird", grid);
+		GameWorld.Set(manager, "postSomethingUI", GameWorld.Child(popup, "PostSomething"));
+		GameWorld.Set(manager, "scrollPanelUI", scroll);
+		GameWorld.Set(manager, "mSecondPanelControl", control);
+		GameWorld.Set(manager, "mMainrect", rect);
+		GameWorld.Set(manager, "mScroll", rect);
+		GameWorld.Set(manager, "mGuideGameobject", GameWorld.Child(popup, "Guide"));
+		return popup;
+	}
+
+	// A post saved before: a real PNG of w x 9 pixels in persistentDataPath, taken hoursAgo.
+	static void Post(string name, int likes, int hoursAgo, int w = 12)
+	{
+		File.WriteAllBytes(Path.Combine(Application.persistentDataPath, name), new Texture2D(w, 9).EncodeToPNG());
+		string time = System.DateTime.Now.AddHours(-hoursAgo).ToString("yyyyMMddHHmmss");
+		Feed.AddItem(new StagramItemData(name, likes, time, false));
+	}
+
+	static MobilestagramManager ShowFeed()
+	{
+		GameMainController.Instance.ShowPopup("Panel_mobile");
+		Host.Run(1f);
+		return Object.FindObjectOfType<MobilestagramManager>();
+	}
+
+	static StagramMessageItem[] Items(MobilestagramManager feed)
+	{
+		return feed.GetComponentsInChildren<StagramMessageItem>().OrderByDescending(i => i.ID).ToArray();
+	}
+
+	static void StartFeed()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("Panel_mobile", MakeFeed);
+		GameWorld.Scene();
+	}
+
+	[Fact]
+	public void FeedShowsTheNewestPostsWithLikesAndRecyclesOnScroll()
+	{
+		StartFeed();
+		MobilestagramManager feed = ShowFeed();
+		Assert.True(Find(feed.gameObject, "PostSomething").activeSelf);
+		Assert.False(Find(feed.gameObject, "Scroll").activeSelf);
+		Click(Find(feed.gameObject, "Popup_Close"));
+		Host.Run(1f);
+
+		for (int i = 0; i < 5; i++)
+			Post("post" + i + ".png", 10 * i, 5 - i, 10 + i);
+		feed = ShowFeed();
+		Assert.False(Find(feed.gameObject, "PostSomething").activeSelf);
+		int[] likes = Feed.GetItems().Select(d => d.peopleLikeNum).ToArray();
+		Assert.All(Enumerable.Range(0, 5), i => Assert.InRange(likes[i] - 10 * i, 4, 7));
+		Assert.Equal(likes, new StagramStateModel().GetItems().Select(d => d.peopleLikeNum));
+		StagramMessageItem[] items = Items(feed);
+		Assert.Equal(new[] { 4, 3, 2 }, items.Select(i => i.ID));
+		Assert.Equal("1 hour ago", GameWorld.Get<Text>(items[0], "timeText").text);
+		Assert.Equal("3 hours ago", GameWorld.Get<Text>(items[2], "timeText").text);
+		Assert.StartsWith(likes[4] + "  ", GameWorld.Get<Text>(items[0], "peoplelikeText").text);
+		Assert.Equal(new[] { 14, 13, 12 }, items.Select(i => GameWorld.Get<RawImage>(i, "stagramMainImage").texture.width));
+
+		GameObject grid = Find(feed.gameObject, "Grid");
+		grid.transform.localPosition += new Vector3(0, 2 * 573, 0);
+		GameWorld.Get<ScrollRect>(feed, "mScroll").onValueChanged.Invoke(Vector2.zero);
+		Host.StepFrames(2);
+		Assert.Equal(new[] { 3, 2, 1 }, Items(feed).Select(i => i.ID));
+		grid.transform.localPosition -= new Vector3(0, 573, 0);
+		GameWorld.Get<ScrollRect>(feed, "mScroll").onValueChanged.Invoke(Vector2.zero);
+		Host.StepFrames(2);
+		Assert.Equal(new[] { 4, 3, 2 }, Items(feed).Select(i => i.ID));
+		NoExceptions();
+	}
+
+	static void AskToDelete(MobilestagramManager feed, int id)
+	{
+		Click(Items(feed).Single(i => i.ID == id).deletedBtn.gameObject);
+		Host.Run(0.5f);
+	}
+
+	[Fact]
+	public void DeletingAPostAsksFirstAndRemovesItsFile()
+	{
+		StartFeed();
+		Post("old.png", 0, 2);
+		Post("new.png", 0, 1);
+		MobilestagramManager feed = ShowFeed();
+		GameObject sure = Find(feed.gameObject, "SecondSure");
+
+		AskToDelete(feed, 1);
+		Assert.True(Find(sure, "Panel").activeSelf);
+		Click(Find(sure, "None"));
+		Host.Run(1f);
+		AskToDelete(feed, 1);
+		GameWorld.Instance<BackButtonService>().PressBack();
+		Host.Run(1f);
+		Assert.False(Find(sure, "Panel").activeSelf);
+		Assert.Equal(2, Feed.ItemsCount());
+		Assert.True(feed != null);
+
+		AskToDelete(feed, 1);
+		Click(Find(sure, "Popup_Sure"));
+		Host.Run(1f);
+		Assert.Equal("old.png", Feed.GetItems().Single().imageUrl);
+		Assert.Equal("old.png", new StagramStateModel().GetItems().Single().imageUrl);
+		Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "new.png")));
+		Assert.Equal(new[] { 0 }, Items(feed).Select(i => i.ID));
+
+		AskToDelete(feed, 0);
+		Click(Find(sure, "Popup_Sure"));
+		Host.Run(1f);
+		Assert.Equal(0, Feed.ItemsCount());
+		Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "old.png")));
+		Assert.True(Find(feed.gameObject, "PostSomething").activeSelf);
+		Assert.False(Find(feed.gameObject, "Scroll").activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void FeedGoesToThePhotoBoothOnlyWithTheCamera()
+	{
+		StartFeed();
+		Host.RegisterScene("Photo", () => GameWorld.Scene());
+		AndroidPermissionsWrapper.RefusedForTests.Add("android.permission.CAMERA");
+		MobilestagramManager feed = ShowFeed();
+		Click(Find(feed.gameObject, "Mobile_EnterPhoto"));
+		Host.Run(2f);
+		Assert.True(feed != null);
+		Assert.Equal("", Application.loadedLevelName);
+
+		AndroidPermissionsWrapper.RefusedForTests.Clear();
+		Click(Find(feed.gameObject, "Mobile_EnterPhoto"));
+		Host.Run(2f);
+		Assert.Equal("Photo", Application.loadedLevelName);
+		Assert.Equal(GameSceneID.Photo, GameData.Instance.CurSceneID);
+		NoExceptions();
+	}
 }
