@@ -604,7 +604,7 @@ public class HomeSceneManager : CCSceneBase
         Texture2D screenshot = CCLoad.GetScreenShot(0.5f);
         string filename = HomeData.GetHomeScreenShotFileName();
         CCLoad.SaveTexture(filename, screenshot);
-        m_CharacterManager.MainCharacter.gameObject.SetActive(true);
+        m_CharacterManager.MainCharacter.Shadow.gameObject.SetActive(true);
         Camera.main.transform.position = tempvec;
     }
     

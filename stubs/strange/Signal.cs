@@ -41,11 +41,10 @@ namespace strange.extensions.signal.impl
 		}
 
 		// Listeners added during the dispatch wait for the next one; listeners removed during it are skipped.
+		// The bound commands run after the listeners: a scene that hears the load signal still stands while
+		// it does (Unity replaces it only at the next frame, here the load is synchronous).
 		protected void Send(object[] payload, Action<Delegate> call)
 		{
-			if (Dispatched != null)
-				Dispatched(this, payload);
-
 			Entry[] snapshot = listeners.ToArray();
 			foreach (Entry entry in snapshot)
 			{
@@ -55,6 +54,9 @@ namespace strange.extensions.signal.impl
 					listeners.Remove(entry);
 				call(entry.callback);
 			}
+
+			if (Dispatched != null)
+				Dispatched(this, payload);
 		}
 
 		int IndexOf(Delegate callback)

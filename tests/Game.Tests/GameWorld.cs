@@ -2,7 +2,9 @@
 // tagged cameras and canvases of a scene, and the character prefabs; plus small reflection helpers
 // for serialized fields.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using TabTale;
 using TabTale.Zenmenia;
@@ -16,7 +18,7 @@ static class GameWorld
 	public static GameObject Start(bool keepData = false)
 	{
 		Host.Reset(keepData);
-		SetStatic(typeof(GameData), "_this", null);
+		ResetGameStatics();
 		foreach (string pet in new[] { "pet_001", "pet_002", "pet_003", "pet_004", "pet_noear" })
 		{
 			string name = pet;
@@ -44,6 +46,36 @@ static class GameWorld
 		Root.SetActive(true);
 		Host.StepFrames(2);
 		return Root;
+	}
+
+	// The game's statics as a new process has them: the values their initializers gave, taken
+	// once before any game code ran; a collection starts empty again.
+	static Dictionary<FieldInfo, object> initialStatics;
+
+	static void ResetGameStatics()
+	{
+		if (initialStatics == null)
+		{
+			initialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(GameMainController).Assembly.GetTypes())
+			{
+				if (type.IsGenericTypeDefinition)
+					continue;
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+						initialStatics[field] = field.GetValue(null);
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> initial in initialStatics)
+		{
+			object value = initial.Value;
+			if (value is System.Collections.ICollection)
+				value = Activator.CreateInstance(value.GetType());
+			initial.Key.SetValue(null, value);
+		}
 	}
 
 	// The objects every scene holds (tagged cameras, canvas and 3D root) and its "SceneManager".

@@ -1,0 +1,169 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class HomeTests
+{
+	static GameRecordStateModel Record { get { return GameMainController.Record; } }
+
+	// The Home scene as the Unity scene holds it, and the prefabs it loads by Resources name.
+	static void BuildHome()
+	{
+		GameObject manager = GameWorld.Scene();
+		GameObject world = new GameObject("Scene");
+		GameObject.FindWithTag("UICamera").transform.SetParent(world.transform, false);
+		Camera.main.transform.SetParent(world.transform, false);
+		Camera.main.transform.localPosition = new Vector3(0, 1.04f, 7.48f);
+		Camera.main.transform.localEulerAngles = new Vector3(0, 180, 0);
+		GameWorld.Child(world, "GameObjectRoot");
+		GameObject canvas = GameMainController.Canvas_UI;
+		canvas.transform.position = new Vector3(0, 0, 10);
+
+		HomeControlBg bg = GameWorld.Child(manager, "HomeControlBg").AddComponent<HomeControlBg>();
+		BoxCollider floor = GameWorld.Child(bg.gameObject, "Floor").AddComponent<BoxCollider>();
+		floor.center = new Vector3(0, -0.5f, 0);
+		floor.size = new Vector3(30, 1, 30);
+		bg.BgCollider = floor;
+		BoxCollider pet = GameWorld.Child(bg.gameObject, "CharacterPlane").AddComponent<BoxCollider>();
+		pet.center = new Vector3(0, 2, 1);
+		pet.size = new Vector3(30, 6, 0.01f);
+		bg.CharacterCollider = pet;
+		GameWorld.Child(manager, "HomeControlCamera").AddComponent<HomeControlCamera>();
+		GameWorld.Child(manager, "HomeControlCharacter").AddComponent<HomeControlCharacter>();
+		GameObject anim = GameWorld.Child(manager, "HomeDragAnimation");
+		anim.AddComponent<Animation>();
+		anim.AddComponent<HomeDragAnimation>();
+
+		UI(canvas, "Panel_BottomLeft", new Vector2(0, 0));
+		UI(canvas, "Panel_BottomRight", new Vector2(1024, 0));
+		UI(canvas, "BarEnablePosY", new Vector2(512, 150));
+		GameObject bar = new GameObject("HomeControlBar", typeof(RectTransform));
+		bar.transform.SetParent(manager.transform, false);
+		GameObject grid = new GameObject("Grid", typeof(RectTransform));
+		grid.transform.SetParent(bar.transform, false);
+		grid.AddComponent<GridLayoutGroup>();
+		bar.AddComponent<CCScrollControl>();
+		HomeControlBar barControl = bar.AddComponent<HomeControlBar>();
+		GameWorld.Set(barControl, "m_bg", GameWorld.Child(manager, "BarBg"));
+
+		GameWorld.Child(manager, "ProcessBar").AddComponent<GameProcessBarManager>();
+		GameObject play = GameWorld.Child(manager, "HomeControlPlay");
+		GameObject hand = GameWorld.Child(play, "HandRoot");
+		hand.AddComponent<Image>();
+		hand.AddComponent<HomePromptDragButton>();
+		GameWorld.Button(play, GameButtonID.Popup_Close);
+		GameWorld.Set(play.AddComponent<HomeControlPlay>(), "m_HandRoot", hand);
+		GameWorld.Button(manager, GameButtonID.Scene_Test);
+		GameWorld.Button(manager, GameButtonID.Scene_Check);
+		manager.AddComponent<HomeSceneManager>();
+	}
+
+	static GameObject UI(GameObject parent, string name, Vector2 screen)
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent.transform, false);
+		go.transform.position = CCTool.GetScreenToUIWorldPos(screen);
+		return go;
+	}
+
+	static GameObject Prompt()
+	{
+		GameObject root = new GameObject("Home_prompt");
+		HomePrompt prompt = root.AddComponent<HomePrompt>();
+		GameWorld.Button(root, GameButtonID.None);
+		GameWorld.Set(prompt, "m_PromptBubble", GameWorld.Child(root, "Bubble"));
+		foreach (string f in new[] { "m_Feed", "m_HomePlay", "m_Singroom", "m_GiftIcon" })
+			GameWorld.Set(prompt, f, GameWorld.Child(root, f));
+		HomeRvControl rv = GameWorld.Child(root, "RV").AddComponent<HomeRvControl>();
+		GameWorld.Set(rv, "m_FreeObj", GameWorld.Child(rv.gameObject, "Free"));
+		GameWorld.Set(rv, "m_LockObj", GameWorld.Child(rv.gameObject, "Lock"));
+		GameWorld.Set(prompt, "m_RVControl", rv);
+		return root;
+	}
+
+	static GameObject MenuButton()
+	{
+		GameObject go = new GameObject("Home_Button_Item", typeof(RectTransform));
+		HomeButtonMenu button = go.AddComponent<HomeButtonMenu>();
+		button.Sprite = GameWorld.Child(go, "Sprite").AddComponent<Image>();
+		button.m_CountText = GameWorld.Child(go, "Count").AddComponent<Text>();
+		return go;
+	}
+
+	// A piece of furniture: its mesh (a unit box at its feet) and drag type.
+	static GameObject Piece(string name, HomeDragBase.DragType type)
+	{
+		GameObject go = new GameObject(name);
+		MeshRenderer mesh = go.AddComponent<MeshRenderer>();
+		mesh.localBounds = new Bounds(new Vector3(0, 0.5f, 0), Vector3.one);
+		mesh.sharedMaterials = new[] { new Material(Shader.Find("Standard")) };
+		go.AddComponent<HomeDragItem>().itemDragType = type;
+		return go;
+	}
+
+	static void StartHome(string room = null, string owned = null, string pets = null)
+	{
+		GameWorld.Start();
+		GameWorld.SetStatic(typeof(HomeData), "mInstance", null);
+		HomeControlPlay.InPlay = false;
+		Host.RegisterPrefab("Home_prompt", Prompt);
+		Host.RegisterPrefab("Home_Button_Item", MenuButton);
+		Host.RegisterPrefab("home_01_sofa_01", () => Piece("home_01_sofa_01", HomeDragBase.DragType.Floor));
+		Host.RegisterScene("Home", BuildHome);
+		if (room != null)
+			Record.SetData("HomeData_Scene", room);
+		if (owned != null)
+			Record.SetData("HomeData_Button", owned);
+		if (pets != null)
+			Record.SetData("HomeData_Character", pets);
+		GameMainController.EnterScene(GameSceneID.Home);
+		Host.Run(2f);
+	}
+
+	static T[] InBar<T>() where T : Component
+	{
+		return HomeControlBar.Instance.GridGroup.GetComponentsInChildren<T>();
+	}
+
+	static HomeDragBase[] Placed()
+	{
+		return GameObject.Find("GameObjectRoot").GetComponentsInChildren<HomeDragBase>();
+	}
+
+	const string Owned = "{\"1\":[{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"},{\"tag\":\"Wall_01\",\"data\":\"Color_1,1\"},"
+		+ "{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_03\",\"data\":\"Color_1,1\"}]}";
+	const string Room = "{\"1\":{\"items\":[{\"name\":\"Home_01_Sofa,Color_1\",\"position\":\"1,0,-1\",\"props\":\"\"}],"
+		+ "\"background\":{\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"},\"camera\":{\"camera\":1.5}}}";
+
+	[Fact]
+	public void EnterRestoresTheRoomAndLeaveSavesIt()
+	{
+		StartHome(Room, Owned, "[\"Character_1\",\"Character_2\"]");
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		HomeDragBase sofa = Assert.Single(Placed());
+		Assert.Equal(HomeItemTag.Home_01_Sofa, sofa.m_info.tag);
+		Assert.Equal(1f, sofa.transform.position.x, 3);
+		Assert.Equal(HomeItemTag.Wall_02, HomeControlBg.Instance.CurWallTag);
+		Assert.Equal(HomeItemTag.Floor_03, HomeControlBg.Instance.CurFloorTag);
+		Assert.Equal(1.5f, Camera.main.transform.position.x, 3);
+		HomeButtonMenu menu = Assert.Single(InBar<HomeButtonMenu>());
+		Assert.Equal("1", menu.m_CountText.text);
+		Assert.Equal(new[] { HomeItemTag.Wall_01, HomeItemTag.Floor_01 }, InBar<HomeButtonBackground>().Select(b => b.ItemTag).OrderBy(t => t));
+		Assert.Single(InBar<HomeButtonCharacter>());
+
+		sofa.transform.position = new Vector3(-1, 0, -1);
+		sofa.SetLockState();
+		GameObject shadow = GameWorld.Instance<CCCharacterManager>().MainCharacter.Shadow.gameObject;
+		GameMainController.EnterScene(GameSceneID.Map);
+		Host.Run(2f);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		string saved = Record.GetString("HomeData_Scene");
+		Assert.Contains("\"name\":\"Home_01_Sofa,Color_1\",\"position\":\"-1,0,-1\"", saved.Replace(".0", ""));
+		Assert.Contains("\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"", saved);
+		Assert.True(System.IO.File.Exists(Application.temporaryCachePath + "/HomeScreenShot_1.png"));
+		Assert.True(shadow.activeSelf);
+	}
+}
