@@ -96,11 +96,16 @@ public class HomeTests
 	// A piece of furniture: its mesh (a unit box at its feet) and drag type.
 	static GameObject Piece(string name, HomeDragBase.DragType type)
 	{
+		return Piece<HomeDragItem>(name, type);
+	}
+
+	static GameObject Piece<T>(string name, HomeDragBase.DragType type) where T : HomeDragBase
+	{
 		GameObject go = new GameObject(name);
 		MeshRenderer mesh = go.AddComponent<MeshRenderer>();
 		mesh.localBounds = new Bounds(new Vector3(0, 0.5f, 0), Vector3.one);
 		mesh.sharedMaterials = new[] { new Material(Shader.Find("Standard")) };
-		go.AddComponent<HomeDragItem>().itemDragType = type;
+		go.AddComponent<T>().itemDragType = type;
 		return go;
 	}
 
@@ -112,6 +117,8 @@ public class HomeTests
 		Host.RegisterPrefab("Home_prompt", Prompt);
 		Host.RegisterPrefab("Home_Button_Item", MenuButton);
 		Host.RegisterPrefab("home_01_sofa_01", () => Piece("home_01_sofa_01", HomeDragBase.DragType.Floor));
+		Host.RegisterPrefab("home_01_chair_01", () => { GameObject go = Piece("home_01_chair_01", HomeDragBase.DragType.Floor); go.GetComponent<HomeDragItem>().Platform_A = true; return go; });
+		Host.RegisterPrefab("home_01_vase_01", () => Piece<HomeDragProps>("home_01_vase_01", HomeDragBase.DragType.Props));
 		Host.RegisterScene("Home", BuildHome);
 		if (room != null)
 			Record.SetData("HomeData_Scene", room);
@@ -135,8 +142,8 @@ public class HomeTests
 
 	const string Owned = "{\"1\":[{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"},{\"tag\":\"Wall_01\",\"data\":\"Color_1,1\"},"
 		+ "{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_03\",\"data\":\"Color_1,1\"}]}";
-	const string Room = "{\"1\":{\"items\":[{\"name\":\"Home_01_Sofa,Color_1\",\"position\":\"1,0,-1\",\"props\":\"\"}],"
-		+ "\"background\":{\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"},\"camera\":{\"camera\":1.5}}}";
+	const string Room = "{\"1\":{\"items\":[{\"name\":\"Home_01_Sofa,Color_1\",\"position\":\"-1.5,0,-1\",\"props\":\"\"}],"
+		+ "\"background\":{\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"},\"camera\":{\"camera\":0.5}}}";
 
 	[Fact]
 	public void EnterRestoresTheRoomAndLeaveSavesIt()
@@ -145,10 +152,10 @@ public class HomeTests
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 		HomeDragBase sofa = Assert.Single(Placed());
 		Assert.Equal(HomeItemTag.Home_01_Sofa, sofa.m_info.tag);
-		Assert.Equal(1f, sofa.transform.position.x, 3);
+		Assert.Equal(-1.5f, sofa.transform.position.x, 3);
 		Assert.Equal(HomeItemTag.Wall_02, HomeControlBg.Instance.CurWallTag);
 		Assert.Equal(HomeItemTag.Floor_03, HomeControlBg.Instance.CurFloorTag);
-		Assert.Equal(1.5f, Camera.main.transform.position.x, 3);
+		Assert.Equal(0.5f, Camera.main.transform.position.x, 3);
 		HomeButtonMenu menu = Assert.Single(InBar<HomeButtonMenu>());
 		Assert.Equal("1", menu.m_CountText.text);
 		Assert.Equal(new[] { HomeItemTag.Wall_01, HomeItemTag.Floor_01 }, InBar<HomeButtonBackground>().Select(b => b.ItemTag).OrderBy(t => t));
@@ -165,5 +172,70 @@ public class HomeTests
 		Assert.Contains("\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"", saved);
 		Assert.True(System.IO.File.Exists(Application.temporaryCachePath + "/HomeScreenShot_1.png"));
 		Assert.True(shadow.activeSelf);
+	}
+
+	static Vector2 Screen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	// A finger drag from one screen point to another in a few frames.
+	static void Drag(Vector2 from, Vector2 to, float hold = 0f, int steps = 4)
+	{
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Started, from, Vector2.zero);
+		Host.Step();
+		Vector2 last = from;
+		for (int i = 1; i <= steps; i++)
+		{
+			Vector2 pos = Vector2.Lerp(from, to, (float)i / steps);
+			FingerGesturesHost.Drag(ContinuousGesturePhase.Updated, pos, pos - last);
+			last = pos;
+			Host.Step();
+		}
+		Host.Run(hold);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Ended, to, Vector2.zero);
+		Host.Step();
+	}
+
+	[Fact]
+	public void PieceDroppedBelowTheBarLineGoesBackIntoTheBar()
+	{
+		StartHome(Room, Owned);
+		HomeDragBase sofa = Placed()[0];
+		Drag(Screen(sofa.transform.position + Vector3.up * 0.5f), new Vector2(600, 60));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		Assert.Empty(Placed());
+		Assert.Equal(1, Record.HomeGiftRemoved);
+		Assert.Equal("2", Assert.Single(InBar<HomeButtonMenu>()).m_CountText.text);
+	}
+
+	[Fact]
+	public void DraggedPieceMovesSnapsOrGoesBackAndScrollsTheRoom()
+	{
+		StartHome("{\"1\":{\"items\":[" + Item("Home_01_Sofa", "-1.5,0,-1") + "," + Item("Home_01_Chair", "-3,0,-1") + "," + Item("Home_01_Vase", "2.5,0,0") + "]}}");
+		HomeDragBase sofa = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Sofa);
+		HomeDragBase chair = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Chair);
+		HomeDragBase vase = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Vase);
+
+		Drag(Screen(sofa.transform.position + Vector3.up * 0.5f), Screen(chair.transform.position + Vector3.up * 0.5f));
+		Host.Run(1f);
+		Assert.Equal(new Vector3(-1.5f, 0, -1), sofa.transform.position);
+
+		Vector2 grip = Screen(vase.transform.position + Vector3.up * 0.5f);
+		Drag(grip, Screen(chair.transform.position) + grip - Screen(vase.transform.position));
+		Assert.Same(chair.transform, vase.transform.parent);
+		Assert.Equal(1f, vase.transform.position.y, 1);
+
+		float cameraX = Camera.main.transform.position.x;
+		Drag(Screen(sofa.transform.position + Vector3.up * 0.5f), new Vector2(60, 250), 0.5f);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		Assert.True(Camera.main.transform.position.x > cameraX + 0.05f);
+		Assert.True(sofa.transform.position.x > 0.5f);
+		Assert.Equal(sofa.transform.position.x, sofa.LockPos.x, 2);
+	}
+
+	static string Item(string tag, string position)
+	{
+		return "{\"name\":\"" + tag + ",Color_1\",\"position\":\"" + position + "\",\"props\":\"\"}";
 	}
 }
