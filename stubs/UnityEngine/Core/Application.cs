@@ -23,8 +23,11 @@ namespace UnityEngine
 
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel { get; internal set; }
-        // Loads are synchronous here.
-        public static bool isLoadingLevel { get { return false; } }
+        // As in Unity, a load happens at the next frame: the caller's frame (and the listeners of
+        // the dispatch that asked for it) still run in the old scene.
+        public static bool isLoadingLevel { get { return pendingLoad != null; } }
+        static string pendingLoad;
+        static int pendingIndex;
 
         static Application() { ResetState(); }
 
@@ -35,11 +38,21 @@ namespace UnityEngine
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             loadedLevelName = "";
             loadedLevel = 0;
+            pendingLoad = null;
         }
 
         // Destroys everything not kept by DontDestroyOnLoad, then builds the scene (an unknown name gives an empty scene).
-        public static void LoadLevel(string name) { Load(name, Host.SceneIndex(name)); }
-        public static void LoadLevel(int index) { Load(Host.SceneName(index), index); }
+        public static void LoadLevel(string name) { pendingLoad = name ?? ""; pendingIndex = Host.SceneIndex(name); }
+        public static void LoadLevel(int index) { pendingLoad = Host.SceneName(index) ?? ""; pendingIndex = index; }
+
+        // Called by the frame step before the frame's Starts.
+        internal static void RunPendingLoad()
+        {
+            if (pendingLoad == null) return;
+            string name = pendingLoad;
+            pendingLoad = null;
+            Load(name, pendingIndex);
+        }
 
         static void Load(string name, int index)
         {

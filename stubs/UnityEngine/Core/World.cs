@@ -368,6 +368,7 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             Time.Advance(dt);
+            Application.RunPendingLoad();
             RunStarts();
             try { Physics.Step(); } catch (Exception e) { Debug.LogException(e); }   // E2: fires trigger/collision messages
             RunPass("FixedUpdate");
