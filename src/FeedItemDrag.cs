@@ -210,8 +210,8 @@ public class FeedItemDragBase : CCDragButton, IGameItem
 
 		yield return new WaitForSeconds(CCTool.GetAnimLength(m_CharacterManager.MainCharacter.gameObject, tCCAnimationData.AnimName));
 
-		Animation tFoodAnimation = m_AddedFood.GetComponentInChildren<Animation>();
-		while (tFoodAnimation.isPlaying)
+		Animation tFoodAnimation = m_AddedFood != null ? m_AddedFood.GetComponentInChildren<Animation>() : null;
+		while (tFoodAnimation != null && tFoodAnimation.isPlaying)
 		{
 			yield return new WaitForEndOfFrame();
 		}

@@ -1,0 +1,128 @@
+// The kitchen: feeding the pet, the race gifts and the end of the feed, driven as a player would.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class FeedTests
+{
+	static GameRecordStateModel Record { get { return GameMainController.Record; } }
+
+	// What the care scenes share: the scene manager holding the UI camera, its canvas and the star bar.
+	public static GameObject CareScene(out GameObject canvas, out GameProcessBarManager bar)
+	{
+		GameObject manager = GameWorld.Scene();
+		manager.SetActive(false);
+		GameObject uiCamera = GameObject.FindWithTag("UICamera");
+		canvas = GameObject.FindWithTag("Canvas_UI");
+		uiCamera.transform.SetParent(manager.transform, false);
+		uiCamera.transform.position = new Vector3(0, 0, -10);
+		canvas.transform.SetParent(uiCamera.transform, false);
+		canvas.transform.position = Vector3.zero;
+		GameObject barObj = GameWorld.Child(canvas, "ProcessBar");
+		bar = barObj.AddComponent<GameProcessBarManager>();
+		bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
+		return manager;
+	}
+
+	public static void Enter(GameSceneID id)
+	{
+		GameMainController.EnterScene(id);
+		Host.Run(1.5f);
+	}
+
+	static FeedItemDragBase Food(GameObject panel, GameItemID id)
+	{
+		GameObject slot = GameWorld.Child(panel, "Slot_" + id);
+		GameObject go = GameWorld.Child(slot, id.ToString());
+		go.AddComponent<Image>();
+		FeedItemDragBase food = go.AddComponent<FeedItemDragBase>();
+		GameWorld.Set(food, "m_ItemID", id);
+		GameWorld.Set(food, "mNumText", GameWorld.Child(go, "Num").AddComponent<Text>());
+		food.mItemPanel = panel;
+		return food;
+	}
+
+	static GameFeedSceneManager BuildFeed()
+	{
+		GameObject canvas; GameProcessBarManager bar;
+		GameObject manager = CareScene(out canvas, out bar);
+		GameFeedSceneManager feed = manager.AddComponent<GameFeedSceneManager>();
+		PromptBubbleManager prompt = manager.AddComponent<PromptBubbleManager>();
+		prompt.m_Bubble = GameWorld.Child(canvas, "Bubble");
+		GameObject panel = GameWorld.Child(canvas, "Panel_Items");
+		panel.AddComponent<RectTransform>();
+		foreach (GameItemID id in new[] { GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_008 })
+			Food(panel, id);
+		CCButton gift = GameWorld.Button(canvas, GameButtonID.Feed_OpenGift);
+		GameWorld.Child(gift.gameObject, "Count").AddComponent<Text>();
+		gift.gameObject.AddComponent<Animation>();
+		GameObject giftObj = GameWorld.Child(manager, "Gift");
+		giftObj.AddComponent<FeedGiftView>();
+		giftObj.SetActive(false);
+		GameWorld.Set(feed, "UIGrid", panel);
+		GameWorld.Set(feed, "GiftButton", gift.gameObject);
+		GameWorld.Set(feed, "GiftObj", giftObj);
+		manager.SetActive(true);
+		return feed;
+	}
+
+	static void StartFeed(GameCharacterID pet)
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("ItemButtonState", () =>
+		{
+			GameObject go = new GameObject("ItemButtonState");
+			ButtonStateControl state = go.AddComponent<ButtonStateControl>();
+			GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
+			GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
+			return go;
+		});
+		GameWorld.Instance<CCCharacterManager>().SetCharacter(pet);
+		Host.RegisterScene("Feed", () => BuildFeed());
+		Enter(GameSceneID.Feed);
+	}
+
+	static void FeedToMouth(FeedItemDragBase food)
+	{
+		Vector2 from = new Vector2(100, 100), mouth = new Vector2(512, 384);
+		PointerHost.Down(food.gameObject, from);
+		PointerHost.BeginDrag(food.gameObject, from);
+		PointerHost.Drag(food.gameObject, mouth, mouth - from);
+		PointerHost.Up(food.gameObject, mouth);
+		PointerHost.EndDrag(food.gameObject, mouth);
+		Host.Run(3f);
+	}
+
+	static FeedItemDragBase FoodOf(GameItemID id)
+	{
+		return Object.FindObjectsOfType<FeedItemDragBase>().First(f => f.ItemID == id);
+	}
+
+	[Fact]
+	public void FeedingAFoodEatsItAndCountsIt()
+	{
+		StartFeed(GameCharacterID.Character_2);
+		GameProcessBarManager bar = Object.FindObjectOfType<GameProcessBarManager>();
+		PromptBubbleManager prompt = Object.FindObjectOfType<PromptBubbleManager>();
+		Host.Run(2f);
+		Assert.False(prompt.m_Bubble.activeSelf);
+
+		// Feed_008 is liked and has no prop; Feed_004 (milk) is one this pet does not like.
+		FeedToMouth(FoodOf(GameItemID.Feed_008));
+		Assert.Equal("25%", bar.label_Value.text);
+		Assert.False(prompt.m_Bubble.activeSelf);
+		FeedToMouth(FoodOf(GameItemID.Feed_004));
+
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		Assert.Equal("50%", bar.label_Value.text);
+		Assert.True(prompt.m_Bubble.activeSelf);
+		Assert.Contains("Feed_004,0", Record.GetString("GameItem_Count"));
+		Assert.Contains("Feed_008,0", Record.GetString("GameItem_Count"));
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+		Assert.True(FoodOf(GameItemID.Feed_008).transform.parent.GetComponentInChildren<ButtonStateControl>().IsLocked);
+	}
+}
