@@ -110,7 +110,7 @@ public class DressUIControl : GameView
 		CCDressItemData dressData = m_CharacterManager.MainCharacter.Dress.GetDressItem(m_DressCategory);
 
    		// 哪些部位要隱藏顏色
-		if (!DressData.EnableColor(dressData.m_DressType))
+		if (!DressData.EnableColor(m_DressCategory))
 		{
 			m_ColorBarShowSingal.Dispatch(false);
 			enableColor = false;

@@ -43,10 +43,10 @@ namespace strange.extensions.signal.impl
 		// Listeners added during the dispatch wait for the next one; listeners removed during it are skipped.
 		protected void Send(object[] payload, Action<Delegate> call)
 		{
+			Entry[] snapshot = listeners.ToArray();
 			if (Dispatched != null)
 				Dispatched(this, payload);
 
-			Entry[] snapshot = listeners.ToArray();
 			foreach (Entry entry in snapshot)
 			{
 				if (!listeners.Contains(entry))
