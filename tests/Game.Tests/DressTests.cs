@@ -21,7 +21,15 @@ public class DressTests
 		GameWorld.Start();
 		RegisterPrefabs();
 		Host.RegisterScene("Dress", BuildScene);
-		GameMainController.EnterScene(GameSceneID.Dress);
+		Enter(GameSceneID.Dress);
+	}
+
+	// A scene entered as the player comes to it: from the Map (an empty scene here).
+	internal static void Enter(GameSceneID id)
+	{
+		GameMainController.EnterScene(GameSceneID.Map);
+		Host.Run(2f);
+		GameMainController.EnterScene(id);
 		Host.Run(2f);
 	}
 
@@ -193,8 +201,7 @@ public class DressTests
 		GameWorld.Start(keepData: true);
 		RegisterPrefabs();
 		Host.RegisterScene("Dress", BuildScene);
-		GameMainController.EnterScene(GameSceneID.Dress);
-		Host.Run(2f);
+		Enter(GameSceneID.Dress);
 		Assert.Equal(4, Pet.GetDressItem(DressType.Top).m_index);
 		NoExceptions();
 	}
