@@ -727,6 +727,7 @@ public class RaceSceneManager : CCSceneBase
                 ChangeScene(GameSceneID.Map);
                 break;
             case GameButtonID.Race_Rause_Back:
+                isPauseShow = false;
                 mUIManager.OnPropHideCallBackOnce = mUIManager.ShowReadyUI;
                 mUIManager.HidePauseUI();
                 break;

@@ -15,7 +15,7 @@ namespace strange.extensions.signal.impl
 
 		readonly List<Entry> listeners = new List<Entry>();
 
-		// Raised at the start of every dispatch with the payload (the command binder runs its commands here).
+		// Raised after the listeners of every dispatch with the payload (the command binder runs its commands here).
 		internal event Action<BaseSignal, object[]> Dispatched;
 
 		// The declared payload types, in order.
@@ -43,9 +43,6 @@ namespace strange.extensions.signal.impl
 		// Listeners added during the dispatch wait for the next one; listeners removed during it are skipped.
 		protected void Send(object[] payload, Action<Delegate> call)
 		{
-			if (Dispatched != null)
-				Dispatched(this, payload);
-
 			Entry[] snapshot = listeners.ToArray();
 			foreach (Entry entry in snapshot)
 			{
@@ -55,6 +52,9 @@ namespace strange.extensions.signal.impl
 					listeners.Remove(entry);
 				call(entry.callback);
 			}
+
+			if (Dispatched != null)
+				Dispatched(this, payload);
 		}
 
 		int IndexOf(Delegate callback)

@@ -1,0 +1,280 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class RaceTests
+{
+	static GameRecordStateModel Record { get { return GameMainController.Record; } }
+
+	const float TrackLength = 900f;
+
+	// The Race scene as the Unity scene holds it: the track from race_waystar_1 to race_wayfinal_1 (the
+	// finish line), the barrier model placed along it, the race UI on Canvas_UI and the scene camera rig.
+	static void BuildRace()
+	{
+		GameObject manager = GameWorld.Scene();
+		GameObject canvas = GameObject.FindWithTag("Canvas_UI");
+		canvas.transform.SetParent(manager.transform, false);
+		GameObject scene = GameObject.FindWithTag("Scene_3D");
+		GameWorld.Child(scene, "race_sky_1");
+		GameObject rig = GameWorld.Child(scene, "game@camera");
+		rig.AddComponent<Animation>();
+		GameWorld.Child(rig, "Dummy001");
+		GameWorld.Child(rig, "Dummy002").transform.localPosition = new Vector3(0, 0, 1);
+		GameWorld.Child(scene, "race_waystar_1");
+		GameObject final = GameWorld.Child(scene, "race_wayfinal_1");
+		final.transform.position = new Vector3(0, 0, TrackLength);
+		Obstacle(final, GameObstacleId.Finish).size = new Vector3(40, 20, 2);
+
+		GameObject trackObj = GameWorld.Child(scene, "Track");
+		trackObj.tag = "Track";
+		trackObj.SetActive(false);
+		RaceSceneTrackControl track = trackObj.AddComponent<RaceSceneTrackControl>();
+		GameWorld.Set(track, "TrackOne", GameWorld.Child(scene, "TrackOne"));
+		GameWorld.Set(track, "TrackTwo", GameWorld.Child(scene, "TrackTwo"));
+		GameWorld.Set(track, "barrieModels", new System.Collections.Generic.List<TrackBarrierCollierControl> { Barrier() });
+		GameWorld.Set(track, "guideGameobjectPrefabs", GuideBarrier());
+		trackObj.SetActive(true);
+
+		RaceSceneUIControl ui = canvas.AddComponent<RaceSceneUIControl>();
+		foreach (string f in new[] { "mPausePanel", "mPauseUI", "mGetAwardPanel", "mGetAwardUI", "mProgress", "mProgress_me",
+			"mProgress_player1", "mProgress_player2", "GiftObj" })
+			GameWorld.Set(ui, f, GameWorld.Child(canvas, f));
+		foreach (string f in new[] { "mGetcoinNumber", "mRaceTotalTime", "mTitleText", "mGetAwardPanelGetCoinNumber", "GiftCountText" })
+		{
+			Text text = GameWorld.Child(canvas, f).AddComponent<Text>();
+			text.text = "0";
+			GameWorld.Set(ui, f, text);
+		}
+		GameObject title = GameWorld.Child(canvas, "mTitle");
+		title.AddComponent<Image>();
+		GameWorld.Set(ui, "mTitle", title);
+		GameWorld.Set(ui, "mReadyImage", GameWorld.Child(canvas, "Ready").AddComponent<RawImage>());
+		GameWorld.Set(ui, "mReadyTextureList", new[] { new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2) });
+		GameObject award = GameWorld.Get<GameObject>(ui, "mGetAwardUI");
+		CCButton replay = GameWorld.Button(award, GameButtonID.Race_Replay);
+		GameWorld.Set(ui, "mRePlayBtn", replay.gameObject.AddComponent<Image>());
+		GameWorld.Set(ui, "mAwardSureBtn", GameWorld.Button(award, GameButtonID.Race_CloseGift).gameObject.AddComponent<Image>());
+		GameWorld.Set(ui, "mRankNum", GameWorld.Child(canvas, "RankNum").AddComponent<Image>());
+		GameObject guide = GameWorld.Child(canvas, "guide");
+		foreach (string g in new[] { "guide_left", "guide_right", "guide_up", "guide_title" })
+			GameWorld.Child(guide, g);
+		GameWorld.Set(ui, "mGuidePanel", guide.transform);
+		GameWorld.Set(ui, "GiftPar", GameWorld.Child(canvas, "GiftPar").AddComponent<ParticleSystem>());
+		GameWorld.Child(canvas, "effect");
+		GameWorld.Child(canvas, "bottom_effectpanel");
+		GameObject left = GameWorld.Child(canvas, "left_panel");
+		GameWorld.Button(left, GameButtonID.Race_Pause).name = "pause";
+		GameWorld.Button(left, GameButtonID.Scene_Back).name = "back";
+		GameObject pause = GameWorld.Get<GameObject>(ui, "mPauseUI");
+		GameWorld.Button(pause, GameButtonID.Race_Rause_Back);
+		GameWorld.Button(pause, GameButtonID.Race_Pause_ReturnHome);
+
+		manager.SetActive(false);
+		RaceSceneManager race = manager.AddComponent<RaceSceneManager>();
+		GameWorld.Set(race, "mRaceShadow", new Material(Shader.Find("Standard")));
+		race.NextSceneID = GameSceneID.Map;
+		manager.SetActive(true);
+	}
+
+	static BoxCollider Obstacle(GameObject go, GameObstacleId id)
+	{
+		go.AddComponent<GameRaceObstacle>().mObstacleId = id;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		return box;
+	}
+
+	static GameObject Piece(GameObject parent, GameObstacleId id, float x, float z)
+	{
+		GameObject go = GameWorld.Child(parent, id.ToString());
+		go.transform.localPosition = new Vector3(x, 1, z);
+		Obstacle(go, id).size = new Vector3(2, 2, 2);
+		if (id != GameObstacleId.Bone)
+			go.AddComponent<Animation>();
+		return go;
+	}
+
+	// A prefab the scene references (built as an asset, outside the scene).
+	static T Asset<T>(string name, System.Func<GameObject> make) where T : Component
+	{
+		Host.RegisterPrefab(name, make);
+		return ((GameObject)Resources.Load(name)).GetComponent<T>();
+	}
+
+	// A barrier model: 20 bones down the middle lane, garbage on the right lane.
+	static TrackBarrierCollierControl Barrier()
+	{
+		return Asset<TrackBarrierCollierControl>("barrier", () =>
+		{
+			GameObject model = new GameObject("barrier");
+			for (int i = 0; i < 20; i++)
+				Piece(model, GameObstacleId.Bone, 0, i * 5);
+			Piece(model, GameObstacleId.Garbage, 9, 0);
+			model.AddComponent<TrackBarrierCollierControl>().modeltype = ModelType.MutileLine;
+			return model;
+		});
+	}
+
+	// The guide's barrier: one obstacle a move.
+	static TrackBarrierCollierControl GuideBarrier()
+	{
+		return Asset<TrackBarrierCollierControl>("guide", () =>
+		{
+			GameObject model = new GameObject("guide");
+			Piece(model, GameObstacleId.Guide_left, 0, 0);
+			Piece(model, GameObstacleId.Guide_right, -9, 60);
+			Piece(model, GameObstacleId.Guide_up, 0, 120);
+			Piece(model, GameObstacleId.Guide_finish, 0, 180);
+			model.AddComponent<TrackBarrierCollierControl>();
+			return model;
+		});
+	}
+
+	static GameObject Rival(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Animation>();
+		go.AddComponent<CCCharacterAnimation>();
+		return go;
+	}
+
+	static GameObject Shadow()
+	{
+		GameObject go = new GameObject(GameShadow.PrefabName);
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<GameShadow>();
+		return go;
+	}
+
+	// A pet's body with its fur, whose material the race curves with the track.
+	static GameObject FurryPet(string name)
+	{
+		GameObject body = new GameObject(name);
+		body.AddComponent<CCCharacterBody>();
+		GameWorld.Child(body, "fur").AddComponent<SkinnedMeshRenderer>().material = new Material(Shader.Find("FurFX/Mobile/FurFX Advanced 20 Layer_offfset"));
+		return body;
+	}
+
+	static RaceSceneUIControl UI { get { return GameMainController.Canvas_UI.GetComponent<RaceSceneUIControl>(); } }
+
+	static Transform Pet { get { return GameWorld.Instance<CCCharacterManager>().MainCharacter.transform; } }
+
+	// Enters the race from the Map; the countdown starts once the scene is in play.
+	static void EnterRace(bool guide)
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("tallenor", () => Rival("tallenor"));
+		Host.RegisterPrefab("molly", () => Rival("molly"));
+		Host.RegisterPrefab(GameShadow.PrefabName, Shadow);
+		foreach (string pet in new[] { "pet_001", "pet_002", "pet_003", "pet_004" })
+			Host.RegisterPrefab(pet, () => FurryPet(pet));
+		Host.RegisterScene("Race", BuildRace);
+		Record.SetGuideEnable("Guide_Race", guide);
+		GameMainController.EnterScene(GameSceneID.Race);
+		Pet.tag = "Player";
+		Host.Run(1f);
+	}
+
+	static void Swipe(Vector2 from, Vector2 delta)
+	{
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Started, from, Vector2.zero);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Updated, from + delta, delta);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Ended, from + delta, Vector2.zero);
+	}
+
+	static RaceSceneManager Race { get { return Object.FindObjectOfType<RaceSceneManager>(); } }
+
+	static T Field<T>(string name) { return GameWorld.Get<T>(Race, name); }
+
+	static string State(string name) { return GameWorld.Get<object>(Race, name).ToString(); }
+
+	// Steps frames until the condition holds (at most the given seconds); true if it came.
+	static bool RunUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds; t += 1 / 30f)
+		{
+			if (done())
+				return true;
+			Host.Step();
+		}
+		return done();
+	}
+
+	[Fact]
+	public void RunTheRace()
+	{
+		EnterRace(guide: false);
+		Host.Run(4.5f);
+		Assert.Equal("Race", State("mCurRaceProgress"));
+		GameObject[] rivals = GameObject.FindGameObjectsWithTag("AIPlayer");
+		Assert.Equal(2, rivals.Length);
+
+		Assert.True(RunUntil(() => Pet.position.z > 300, 10));
+		Assert.Equal(20, Field<int>("BoneNum"));
+		Swipe(new Vector2(500, 300), new Vector2(200, 0));
+		Assert.Equal("RightTrack", State("mCurTrackType"));
+		Assert.True(RunUntil(() => State("mCurBooAnimType") == "Fall", 2));
+		Assert.InRange(Pet.position.x, 8f, 9.5f);
+		Assert.True(RunUntil(() => State("mCurBooAnimType") == "Run", 3));
+		Swipe(new Vector2(500, 300), new Vector2(-200, 0));
+		Swipe(new Vector2(500, 300), new Vector2(0, 200));
+		Host.Run(0.2f);
+		Assert.True(Pet.localPosition.y > 3);
+		Assert.Equal("CenterTrack", State("mCurTrackType"));
+
+		Assert.True(RunUntil(() => State("mCurRaceProgress") == "End", 20));
+		Assert.All(rivals, r => Assert.True(r.transform.position.z > 600));
+		Host.Run(6f);
+		int bones = Field<int>("BoneNum");
+		Assert.Equal(1, Field<int>("mLastRankNum"));
+		Assert.InRange(bones, 60, 79);
+		Assert.Equal(1, Record.GetInt("Gift_Count"));
+		Assert.True(GameWorld.Get<GameObject>(UI, "mGetAwardPanel").activeSelf);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static void Click(GameButtonID id)
+	{
+		CCButton button = Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id);
+		UnityEngine.EventSystems.PointerHost.Click(button.gameObject, Vector2.zero);
+	}
+
+	[Fact]
+	public void PauseResumeAndQuit()
+	{
+		EnterRace(guide: false);
+		Host.Run(4.5f);
+		GameObject panel = GameWorld.Get<GameObject>(UI, "mPausePanel");
+		Click(GameButtonID.Race_Pause);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(panel.activeSelf);
+		float z = Pet.position.z;
+		Host.Run(1f);
+		Assert.Equal(z, Pet.position.z);
+
+		Click(GameButtonID.Race_Rause_Back);
+		Host.Run(1f);
+		Assert.False(panel.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Host.Run(4f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Pet.position.z > z);
+
+		GameWorld.Instance<BackButtonService>().PressBack();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(panel.activeSelf);
+		Assert.Equal(GameSceneID.Race, GameData.Instance.CurSceneID);
+
+		Click(GameButtonID.Race_Pause_ReturnHome);
+		Host.Run(2f);
+		Assert.Equal(GameSceneID.Map, GameData.Instance.CurSceneID);
+		Assert.Null(Race);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+}
