@@ -176,6 +176,7 @@ public class RaceTests
 		Host.RegisterScene("Race", BuildRace);
 		Record.SetGuideEnable("Guide_Race", guide);
 		GameMainController.EnterScene(GameSceneID.Race);
+		Host.Step();
 		Pet.tag = "Player";
 		Host.Run(1f);
 	}

@@ -69,6 +69,7 @@ public class StartTests
 		Assert.Equal(GameSceneID.CoverPage, data.lastSceneId);
 		Assert.Equal(GameSceneID.Map, data.CurSceneID);
 		Assert.Equal(1, saves);
+		Host.Step();
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("UI Scene Transition(Clone)"));
 		Assert.Equal(SceneStatus.Ready, GameMainController.SceneStaus);
