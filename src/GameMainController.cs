@@ -194,14 +194,19 @@ using UnityEngine.EventSystems;
 		}
 		
 		
+		[Inject]
+		public SelectHomeSignal selectHomeSignal { get; set; }
+
 		protected override void AddListeners()
 		{
 			base.AddListeners ();
+			selectHomeSignal.AddListener (EnterNextScene);
 		}
 		//--------------------------------Remove observer
 		protected override void RemoveListeners()
 		{
 			base.RemoveListeners ();
+			selectHomeSignal.RemoveListener (EnterNextScene);
 		}
 
 		void OnApplicationQuit()

@@ -1,5 +1,7 @@
 /*
- * The player's answer to the rate-us popup, as passed to RateUsService.DialogResultEvent.
+ * The player's answer to the rate-us popup, as passed to RateUsService.DialogResultEvent. Rate and
+ * RateUsDialogResult_RateUS are one answer under two names: the popup sends the first, the service
+ * checks the second.
  */
 namespace TabTale
 {
@@ -7,6 +9,6 @@ namespace TabTale
 	{
 		Rate,
 		Close,
-		RateUsDialogResult_RateUS
+		RateUsDialogResult_RateUS = Rate
 	}
 }

@@ -1,7 +1,9 @@
 // Stand-in for the publisher SDK's ads: rewarded videos are never ready (a request answers "not watched"),
 // ad locations (interstitials, more-apps) are never ready (Show answers "closed" at once).
 // For tests only: RewardedAds.VideoReadyForTests (nothing else sets it) makes IsAdReady answer true; a
-// request then gets no answer from here, the test dispatches RewardedAdResultSignal as the SDK would.
+// request then gets no answer from here, the test dispatches RewardedAdResultSignal as the SDK would;
+// LocationManager.ReadyForTests makes a location ready.
+using System.Collections.Generic;
 using UnityEngine;
 using strange.extensions.signal.impl;
 
@@ -101,12 +103,20 @@ namespace TabTale
 
 	public class LocationManager : ILocationManager
 	{
+		// For tests only: the locations a test has made ready, as the SDK would. Cleared by Host.Reset.
+		public static readonly HashSet<ApplicationLocation> ReadyForTests = new HashSet<ApplicationLocation>();
+
+		static LocationManager()
+		{
+			Host.ResetHooks.Add(() => ReadyForTests.Clear());
+		}
+
 		[Inject]
 		public LocationClosedSignal locationClosedSignal { get; set; }
 
 		public bool IsReady(ApplicationLocation location)
 		{
-			return false;
+			return ReadyForTests.Contains(location);
 		}
 
 		// Nothing to show: the location reports closed at once.

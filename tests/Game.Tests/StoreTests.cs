@@ -24,16 +24,23 @@ public class StoreTests
 		return Enter(GameSceneID.Map);
 	}
 
-	// Enters a scene as the game does; its manager is the scene base with a GoStore button.
-	static GameObject Enter(GameSceneID id)
+	// A plain scene: its manager is the scene base with a GoStore button.
+	static GameObject manager;
+
+	static void Plain(GameSceneID id)
 	{
-		GameObject manager = null;
 		Host.RegisterScene(GameData.Instance.GetSceneName(id), () =>
 		{
 			manager = GameWorld.Scene();
 			manager.AddComponent<CCSceneBase>();
 			GameWorld.Button(manager, GameButtonID.GoStore);
 		});
+	}
+
+	// Enters a plain scene as the game does.
+	static GameObject Enter(GameSceneID id)
+	{
+		Plain(id);
 		GameMainController.EnterScene(id);
 		Host.Run(1.5f);
 		return manager;
@@ -216,16 +223,20 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 3: the store hides its restore button; in test mode God grants every product and Reset
-	// clears PlayerPrefs and the saved game; out of test mode both are hidden.
+	// Job 3 (and job 1's scaling off the Map): the store hides its restore button; in test mode God
+	// grants every product and Reset clears PlayerPrefs and the saved game; out of test mode both
+	// are hidden.
 	[Fact]
 	public void StoreTestButtonsGrantEverythingAndReset()
 	{
 		Start();
 		Enter(GameSceneID.Feed);
 		GameMainController.Instance.ShowPopup("Panel_MainStore");
-		Host.Run(1f);
+		Host.Run(0.25f);
 		MainStoreManager store = Open<MainStoreManager>();
+		Assert.Equal(Vector3.zero, store.transform.position);
+		Assert.InRange(store.transform.localScale.x, 0.01f, 0.99f);
+		Host.Run(0.75f);
 		Assert.False(GameWorld.Get<GameObject>(store, "m_RestoreBtn").activeSelf);
 
 		Click(GameButtonID.Store_God);
@@ -342,6 +353,267 @@ public class StoreTests
 		Assert.Equal(1, updates);
 		Assert.False(timer.activeSelf);
 		Assert.False(StoreData.Instance.IsSceneLocked(GameSceneID.HomePlay));
+		NoExceptions();
+	}
+
+	static Object ItemButtonState()
+	{
+		GameObject go = new GameObject("ItemButtonState");
+		ButtonStateControl state = go.AddComponent<ButtonStateControl>();
+		GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
+		GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
+		return go;
+	}
+
+	// A food of the Feed scene's panel, as the scene holds it.
+	static FeedItemDragBase Food(GameObject panel, GameItemID id)
+	{
+		GameObject slot = GameWorld.Child(panel, id + "_slot");
+		GameObject go = GameWorld.Child(slot, id.ToString());
+		go.AddComponent<Image>();
+		FeedItemDragBase food = go.AddComponent<FeedItemDragBase>();
+		GameWorld.Set(food, "m_ItemID", id);
+		GameWorld.Set(food, "mNumText", GameWorld.Child(go, "Num").AddComponent<Text>());
+		return food;
+	}
+
+	// Job 7: a locked food with no video opens the mini store; once the ad SDK reports a video
+	// ready, a press requests it and the finished video releases the food (one more of it) and
+	// refreshes every button.
+	[Fact]
+	public void LockedFoodUnlocksByFinishedVideo()
+	{
+		Start();
+		Host.RegisterPrefab("ItemButtonState", ItemButtonState);
+		FeedItemDragBase food = null, other = null;
+		Host.RegisterScene("Feed", () =>
+		{
+			GameObject manager = GameWorld.Scene();
+			manager.AddComponent<CCSceneBase>();
+			GameWorld.Child(manager, "GameSignal").AddComponent<GameSignal>();
+			GameObject panel = GameWorld.Child(GameObject.FindWithTag("Canvas_UI"), "FoodPanel");
+			food = Food(panel, GameItemID.Feed_001);
+			other = Food(panel, GameItemID.Feed_002);
+		});
+		GameMainController.EnterScene(GameSceneID.Feed);
+		Host.Run(1.5f);
+		ButtonStateControl state = food.transform.parent.GetComponentInChildren<ButtonStateControl>();
+		Assert.True(state.IsLocked);
+
+		Click(food.gameObject);
+		Host.Run(1f);
+		Assert.Equal("Panel_MiniStore", Shown.Last());
+		Assert.Equal(mStoreType.ItemMini, MiniStoreManager.MiniStoreType);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+
+		RewardedAds.VideoReadyForTests = true;
+		GameWorld.Instance<TabTale.Plugins.Ads.RewardedAdReadySignal>().Dispatch(true);
+		Assert.True(GameWorld.Get<GameObject>(state, "m_FreeObj").activeSelf);
+		List<GameElementData> requests = new List<GameElementData>();
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(requests.Add);
+		Click(food.gameObject);
+		Assert.Equal("Feed_001", Assert.Single(requests).key);
+		Assert.Single(Shown, n => n == "Panel_MiniStore");
+
+		int refreshes = 0;
+		GameWorld.Instance<UpdateRvButtonSignal>().AddListener(() => refreshes++);
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(true, requests[0]);
+		Assert.Equal(1, refreshes);
+		Assert.False(state.IsLocked);
+		Assert.Equal(1, GameData.Instance.GetItemCount("Feed_001"));
+		Assert.Equal("1", GameWorld.Get<Text>(food, "mNumText").text);
+		Assert.True(other.transform.parent.GetComponentInChildren<ButtonStateControl>().IsLocked);
+		NoExceptions();
+	}
+
+	static Object DailyGiftCard()
+	{
+		DailyGiftPopupView popup = Popup<DailyGiftPopupView>("DailyGiftCard", GameButtonID.Popup_Close);
+		GameWorld.Set(popup, "m_GoBtn", GameWorld.Button(popup.gameObject, GameButtonID.Popup_Sure).gameObject);
+		GameObject later = GameWorld.Button(popup.gameObject, GameButtonID.Popup_Close).gameObject;
+		later.name = "Later";
+		later.transform.localPosition = new Vector3(150, -200, 0);
+		GameWorld.Set(popup, "m_LaterBtn", later);
+		GameWorld.Get<GameObject>(popup, "m_GoBtn").transform.localPosition = new Vector3(-150, -200, 0);
+		return popup.gameObject;
+	}
+
+	// Job 8: the daily gift card marks its message shown and at its first showing hides Later;
+	// Close only closes; Sure goes to the play room and records the entry.
+	[Fact]
+	public void DailyGiftCardClosesOrGoesToThePlayRoom()
+	{
+		Start();
+		Host.RegisterPrefab("DailyGiftCard", DailyGiftCard);
+		Plain(GameSceneID.HomePlay);
+		GameMainController.Instance.ShowPopup("DailyGiftCard");
+		Host.Run(1f);
+		DailyGiftPopupView popup = Open<DailyGiftPopupView>();
+		Assert.True(GameData.Instance.DailyPresentMessageHasShowed);
+		Assert.False(GameWorld.Get<GameObject>(popup, "m_LaterBtn").activeSelf);
+		Assert.Equal(Vector3.zero, GameWorld.Get<GameObject>(popup, "m_GoBtn").transform.localPosition);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(2f);
+		Assert.True(popup == null);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
+
+		GameMainController.Instance.ShowPopup("DailyGiftCard");
+		Host.Run(1f);
+		Assert.True(GameWorld.Get<GameObject>(Open<DailyGiftPopupView>(), "m_LaterBtn").activeSelf);
+		Click(GameButtonID.Popup_Sure);
+		Host.Run(3f);
+		Assert.Equal("HomePlay", Application.loadedLevelName);
+		Assert.Equal(GameSceneID.HomePlay, GameData.Instance.CurSceneID);
+		Assert.Contains(Host.Log, l => l.StartsWith("Log: Analytics: Scene_Entry From_Other=Park"));
+		NoExceptions();
+	}
+
+	static Object RateUsPopup()
+	{
+		RateUsPopupView popup = Popup<RateUsPopupView>("RateUsPopup", GameButtonID.Popup_Sure, GameButtonID.Popup_Close, GameButtonID.RateUs_Ask);
+		GameWorld.Set(popup, "m_AskTrue", GameWorld.Child(popup.gameObject, "AskTrue"));
+		GameWorld.Set(popup, "m_AskFalse", GameWorld.Child(popup.gameObject, "AskFalse"));
+		return popup.gameObject;
+	}
+
+	// Job 9: GameShowRateUsSignal shows the popup unless never-show is set; Close keeps the
+	// toggle's choice; Rate opens the store page and sets never-show.
+	[Fact]
+	public void RateUsPopupKeepsTheChoiceOrOpensTheStorePage()
+	{
+		Start();
+		Host.RegisterPrefab("RateUsPopup", RateUsPopup);
+		GameShowRateUsSignal show = GameWorld.Instance<GameShowRateUsSignal>();
+		RateUsStateModel state = GameWorld.Instance<RateUsStateModel>();
+		show.Dispatch();
+		Host.Run(1f);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+		Assert.False(state.NeverShow);
+		show.Dispatch();
+		Host.Run(1f);
+		Click(GameButtonID.RateUs_Ask);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+		Assert.True(state.NeverShow);
+		show.Dispatch();
+		Host.Run(1f);
+		Assert.Equal(2, Shown.Count(n => n == "RateUsPopup"));
+		Assert.Null(Host.LastOpenedUrl);
+
+		state.NeverShow = false;
+		show.Dispatch();
+		Host.Run(1f);
+		Click(GameButtonID.Popup_Sure);
+		Host.Run(1f);
+		Assert.Equal("market://details?id=com.example.app", Host.LastOpenedUrl);
+		Assert.True(state.NeverShow);
+		Assert.Null(Open<RateUsPopupView>());
+		NoExceptions();
+	}
+
+	static Object GotoSceneTipPopup()
+	{
+		GotoSceneTipPopupView popup = Popup<GotoSceneTipPopupView>("GotoSceneTipPopup", GameButtonID.Popup_Sure, GameButtonID.Popup_Close);
+		GameWorld.Set(popup, "GoSceneText", GameWorld.Child(popup.gameObject, "Text").AddComponent<Text>());
+		return popup.gameObject;
+	}
+
+	static string ShowTip()
+	{
+		GameMainController.Instance.ShowPopup("GotoSceneTipPopup");
+		Host.Run(1f);
+		return GameWorld.Get<Text>(Open<GotoSceneTipPopupView>(), "GoSceneText").text;
+	}
+
+	// Job 10: the tip offers Feed from the Map and Race from Feed, and Sure enters it; from Race it
+	// offers one of Clinic, Spa, Bedroom or Feed.
+	[Fact]
+	public void GotoSceneTipOffersTheNextSceneAndEntersIt()
+	{
+		Start();
+		Host.RegisterPrefab("GotoSceneTipPopup", GotoSceneTipPopup);
+		Plain(GameSceneID.Feed);
+		Plain(GameSceneID.Race);
+		Assert.Equal("txt_race_goKichen", ShowTip());
+		Click(GameButtonID.Popup_Sure);
+		Host.Run(3f);
+		Assert.Equal("Feed", Application.loadedLevelName);
+		Assert.Equal("txt_goRace", ShowTip());
+		Click(GameButtonID.Popup_Sure);
+		Host.Run(3f);
+		Assert.Equal("Race", Application.loadedLevelName);
+		Assert.Contains(ShowTip(), new[] { "txt_race_goClinic", "txt_race_goSpa", "txt_race_goBedroom", "txt_click_race_goKichen" });
+		NoExceptions();
+	}
+
+	// Job 11: after a lost contest the tip goes to Dress or back to the Map.
+	[Fact]
+	public void ContestFailTipGoesToDressOrTheMap()
+	{
+		Start();
+		Host.RegisterPrefab("ContestFailTip", () => Popup<ContestFinalTipPopup>("ContestFailTip", GameButtonID.Contest_Final_backMap, GameButtonID.Contest_Final_backDress).gameObject);
+		Plain(GameSceneID.Dress);
+		GameMainController.Instance.ShowPopup("ContestFailTip");
+		Host.Run(1f);
+		Click(GameButtonID.Contest_Final_backDress);
+		Host.Run(3f);
+		Assert.Equal("Dress", Application.loadedLevelName);
+		Assert.Null(Open<ContestFinalTipPopup>());
+		Plain(GameSceneID.Map);
+		GameMainController.Instance.ShowPopup("ContestFailTip");
+		Host.Run(1f);
+		Click(GameButtonID.Contest_Final_backMap);
+		Host.Run(3f);
+		Assert.Equal(GameSceneID.Map, GameData.Instance.CurSceneID);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
+		NoExceptions();
+	}
+
+	// Job 12: For parents counts the click on the Map and opens the privacy page off Android (on
+	// Android the plugin's web view shows it).
+	[Fact]
+	public void ForParentsCountsAndOpensThePrivacyPage()
+	{
+		GameObject map = Start();
+		GameObject button = GameWorld.Child(map, "ForParents");
+		button.AddComponent<GameForParentButtonView>();
+		Click(button);
+		Assert.Contains("Log: Analytics: Map Clicks=For_Parents", Host.Log);
+		Assert.Equal("http://kidsgames.example/PrivacyPolicy.html", Host.LastOpenedUrl);
+		Host.LastOpenedUrl = null;
+		Host.SetPlatform(RuntimePlatform.Android);
+		Click(button);
+		Assert.Null(Host.LastOpenedUrl);
+		NoExceptions();
+	}
+
+	// Job 13: the more-apps button stays hidden until the location is ready, then slides in, hides
+	// on ShowOrHideMoreAppsSignal(false); a click counts and asks for the app shelf.
+	[Fact]
+	public void MoreAppsSlidesInWhenReadyAndRequestsTheShelf()
+	{
+		GameObject map = Start();
+		GameObject button = GameWorld.Child(map, "MoreApps");
+		GameMoreAppsControllerView view = button.AddComponent<GameMoreAppsControllerView>();
+		MoreAppFlurry flurry = button.AddComponent<MoreAppFlurry>();
+		Host.Run(2f);
+		Assert.Equal(view.hidePosVec, button.transform.localPosition);
+		LocationManager.ReadyForTests.Add(ApplicationLocation.MoreApps);
+		Host.Run(2f);
+		Assert.Equal(view.showPosVec, button.transform.localPosition);
+		GameWorld.Instance<ShowOrHideMoreAppsSignal>().Dispatch(false);
+		Host.Run(1f);
+		Assert.Equal(view.hidePosVec, button.transform.localPosition);
+
+		int requests = 0;
+		GameWorld.Instance<RequestAppShelfSignal>().AddListener(() => requests++);
+		// The scene's UI button calls both click handlers.
+		view.OnClick();
+		flurry.OnClick();
+		Assert.Equal(1, requests);
+		Assert.Equal(2, Host.Log.Count(l => l == "Log: Analytics: Map Clicks=More_Apps"));
 		NoExceptions();
 	}
 }
