@@ -15,7 +15,6 @@ public class PhotoFeedTests
 
 	static void NoExceptions()
 	{
-		foreach (string l in Host.Log) if (l.StartsWith("Exception:") || l.StartsWith("Error:")) System.Console.WriteLine("LOG " + l);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
@@ -165,6 +164,14 @@ public class PhotoFeedTests
 		Assert.True(border.activeSelf);
 		Assert.Same(heart.transform, border.transform.parent);
 		Assert.Single(palette.GetComponentsInChildren<DragStickerItem>(), s => s.name == "Sticker_heart");
+		Host.Run(1f);
+		GameObject heart2 = Find(palette, "Sticker_heart");
+		DragSticker(heart2, ScreenPoint(photo.position));
+		Assert.Same(photo, heart2.transform.parent);
+		Assert.Same(heart2, popup.mCurSelectSticker);
+		PointerHost.Down(heart, Vector2.zero);
+		PointerHost.Up(heart, Vector2.zero);
+		Assert.Same(heart, popup.mCurSelectSticker);
 
 		Vector2 centre = ScreenPoint(heart.transform.position);
 		PointerHost.BeginDrag(border, centre + new Vector2(100, 0));
@@ -231,6 +238,7 @@ public class PhotoFeedTests
 		Click(Find(popup.gameObject, "Popup_Close"));
 		Host.Run(1f);
 		Assert.Empty(Shots());
+		Assert.Equal(0, Feed.ItemsCount());
 		Assert.Null(saved);
 
 		GameMainController.UICamera.GetComponentInChildren<GameProcessBarManager>().SetValue(100);
@@ -238,10 +246,10 @@ public class PhotoFeedTests
 		popup = OpenTakePhoto(scene);
 		Click(Find(popup.gameObject, "Photo_SavePhoto"));
 		string file = Path.GetFileName(Assert.Single(Shots()));
-		Assert.StartsWith("Bedroom_shot_", file);
+		Assert.Matches(@"^Bedroom_shot_\d{14}\.png$", file);
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(Shots()[0]).Take(4));
 		Assert.Equal(file, Feed.GetItems().Single().imageUrl);
-		Assert.Contains(file, File.ReadAllText(Directory.GetFiles(Application.persistentDataPath, "StagramStateModel.json").Single()));
+		Assert.Equal(file, new StagramStateModel().GetItems().Single().imageUrl);
 		Assert.Equal(Shots()[0], saved);
 		Assert.Equal(saved, PhotoAlbum.SavedPaths.Last());
 		Host.Run(2f);
@@ -403,7 +411,7 @@ public class PhotoFeedTests
 	public void FeedGoesToThePhotoBoothOnlyWithTheCamera()
 	{
 		StartFeed();
-		Host.RegisterScene("Photo", () => GameWorld.Scene());
+		Host.RegisterScene("Photo", BuildPhoto);
 		AndroidPermissionsWrapper.RefusedForTests.Add("android.permission.CAMERA");
 		MobilestagramManager feed = ShowFeed();
 		Click(Find(feed.gameObject, "Mobile_EnterPhoto"));
@@ -415,7 +423,51 @@ public class PhotoFeedTests
 		Click(Find(feed.gameObject, "Mobile_EnterPhoto"));
 		Host.Run(2f);
 		Assert.Equal("Photo", Application.loadedLevelName);
-		Assert.Equal(GameSceneID.Photo, GameData.Instance.CurSceneID);
+		Assert.NotNull(Object.FindObjectOfType<PhotoSceneManager>());
+		NoExceptions();
+	}
+
+	// The photo booth: its manager with the gesture tips and the background buttons it finds by
+	// name, the album button among them.
+	static void BuildPhoto()
+	{
+		GameObject manager = GameWorld.Scene();
+		manager.SetActive(false);
+		PhotoSceneManager photo = manager.AddComponent<PhotoSceneManager>();
+		photo.oneFingerDragTip = GameWorld.Child(manager, "OneFingerTip");
+		photo.TwoFingerDragTip = GameWorld.Child(manager, "TwoFingerTip");
+		photo.pinchTip = GameWorld.Child(manager, "PinchTip");
+		photo.bgTip = GameWorld.Child(manager, "BgTip");
+		GameObject ui = GameWorld.Child(manager, "UI");
+		GameWorld.Button(ui, GameButtonID.Photo_SwitchToCamera).name = "camera_btn";
+		GameWorld.Button(ui, GameButtonID.Photo_SwitchToImageBg).name = "album_btn";
+		GameWorld.Button(ui, GameButtonID.Photo_ChangeCamera).name = "flip_btn";
+		GameWorld.Button(ui, GameButtonID.Photo_PickImageByAlbum).name = "gallery_btn";
+		manager.SetActive(true);
+	}
+
+	[Fact]
+	public void AlbumPickHandsOnThePictureAndReleasesTheCommand()
+	{
+		GameWorld.Start();
+		Host.RegisterScene("Photo", BuildPhoto);
+		GameMainController.EnterScene(GameSceneID.Photo);
+		Host.Run(1.5f);
+		TallenorAssetData picked = null;
+		GameWorld.Instance<ResultPickImageByAlbumSignal>().AddListener(d => picked = d);
+		var binder = ((strange.extensions.context.impl.CrossContext)strange.extensions.context.impl.Context.firstContext).commandBinder;
+		var retained = GameWorld.Get<System.Collections.Generic.List<strange.extensions.command.impl.Command>>(binder, "retained");
+
+		Click(GameObject.Find("album_btn"));
+		Click(GameObject.Find("gallery_btn"));
+		Assert.IsType<RequestPickImageByAlbumCommand>(Assert.Single(retained));
+		Host.Run(1.5f);
+		string path = Assert.Single(picked.targetIconPaths);
+		Assert.Equal(Application.dataPath + "/RenreRia/CommonTools/Textures/texture_loading_indicator.png", path);
+		Assert.True(new Texture2D(1, 1).LoadImage(File.ReadAllBytes(path)));
+		Assert.Equal(AssetCategoryType.Photo_AlbumImage, picked.targetCategoryType);
+		Assert.Empty(retained);
+		Assert.Same(picked, GameData.Instance.listPhotoImageData[GameData.Instance.PhotoStudioCenterImageIndex]);
 		NoExceptions();
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: host-set folders, platform, language and network; LoadLevel runs host-registered scene builders.
+// Stand-in for UnityEngine.Application: host-set folders (dataPath: the shipped Assets beside the binaries), platform, language and network; LoadLevel runs host-registered scene builders.
 using System;
 
 namespace UnityEngine
@@ -13,7 +13,8 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get { return Host.Folder("persistent"); } }
         public static string temporaryCachePath { get { return Host.Folder("cache"); } }
-        public static string dataPath { get { return Host.Folder("data"); } }
+        // The project's Assets folder, as in Unity: the art the game ships, copied beside the binaries.
+        public static string dataPath { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "Assets"); } }
 
         public static RuntimePlatform platform { get; internal set; }
         public static SystemLanguage systemLanguage { get; internal set; }
