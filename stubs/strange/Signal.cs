@@ -15,7 +15,7 @@ namespace strange.extensions.signal.impl
 
 		readonly List<Entry> listeners = new List<Entry>();
 
-		// Raised at the start of every dispatch with the payload (the command binder runs its commands here).
+		// Raised after the listeners of every dispatch with the payload (the command binder runs its commands here).
 		internal event Action<BaseSignal, object[]> Dispatched;
 
 		// The declared payload types, in order.
@@ -44,9 +44,6 @@ namespace strange.extensions.signal.impl
 		protected void Send(object[] payload, Action<Delegate> call)
 		{
 			Entry[] snapshot = listeners.ToArray();
-			if (Dispatched != null)
-				Dispatched(this, payload);
-
 			foreach (Entry entry in snapshot)
 			{
 				if (!listeners.Contains(entry))
@@ -55,6 +52,9 @@ namespace strange.extensions.signal.impl
 					listeners.Remove(entry);
 				call(entry.callback);
 			}
+
+			if (Dispatched != null)
+				Dispatched(this, payload);
 		}
 
 		int IndexOf(Delegate callback)
