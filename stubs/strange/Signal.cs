@@ -41,8 +41,7 @@ namespace strange.extensions.signal.impl
 		}
 
 		// Listeners added during the dispatch wait for the next one; listeners removed during it are skipped.
-		// The bound commands run after the listeners: a scene that hears the load signal still stands while
-		// it does (Unity replaces it only at the next frame, here the load is synchronous).
+		// The bound commands run after the listeners, as in StrangeIoC.
 		protected void Send(object[] payload, Action<Delegate> call)
 		{
 			Entry[] snapshot = listeners.ToArray();

@@ -42,7 +42,8 @@ namespace UnityEngine
             pendingLoad = null;
         }
 
-        // Destroys everything not kept by DontDestroyOnLoad, then builds the scene (an unknown name gives an empty scene).
+        // At the next frame, as in Unity: destroys everything not kept by DontDestroyOnLoad, then builds the scene
+        // (an unknown name gives an empty scene).
         public static void LoadLevel(string name) { pendingLoad = name ?? ""; pendingIndex = Host.SceneIndex(name); }
         public static void LoadLevel(int index) { pendingLoad = Host.SceneName(index) ?? ""; pendingIndex = index; }
 
