@@ -32,6 +32,7 @@ public class PlayRoomTests
 		neck.transform.localPosition = new Vector3(0, 0.4f, 0);
 		GameObject head = GameWorld.Child(neck, "Bip001 Head");
 		head.transform.localPosition = new Vector3(0, 0.1f, 0);
+		head.transform.localEulerAngles = new Vector3(0, 0, 20);
 		head.tag = "Head_Bone";
 		CCCharacterBoneControl bones = player.AddComponent<CCCharacterBoneControl>();
 		GameWorld.Set(bones, "m_MainBone", bone);
@@ -74,6 +75,13 @@ public class PlayRoomTests
 			GameWorld.Set(follow, "m_LookTrans", look.transform);
 			return go;
 		});
+		Host.RegisterPrefab("park_ball", () =>
+		{
+			GameObject go = new GameObject("park_ball");
+			GameWorld.Child(go, "mold").AddComponent<SphereCollider>().radius = 0.1f;
+			GameWorld.Child(go, "panel").AddComponent<Image>();
+			return go;
+		});
 		Host.RegisterPrefab(PlayerKey.ProcessBar_MoveStar, () =>
 		{
 			GameObject go = new GameObject("Star");
@@ -90,6 +98,7 @@ public class PlayRoomTests
 		Camera.main.transform.position = new Vector3(0, 0.5f, 3);
 		Camera.main.transform.eulerAngles = new Vector3(0, 180, 0);
 		GameObject ui = GameObject.FindWithTag("UICamera");
+		ui.transform.SetParent(manager.transform, false);
 		ui.transform.position = new Vector3(0, 100, -10);
 		canvas = GameObject.FindWithTag("Canvas_UI");
 		canvas.transform.SetParent(ui.transform, false);
@@ -114,6 +123,7 @@ public class PlayRoomTests
 
 	static GameObject Grid;
 	static GameObject ItemPanel;
+	static HomeGameUIControl GameUI;
 
 	static void BuildHomePlay()
 	{
@@ -121,11 +131,34 @@ public class PlayRoomTests
 		GameObject manager = SceneBase(out canvas);
 		ItemPanel = Rect(canvas, "ItemPanel");
 		Grid = Rect(ItemPanel, "Grid");
-		Item(Grid, GameItemID.Homeplay_Xiezi, ItemPanel);
 		Item(Grid, GameItemID.Homeplay_Phone, ItemPanel);
 		Item(Grid, GameItemID.Homeplay_TV, ItemPanel);
-		foreach (GameButtonID id in new[] { GameButtonID.Grid_Next, GameButtonID.Grid_Prev, GameButtonID.Park_Stop_Game, GameButtonID.Scene_Back })
-			GameWorld.Button(manager, id);
+		Item(Grid, GameItemID.Homeplay_Juanzhi, ItemPanel).gameObject.AddComponent<PlayBallGameControl>();
+		Item(Grid, GameItemID.Homeplay_Shouyinji, ItemPanel).gameObject.AddComponent<CatchCookiesGameControl>();
+		Item(Grid, GameItemID.Homeplay_Xiezi, ItemPanel).gameObject.AddComponent<BlowBubblesGameControl>();
+		GameWorld.Set(GridItem(GameItemID.Homeplay_Juanzhi).GetComponent<HomeGameControl>(), "mGameType", GameType.PlayBall);
+		GameWorld.Set(GridItem(GameItemID.Homeplay_Shouyinji).GetComponent<HomeGameControl>(), "mGameType", GameType.CatchCookies);
+		GameWorld.Set(GridItem(GameItemID.Homeplay_Xiezi).GetComponent<HomeGameControl>(), "mGameType", GameType.BlowBubbles);
+		GameWorld.Button(canvas, GameButtonID.Grid_Next);
+		GameWorld.Button(canvas, GameButtonID.Grid_Prev);
+		Rect(canvas, "panel_GameItem");
+		GameWorld.Child(GameObject.FindWithTag("UICamera"), "Canvas_item").AddComponent<Canvas>();
+
+		// The minigames' bar: time, score, the countdown, the stop button in place of the back one.
+		GameObject ui = Rect(canvas, "GameUI");
+		GameUI = ui.AddComponent<HomeGameUIControl>();
+		GameWorld.Set(GameUI, "mSceneProgressBar", Rect(ui, "SceneProgress"));
+		GameWorld.Set(GameUI, "mItemPanel", ItemPanel);
+		GameWorld.Set(GameUI, "mTimeProgress", Rect(ui, "Time").AddComponent<Image>());
+		GameWorld.Set(GameUI, "mGameProgress", Rect(ui, "GameProgress"));
+		GameWorld.Set(GameUI, "mGameScore", Rect(ui, "GameScore"));
+		GameWorld.Set(GameUI, "mScoreNum", Rect(ui, "Score").AddComponent<Text>());
+		GameWorld.Set(GameUI, "mTimeCountImage", Rect(ui, "Count").AddComponent<Image>());
+		GameWorld.Set(GameUI, "mGameTypeIcon", Rect(ui, "Icon").AddComponent<Image>());
+		GameWorld.Set(GameUI, "mTiemCountSprites", new Sprite[4]);
+		GameWorld.Set(GameUI, "mstopGameBtn", GameWorld.Button(ui, GameButtonID.Park_Stop_Game).gameObject);
+		GameWorld.Set(GameUI, "mBackMapBtn", GameWorld.Button(ui, GameButtonID.Scene_Back).gameObject);
+
 		// Where the camera returns after the flying disk: its place in the scene.
 		GameObject cameraPos = GameWorld.Child(manager, "GameObjectPos");
 		cameraPos.transform.position = Camera.main.transform.position;
@@ -260,6 +293,128 @@ public class PlayRoomTests
 		Assert.Equal("disk01", tv[0]);
 		Assert.Contains("disk", tv);
 		Assert.Equal(6, stars.Count);
+		NoExceptions();
+	}
+
+	// A tap on a grid item: down, up and click.
+	static void Tap(Component item)
+	{
+		PointerHost.Down(item.gameObject, new Vector2(100, 100));
+		PointerHost.Up(item.gameObject, new Vector2(100, 100));
+		PointerHost.Click(item.gameObject, new Vector2(100, 100));
+	}
+
+	static ButtonStateControl StateOf(Component item)
+	{
+		return GameWorld.Get<ButtonStateControl>(item, "m_StateControl");
+	}
+
+	// Job 3: a locked park item opens the mini store when no video is ready; with a video ready a
+	// tap asks for it, and only a finished one releases the item, which then plays.
+	[Fact]
+	public void UnlockParkItem()
+	{
+		EnterHomePlay();
+		ModalityManager popups = (ModalityManager)GameWorld.Instance<IModalityManager>();
+		HomeplayDragItem phone = GridItem(GameItemID.Homeplay_Phone);
+		Assert.True(StateOf(phone).IsLocked);
+		Tap(phone);
+		Assert.Contains("Panel_MiniStore", popups.ShownNames);
+		Assert.Equal(mStoreType.ItemMini, MiniStoreManager.MiniStoreType);
+
+		RewardedAds.VideoReadyForTests = true;
+		Record.SetData("DailyPresentTime", DateTime.Now.AddMinutes(-1).ToString("G"));
+		GameMainController.EnterScene(GameSceneID.HomePlay);
+		Host.Run(1.5f);
+		phone = GridItem(GameItemID.Homeplay_Phone);
+		var asked = new System.Collections.Generic.List<GameElementData>();
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(asked.Add);
+		RewardedAdResultSignal answer = GameWorld.Instance<RewardedAdResultSignal>();
+		int stores = popups.ShownNames.Count;
+		Tap(phone);
+		Assert.Equal("Homeplay_Phone", asked.Single().key);
+		answer.Dispatch(false, asked[0]);
+		Assert.True(StateOf(phone).IsLocked);
+		Tap(phone);
+		answer.Dispatch(true, asked[1]);
+		Assert.False(StateOf(phone).IsLocked);
+		Assert.Equal(stores, popups.ShownNames.Count);
+
+		DragOntoPet(phone);
+		Host.Step();
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+		NoExceptions();
+	}
+
+	// Starts the minigame of a grid item: the item dragged onto the pet, then the countdown.
+	static HomeGameControl StartGame(GameItemID id)
+	{
+		HomeGameControl game = GridItem(id).GetComponent<HomeGameControl>();
+		DragOntoPet(game);
+		Host.Run(4.6f);
+		Assert.True(GameUI.IsGameBegin);
+		return game;
+	}
+
+	// Steps until the ball comes back toward the player within the distance range, then taps it.
+	static void TapBall(PlayBallGameControl game, float near, float far)
+	{
+		for (int i = 0; i < 600; i++)
+		{
+			Transform ball = GameWorld.Get<Transform>(game, "BallTrans");
+			if (GameWorld.Get<bool>(game, "IsBallMoveToPlayer") && ball.position.z > near && ball.position.z < far)
+			{
+				Vector2 pos = Camera.main.WorldToScreenPoint(ball.position);
+				FingerGesturesHost.FingerDown(pos);
+				FingerGesturesHost.FingerUp(pos);
+				return;
+			}
+			Host.Step();
+		}
+		throw new Exception("no ball in reach");
+	}
+
+	// Job 4: catch the ball. The first game waits on the guide until the first tap; taps score by
+	// the ball's distance, a missed ball counts Miss; 10 or more wins and adds the scene's stars.
+	[Fact]
+	public void CatchTheBall()
+	{
+		EnterHomePlay();
+		var scores = new System.Collections.Generic.List<ScoreType>();
+		GameWorld.Instance<ShowBallScoreSignal>().AddListener((type, pos) => scores.Add(type));
+		var stars = new System.Collections.Generic.List<int>();
+		GameWorld.Instance<ProcessBarAddSignal>().AddListener(stars.Add);
+		Transform head = GameObject.Find("Bip001 Head").transform;
+		Vector3 headAngles = head.localEulerAngles;
+		PlayBallGameControl game = (PlayBallGameControl)StartGame(GameItemID.Homeplay_Juanzhi);
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+
+		for (int i = 0; i < 300 && Time.timeScale > 0; i++)
+			Host.Step();
+		Assert.Equal(0, Time.timeScale);
+		Host.Run(1f);
+		TapBall(game, 2f, 3.5f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Record.GetGuideEnale("Guide_Park_Ball"));
+		TapBall(game, 1.5f, 2f);
+		TapBall(game, 1f, 1.5f);
+		Assert.Equal(new[] { ScoreType.Cool, ScoreType.Good, ScoreType.Bad }, scores);
+		Assert.Equal("4", GameWorld.Get<Text>(GameUI, "mScoreNum").text);
+		for (int i = 0; i < 600 && !scores.Contains(ScoreType.Miss); i++)
+			Host.Step();
+		Assert.Contains(ScoreType.Miss, scores);
+		head.localEulerAngles = new Vector3(0, 0, -40);
+		TapBall(game, 2f, 3.5f);
+		TapBall(game, 2f, 3.5f);
+		Assert.Equal("10", GameWorld.Get<Text>(GameUI, "mScoreNum").text);
+
+		for (int i = 0; i < 1200 && HomeGameControl.mCurGameType != GameType.None; i++)
+			Host.Step();
+		Assert.True(Playing(GameData.Instance.CA_Homeplay_Item_Win));
+		Assert.Equal(new[] { GameData.Instance.GetSceneStar(GameSceneID.HomePlay) }, stars);
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+		Assert.Null(GameObject.Find("park_ball(Clone)"));
+		Assert.InRange(Quaternion.Angle(Quaternion.Euler(headAngles), head.localRotation), 0f, 0.1f);
 		NoExceptions();
 	}
 }

@@ -665,7 +665,7 @@ namespace TabTale.Zenmenia
                     Object.Destroy(BallTrans.gameObject);
                 }
                 CCAction.Move(TargetHead, this.HeadScenePos, 0.5f, LeanTweenType.linear);
-                CCAction.RotateTo(TargetHead, HeadScenePos, 0.5f, LeanTweenType.linear);
+                CCAction.RotateTo(TargetHead, HeadSceneAngles, 0.5f, LeanTweenType.linear);
                 TargetHead = GameObject.Find("Bip001 Head");
                 HeadScenePos = TargetHead.transform.localPosition;
                 HeadSceneAngles = TargetHead.transform.localEulerAngles;
