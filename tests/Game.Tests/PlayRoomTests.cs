@@ -31,7 +31,7 @@ public class PlayRoomTests
 		GameObject neck = GameWorld.Child(spine, "Bip001 Neck1");
 		neck.transform.localPosition = new Vector3(0, 0.4f, 0);
 		GameObject head = GameWorld.Child(neck, "Bip001 Head");
-		head.transform.localPosition = new Vector3(0, 0.1f, 0);
+		head.transform.localPosition = new Vector3(0, 0.1f, 0.3f);
 		head.transform.localEulerAngles = new Vector3(0, 0, 20);
 		head.tag = "Head_Bone";
 		CCCharacterBoneControl bones = player.AddComponent<CCCharacterBoneControl>();
@@ -82,6 +82,29 @@ public class PlayRoomTests
 			GameWorld.Child(go, "panel").AddComponent<Image>();
 			return go;
 		});
+		for (int i = 1; i <= 4; i++)
+		{
+			string name = "park_prop_dog_cookies_00" + i;
+			Host.RegisterPrefab(name, () =>
+			{
+				GameObject go = new GameObject(name);
+				go.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, Vector3.one * 0.02f);
+				return go;
+			});
+		}
+		Host.RegisterPrefab("park_bubble", () => new GameObject("park_bubble").AddComponent<Animation>().gameObject);
+		foreach (string name in new[] { "bubble", "bubble_good" })
+		{
+			string bubble = name;
+			Host.RegisterPrefab(bubble, () =>
+			{
+				GameObject go = new GameObject(bubble, typeof(RectTransform));
+				go.AddComponent<Image>();
+				GameWorld.Set(go.AddComponent<SpriteAnimationControl>(), "mSprites", new Sprite[3]);
+				GameWorld.Set(go.AddComponent<Bubble>(), "isGood", bubble == "bubble_good");
+				return go;
+			});
+		}
 		Host.RegisterPrefab(PlayerKey.ProcessBar_MoveStar, () =>
 		{
 			GameObject go = new GameObject("Star");
@@ -415,6 +438,118 @@ public class PlayRoomTests
 		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
 		Assert.Null(GameObject.Find("park_ball(Clone)"));
 		Assert.InRange(Quaternion.Angle(Quaternion.Euler(headAngles), head.localRotation), 0f, 0.1f);
+		NoExceptions();
+	}
+
+	static int Score()
+	{
+		return int.Parse(GameWorld.Get<Text>(GameUI, "mScoreNum").text);
+	}
+
+	// Job 5: catch the cookies. Holding the left or right half of the screen moves the pet; each
+	// falling cookie its head touches scores 1 to 3; 15 or more wins.
+	[Fact]
+	public void CatchTheCookies()
+	{
+		EnterHomePlay();
+		var stars = new System.Collections.Generic.List<int>();
+		GameWorld.Instance<ProcessBarAddSignal>().AddListener(stars.Add);
+		StartGame(GameItemID.Homeplay_Shouyinji);
+		Transform pet = Pet.transform;
+		Transform head = GameObject.FindWithTag("Head_Bone").transform;
+
+		float x = pet.position.x;
+		FingerGesturesHost.FingerDown(new Vector2(100, 300));
+		Host.Run(0.5f);
+		Assert.True(pet.position.x > x);
+		FingerGesturesHost.FingerUp(new Vector2(100, 300));
+		x = pet.position.x;
+		Host.Run(0.2f);
+		Assert.Equal(x, pet.position.x);
+
+		// Steer under the lowest cookie: holding the left half moves the pet toward +x here.
+		int held = 0, score = 0;
+		var gains = new System.Collections.Generic.List<int>();
+		while (HomeGameControl.mCurGameType != GameType.None && Time.time < 60)
+		{
+			Cookies next = UnityEngine.Object.FindObjectsOfType<Cookies>().Where(c => c.transform.position.y > head.position.y - 0.1f)
+				.OrderBy(c => (c.transform.position.y - head.position.y) / c.mDownSpeed).FirstOrDefault();
+			float dx = next == null ? 0 : next.transform.position.x - head.GetComponent<Collider>().bounds.center.x;
+			int want = Math.Abs(dx) < 0.05f ? 0 : dx > 0 ? 1 : -1;
+			if (want != held)
+			{
+				if (held != 0)
+					FingerGesturesHost.FingerUp(Vector2.zero);
+				if (want != 0)
+					FingerGesturesHost.FingerDown(new Vector2(want > 0 ? 100 : 900, 300));
+				held = want;
+			}
+			Host.Step();
+			if (Score() != score)
+			{
+				gains.Add(Score() - score);
+				score = Score();
+			}
+		}
+		Assert.All(gains, g => Assert.InRange(g, 1, 3));
+		Assert.InRange(score, 15, 100);
+		Assert.True(Playing(GameData.Instance.CA_Homeplay_Item_Win));
+		Assert.Single(stars);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Cookies>());
+		NoExceptions();
+	}
+
+	// Job 6: pop the bubbles. Bubbles rise while the wand plays; the first game waits on the guide
+	// for the first tap; each tapped bubble scores 1 to 3; 60 or more wins.
+	[Fact]
+	public void PopTheBubbles()
+	{
+		EnterHomePlay();
+		var stars = new System.Collections.Generic.List<int>();
+		GameWorld.Instance<ProcessBarAddSignal>().AddListener(stars.Add);
+		StartGame(GameItemID.Homeplay_Xiezi);
+		Assert.True(GameObject.Find("park_bubble(Clone)").GetComponent<Animation>().IsPlaying("bubble_play"));
+
+		for (int i = 0; i < 300 && Time.timeScale > 0; i++)
+			Host.Step();
+		Assert.Equal(0, Time.timeScale);
+		Bubble first = UnityEngine.Object.FindObjectOfType<Bubble>();
+		PointerHost.Down(first.gameObject, Vector2.zero);
+		PointerHost.Up(first.gameObject, Vector2.zero);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Record.GetGuideEnale("Guide_Park_Bubble"));
+
+		Bubble rising = null;
+		while (rising == null)
+		{
+			Host.Step();
+			rising = UnityEngine.Object.FindObjectsOfType<Bubble>().FirstOrDefault(b => b != first && GameWorld.Get<bool>(b, "isinit"));
+		}
+		float y = rising.transform.localPosition.y;
+		Host.Step();
+		Assert.True(rising.transform.localPosition.y > y);
+
+		int score = Score();
+		var gains = new System.Collections.Generic.List<int>();
+		while (HomeGameControl.mCurGameType != GameType.None && Time.time < 80)
+		{
+			foreach (Bubble bubble in UnityEngine.Object.FindObjectsOfType<Bubble>().Where(b => GameWorld.Get<bool>(b, "isinit")))
+			{
+				PointerHost.Down(bubble.gameObject, Vector2.zero);
+				PointerHost.Up(bubble.gameObject, Vector2.zero);
+			}
+			Host.Step();
+			if (Score() != score)
+			{
+				gains.Add(Score() - score);
+				score = Score();
+			}
+		}
+		Assert.All(gains, g => Assert.InRange(g, 1, 3));
+		Assert.InRange(score, 60, 1000);
+		Assert.True(Playing(GameData.Instance.CA_Homeplay_Item_Win));
+		Assert.Single(stars);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Bubble>());
 		NoExceptions();
 	}
 }
