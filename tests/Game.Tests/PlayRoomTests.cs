@@ -105,6 +105,21 @@ public class PlayRoomTests
 				return go;
 			});
 		}
+		Host.RegisterPrefab("Panel_MainStore", () =>
+		{
+			GameObject go = new GameObject("Panel_MainStore");
+			go.AddComponent<AppModalView>();
+			GameWorld.Button(go, GameButtonID.Popup_Close);
+			go.AddComponent<CCPopupView>();
+			return go;
+		});
+		Host.RegisterPrefab("scene_gift_canvas", () =>
+		{
+			GameObject go = new GameObject("scene_gift_canvas");
+			go.AddComponent<Canvas>();
+			go.AddComponent<SceneSendGift>();
+			return go;
+		});
 		Host.RegisterPrefab(PlayerKey.ProcessBar_MoveStar, () =>
 		{
 			GameObject go = new GameObject("Star");
@@ -128,8 +143,18 @@ public class PlayRoomTests
 		canvas.transform.localPosition = new Vector3(0, 0, 10);
 		// A screen-space camera canvas: one unit of the canvas is one pixel of the screen.
 		canvas.transform.localScale = Vector3.one * (20 * Mathf.Tan(ui.GetComponent<Camera>().fieldOfView * Mathf.Deg2Rad / 2) / Screen.height);
-		GameObject bar = GameWorld.Child(ui, "ProcessBar");
-		bar.AddComponent<GameProcessBarManager>();
+		GameObject bar = Rect(ui, "ProcessBar");
+		bar.AddComponent<GameProcessBarManager>().label_Value = bar.AddComponent<Text>();
+		GameWorld.Button(Rect(canvas, "PhotoPanel"), GameButtonID.Photo_ScreenShot);
+		// The camera's photo move, a prefab the scene manager refers to.
+		Host.RegisterPrefab("camera_photo", () =>
+		{
+			GameObject go = new GameObject("camera_photo");
+			go.AddComponent<Animation>().playAutomatically = false;
+			GameWorld.Child(go, "camera001").transform.localPosition = new Vector3(0.5f, 0.8f, 2);
+			GameWorld.Child(go, "camera001.target").transform.localPosition = new Vector3(0, 0.5f, 0);
+			return go;
+		});
 		return manager;
 	}
 
@@ -164,6 +189,7 @@ public class PlayRoomTests
 		GameWorld.Set(GridItem(GameItemID.Homeplay_Xiezi).GetComponent<HomeGameControl>(), "mGameType", GameType.BlowBubbles);
 		GameWorld.Button(canvas, GameButtonID.Grid_Next);
 		GameWorld.Button(canvas, GameButtonID.Grid_Prev);
+		GameWorld.Button(canvas, GameButtonID.GoStore);
 		Rect(canvas, "panel_GameItem");
 		GameWorld.Child(GameObject.FindWithTag("UICamera"), "Canvas_item").AddComponent<Canvas>();
 
@@ -187,6 +213,7 @@ public class PlayRoomTests
 		cameraPos.transform.position = Camera.main.transform.position;
 		cameraPos.transform.rotation = Camera.main.transform.rotation;
 		HomePlaySceneManager scene = manager.AddComponent<HomePlaySceneManager>();
+		GameWorld.Set(scene, "mMainCameraAnimGamobjectPrefabs", Resources.Load<GameObject>("camera_photo"));
 		GameWorld.Set(scene, "UIGrid", Grid);
 		scene.NextSceneID = GameSceneID.Map;
 	}
@@ -550,6 +577,105 @@ public class PlayRoomTests
 		Assert.True(Playing(GameData.Instance.CA_Homeplay_Item_Win));
 		Assert.Single(stars);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Bubble>());
+		NoExceptions();
+	}
+
+	static void Click(GameButtonID id)
+	{
+		PointerHost.Click(UnityEngine.Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id).gameObject, Vector2.zero);
+	}
+
+	// Job 7: a popup pauses a game and its closing resumes it after a countdown; the stop button or
+	// back ends a game with no stars.
+	[Fact]
+	public void PauseAndStopGames()
+	{
+		EnterHomePlay();
+		var stars = new System.Collections.Generic.List<int>();
+		GameWorld.Instance<ProcessBarAddSignal>().AddListener(stars.Add);
+		Record.SetGuideEnable("Guide_Park_Ball", false);
+		StartGame(GameItemID.Homeplay_Juanzhi);
+		Click(GameButtonID.GoStore);
+		Host.Step();
+		Assert.Equal(0, Time.timeScale);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(2f);
+		Assert.Equal(0, Time.timeScale);
+		Host.Run(2f);
+		Assert.Equal(1, Time.timeScale);
+
+		Click(GameButtonID.Park_Stop_Game);
+		Host.Run(1f);
+		Assert.Equal(GameType.None, HomeGameControl.mCurGameType);
+		Assert.True(Playing(GameData.Instance.CA_Homeplay_Item_Depressed));
+		Assert.Null(GameObject.Find("park_ball(Clone)"));
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+
+		Host.Run(1f);
+		StartGame(GameItemID.Homeplay_Shouyinji);
+		GameWorld.Instance<BackButtonService>().PressBack();
+		Host.Run(1f);
+		Assert.Equal(GameType.None, HomeGameControl.mCurGameType);
+		Assert.Equal("HomePlay", Application.loadedLevelName);
+		Assert.Empty(stars);
+		NoExceptions();
+	}
+
+	static GameMoveStar[] Stars()
+	{
+		return UnityEngine.Object.FindObjectsOfType<GameMoveStar>();
+	}
+
+	static string Bar()
+	{
+		return UnityEngine.Object.FindObjectOfType<GameProcessBarManager>().label_Value.text;
+	}
+
+	// Job 8: dropped stars fly to the bar on a tap, when the next item is played, or after eight
+	// seconds; a full bar plays the win, frames the photo and, the photo taken, ends at the Map.
+	[Fact]
+	public void CollectStarsAndFinish()
+	{
+		EnterHomePlay();
+		HomeplayDragItem tv = GridItem(GameItemID.Homeplay_TV);
+		DragOntoPet(tv);
+		Host.Run(3f);
+		GameMoveStar star = Stars().Single();
+		PointerHost.Down(star.gameObject, Vector2.zero);
+		PointerHost.Up(star.gameObject, Vector2.zero);
+		Host.Run(0.7f);
+		Assert.Equal("25%", Bar());
+		Assert.Empty(Stars());
+
+		DragOntoPet(tv);
+		Host.Run(3f);
+		Assert.Single(Stars());
+		DragOntoPet(tv);
+		Host.Run(0.7f);
+		Assert.Equal("50%", Bar());
+		Host.Run(3f);
+		Assert.Single(Stars());
+		Host.Run(6f);
+		Assert.Equal("50%", Bar());
+		Host.Run(3f);
+		Assert.Equal("75%", Bar());
+		DragOntoPet(tv);
+		Host.Run(3f);
+		PointerHost.Down(Stars().Single().gameObject, Vector2.zero);
+		PointerHost.Up(Stars().Single().gameObject, Vector2.zero);
+		Host.Run(0.7f);
+		Assert.Equal("100%", Bar());
+		Assert.True(Playing(GameData.Instance.CA_Homeplay_Win));
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Vector3 camera = Camera.main.transform.position;
+		Host.Run(5f);
+		Assert.NotEqual(camera, Camera.main.transform.position);
+
+		Click(GameButtonID.Photo_ScreenShot);
+		Assert.Contains("Panel_takephoto", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames);
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Host.Run(1f);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
 		NoExceptions();
 	}
 }
