@@ -234,17 +234,17 @@ public class PlayRoomTests
 		return Camera.main.WorldToScreenPoint(Pet.transform.position + Vector3.up * 0.5f);
 	}
 
-	// The player drags a grid item onto the pet and lifts the finger.
-	static void DragOntoPet(Component item)
+	// The player drags a grid item onto the pet (or the given screen point) and lifts the finger.
+	static void DragOntoPet(Component item, Vector2? target = null)
 	{
 		GameObject go = item.gameObject;
-		Vector2 start = new Vector2(100, 100);
+		Vector2 start = new Vector2(100, 100), to = target ?? PetOnScreen();
 		PointerHost.Down(go, start);
 		PointerHost.BeginDrag(go, start);
 		Host.Step();
-		PointerHost.Drag(go, PetOnScreen(), PetOnScreen() - start);
-		PointerHost.EndDrag(go, PetOnScreen());
-		PointerHost.Up(go, PetOnScreen());
+		PointerHost.Drag(go, to, to - start);
+		PointerHost.EndDrag(go, to);
+		PointerHost.Up(go, to);
 	}
 
 	static HomeplayDragItem GridItem(GameItemID id)
@@ -676,6 +676,125 @@ public class PlayRoomTests
 		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
 		Host.Run(1f);
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
+		NoExceptions();
+	}
+
+	// Job 9: the grid pages down and up (touch held off while it slides); a tap on the pet plays
+	// its reaction for the part touched.
+	[Fact]
+	public void PageGridAndTapPet()
+	{
+		EnterHomePlay();
+		GameMainController main = GameMainController.Instance;
+		Click(GameButtonID.Grid_Next);
+		Host.Step();
+		Assert.False(main.GetTouchEnable());
+		Host.Run(0.5f);
+		Assert.Equal(750, Grid.transform.localPosition.y, 2);
+		Assert.True(main.GetTouchEnable());
+		Click(GameButtonID.Grid_Prev);
+		Host.Run(0.5f);
+		Assert.Equal(-30, Grid.transform.localPosition.y, 2);
+
+		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0, 0.9f, 0.3f)));
+		Assert.True(Playing(GameData.Instance.CA_Hit_Head));
+		Host.Run(2f);
+		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0, 0.5f, 0.3f)));
+		Assert.True(Playing(GameData.Instance.CA_Touch));
+		NoExceptions();
+	}
+
+	static void BuildBedroom()
+	{
+		GameObject canvas;
+		GameObject manager = SceneBase(out canvas);
+		ItemPanel = Rect(canvas, "ItemPanel");
+		Grid = Rect(ItemPanel, "Grid");
+		foreach (GameItemID id in new[] { GameItemID.Bedroom_blanket_001, GameItemID.Bedroom_nipple, GameItemID.Bedroom_toys_001, GameItemID.Bedroom_radio_001, GameItemID.Bedroom_alarm_clock })
+		{
+			GameObject go = Rect(Grid, id.ToString());
+			go.AddComponent<Image>();
+			BedroomDragItem item = go.AddComponent<BedroomDragItem>();
+			GameWorld.Set(item, "m_ItemID", id);
+			item.mItemPanel = ItemPanel;
+		}
+		GameObject clock = GameWorld.Child(manager, "clock_Cube");
+		clock.transform.position = new Vector3(1.2f, 0.5f, 0);
+		clock.AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
+		GameObject toy = GameWorld.Child(manager, "toy_shelf");
+		toy.tag = "toy";
+		toy.transform.position = new Vector3(-1.2f, 0.5f, 0);
+		toy.AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
+		manager.AddComponent<BedClickBiu>();
+		BedroomSceneManager scene = manager.AddComponent<BedroomSceneManager>();
+		GameWorld.Set(scene, "mMainCameraAnimGamobjectPrefabs", Resources.Load<GameObject>("camera_photo"));
+		scene.NextSceneID = GameSceneID.Map;
+	}
+
+	static void EnterBedroom()
+	{
+		GameWorld.Start();
+		Prefabs();
+		Host.RegisterPrefab("bedroom@clock", () => new GameObject("bedroom@clock").AddComponent<Animation>().gameObject);
+		Host.RegisterScene("Bedroom", BuildBedroom);
+		GameMainController.EnterScene(GameSceneID.Bedroom);
+		Host.Run(1.5f);
+	}
+
+	// Job 10: the bedroom is sold; bought, a blanket, the nipple, a toy, a radio or the alarm clock
+	// (dropped on the clock) played on the pet runs its animation and then adds the stars and a smile.
+	[Fact]
+	public void Bedtime()
+	{
+		EnterBedroom();
+		Assert.Contains("Panel_SceneLock", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames);
+		BillingService.PaidForTests = true;
+		GameMainController.EnterScene(GameSceneID.Bedroom);
+		Host.Run(1.5f);
+		GameData data = GameData.Instance;
+		var stars = new System.Collections.Generic.List<int>();
+		GameWorld.Instance<ProcessBarAddSignal>().AddListener(stars.Add);
+		var plays = new[] {
+			Tuple.Create(GameItemID.Bedroom_blanket_001, data.CA_Bedroom_Blanket_Down, 3.2f),
+			Tuple.Create(GameItemID.Bedroom_nipple, data.CA_Bedroom_Nipple, 8.8f),
+			Tuple.Create(GameItemID.Bedroom_toys_001, data.CA_Bedroom_Toys, 9.7f),
+			Tuple.Create(GameItemID.Bedroom_radio_001, data.CA_Bedroom_Radio, 4.2f),
+			Tuple.Create(GameItemID.Bedroom_alarm_clock, data.CA_Bedroom_Blanket_Down, 4.4f) };
+		Vector2 clock = Camera.main.WorldToScreenPoint(GameObject.Find("clock_Cube").transform.position);
+		foreach (var play in plays)
+		{
+			Component item = Grid.transform.Find(play.Item1.ToString()).GetComponent<BedroomDragItem>();
+			DragOntoPet(item, play.Item1 == GameItemID.Bedroom_alarm_clock ? clock : PetOnScreen());
+			Host.Step();
+			Assert.True(Playing(play.Item2));
+			Host.Run(play.Item3 - 0.3f);
+			Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+			Host.Run(0.3f);
+			Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+			Assert.True(Playing(data.CA_Bedroom_Smile));
+			Host.Run(0.5f);
+		}
+		Assert.Equal(5, stars.Count);
+		Assert.All(stars, n => Assert.Equal(data.GetSceneStar(GameSceneID.Bedroom), n));
+		NoExceptions();
+	}
+
+	// Job 11: holding the pointer on a collider tagged "toy" plays its sound.
+	[Fact]
+	public void ToySound()
+	{
+		EnterBedroom();
+		var sounds = GameWorld.Instance<SoundManager>().GetPlaying(SoundLayer.Main);
+		Vector2 toy = Camera.main.WorldToScreenPoint(GameObject.FindWithTag("toy").transform.position);
+		Host.SetMouse(toy, false);
+		Host.Step();
+		Assert.DoesNotContain("7.02", sounds);
+		Host.SetMouse(PetOnScreen(), true);
+		Host.Step();
+		Assert.DoesNotContain("7.02", sounds);
+		Host.SetMouse(toy, true);
+		Host.Step();
+		Assert.Contains("7.02", sounds);
 		NoExceptions();
 	}
 }
