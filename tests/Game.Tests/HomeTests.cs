@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TabTale;
 using TabTale.Zenmenia;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class HomeTests
@@ -109,6 +110,15 @@ public class HomeTests
 		return go;
 	}
 
+	static GameObject Lamp()
+	{
+		GameObject go = Piece("home_01_lamp_01", HomeDragBase.DragType.Floor);
+		HomeLight light = go.AddComponent<HomeLight>();
+		light.LightObj = GameWorld.Child(go, "Light");
+		light.LightObj.SetActive(false);
+		return go;
+	}
+
 	static void StartHome(string room = null, string owned = null, string pets = null)
 	{
 		GameWorld.Start();
@@ -119,6 +129,21 @@ public class HomeTests
 		Host.RegisterPrefab("home_01_sofa_01", () => Piece("home_01_sofa_01", HomeDragBase.DragType.Floor));
 		Host.RegisterPrefab("home_01_chair_01", () => { GameObject go = Piece("home_01_chair_01", HomeDragBase.DragType.Floor); go.GetComponent<HomeDragItem>().Platform_A = true; return go; });
 		Host.RegisterPrefab("home_01_vase_01", () => Piece<HomeDragProps>("home_01_vase_01", HomeDragBase.DragType.Props));
+		Host.RegisterPrefab("home_01_lamp_01", Lamp);
+		Host.RegisterPrefab("home_01_radio_01", () =>
+		{
+			GameObject go = Piece("home_01_radio_01", HomeDragBase.DragType.Floor);
+			GameWorld.Child(go, "Notes").AddComponent<ParticleSystem>();
+			go.AddComponent<Animation>();
+			go.AddComponent<CCCharacterAnimation>();
+			return go;
+		});
+		Host.RegisterPrefab("home_01_TV_01", () =>
+		{
+			GameObject go = Piece("home_01_TV_01", HomeDragBase.DragType.Floor);
+			GameWorld.Child(go, "Screen").AddComponent<HomeTVPlayer>();
+			return go;
+		});
 		Host.RegisterScene("Home", BuildHome);
 		if (room != null)
 			Record.SetData("HomeData_Scene", room);
@@ -237,5 +262,65 @@ public class HomeTests
 	static string Item(string tag, string position)
 	{
 		return "{\"name\":\"" + tag + ",Color_1\",\"position\":\"" + position + "\",\"props\":\"\"}";
+	}
+
+	[Fact]
+	public void BarPlacesAnOwnedItemAndChangesTheWallpaper()
+	{
+		StartHome(null, "{\"1\":[{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"}]}");
+		GameObject button = Assert.Single(InBar<HomeButtonMenu>()).gameObject;
+		PointerHost.Down(button, new Vector2(512, 60));
+		PointerHost.BeginDrag(button, new Vector2(512, 60));
+		foreach (float y in new[] { 120f, 250f, 300f })
+		{
+			PointerHost.Drag(button, new Vector2(300, y), new Vector2(0, 60));
+			Host.Step();
+		}
+		PointerHost.EndDrag(button, new Vector2(300, 300));
+		PointerHost.Up(button, new Vector2(300, 300));
+		HomeDragBase sofa = Assert.Single(Placed());
+		Assert.Equal(HomeItemTag.Home_01_Sofa, sofa.m_info.tag);
+		Assert.Equal("1", Assert.Single(InBar<HomeButtonMenu>()).m_CountText.text);
+
+		HomeButtonBackground wall = Assert.Single(InBar<HomeButtonBackground>());
+		PointerHost.Click(wall.gameObject, new Vector2(600, 60));
+		Assert.Equal(HomeItemTag.Wall_02, HomeControlBg.Instance.CurWallTag);
+		Assert.Equal(HomeItemTag.Wall_01, wall.ItemTag);
+
+		GameMainController.EnterScene(GameSceneID.Map);
+		Host.Run(2f);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		string saved = Record.GetString("HomeData_Scene");
+		Assert.Contains("Home_01_Sofa,Color_1", saved);
+		Assert.Contains("\"wall\":\"Wall_02\"", saved);
+	}
+
+	[Fact]
+	public void TappedPieceBouncesAndSwitchesLampRadioAndTv()
+	{
+		StartHome("{\"1\":{\"items\":[" + Item("Home_01_Lamp", "-2.5,0,-1") + "," + Item("Home_01_Radio", "2.5,0,-1") + "," + Item("Home_01_TV", "-1.5,0,-1.5") + "]}}");
+		HomeDragBase lamp = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Lamp);
+		HomeDragBase radio = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Radio);
+		HomeDragBase tv = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_TV);
+		SoundManager sound = GameWorld.Instance<SoundManager>();
+
+		FingerGesturesHost.Tap(Screen(lamp.transform.position + Vector3.up * 0.5f));
+		Host.Step();
+		Assert.True(lamp.transform.position.y > 0f);
+		Assert.Contains("1.01", sound.GetPlaying(SoundLayer.Main));
+		Assert.True(lamp.GetComponent<HomeLight>().LightObj.activeSelf);
+
+		FingerGesturesHost.Tap(Screen(radio.transform.position + Vector3.up * 0.5f));
+		Assert.True(radio.GetComponentInChildren<ParticleSystem>(true).gameObject.activeSelf);
+		Assert.True(radio.GetComponent<Animation>().IsPlaying("radio"));
+		FingerGesturesHost.Tap(Screen(radio.transform.position + Vector3.up * 0.5f));
+		Assert.False(radio.GetComponentInChildren<ParticleSystem>(true).gameObject.activeSelf);
+
+		FingerGesturesHost.Tap(Screen(tv.transform.position + Vector3.up * 0.5f));
+		Assert.True(tv.GetComponentInChildren<MediaPlayerCtrl>().IsPlaying);
+		Assert.Equal(Vector3.zero, tv.GetComponentInChildren<HomeTVPlayer>().transform.localPosition);
+		FingerGesturesHost.Tap(Screen(tv.transform.position + Vector3.up * 0.5f));
+		Assert.False(tv.GetComponentInChildren<MediaPlayerCtrl>().IsPlaying);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
