@@ -213,6 +213,7 @@ public class HomeSceneManager : CCSceneBase
                 if(m_CharacterControl.InDrag)
                 {
                     m_CharacterControl.OnDragEnd();
+                    m_CharacterControl.WaitToMove();
                 }
                 else
                 {

@@ -119,6 +119,25 @@ public class HomeTests
 		return go;
 	}
 
+	// The pet as its prefab holds it: body collider, bones and the touch parts.
+	static GameObject Pet()
+	{
+		GameObject player = new GameObject("player");
+		player.AddComponent<CapsuleCollider>();
+		player.AddComponent<Animation>();
+		GameObject bone = GameWorld.Child(player, "Bone_Main");
+		GameObject touch = GameWorld.Child(player, "Touch");
+		GameWorld.Child(touch, "Bip001 Neck1").transform.localPosition = new Vector3(0, 0.8f, 0);
+		GameWorld.Child(touch, "Bip001 Spine").transform.localPosition = new Vector3(0, 0.3f, 0);
+		touch.AddComponent<CCCharacterTouch>();
+		CCCharacterBoneControl bones = player.AddComponent<CCCharacterBoneControl>();
+		GameWorld.Set(bones, "m_MainBone", bone);
+		GameWorld.Set(bones, "m_Neck", bone);
+		GameWorld.Set(bones, "m_Body_Center", bone);
+		player.AddComponent<CCCharacterControl>();
+		return player;
+	}
+
 	static void StartHome(string room = null, string owned = null, string pets = null)
 	{
 		GameWorld.Start();
@@ -144,6 +163,7 @@ public class HomeTests
 			GameWorld.Child(go, "Screen").AddComponent<HomeTVPlayer>();
 			return go;
 		});
+		Host.RegisterPrefab("player", Pet);
 		Host.RegisterScene("Home", BuildHome);
 		if (room != null)
 			Record.SetData("HomeData_Scene", room);
@@ -321,6 +341,64 @@ public class HomeTests
 		Assert.Equal(Vector3.zero, tv.GetComponentInChildren<HomeTVPlayer>().transform.localPosition);
 		FingerGesturesHost.Tap(Screen(tv.transform.position + Vector3.up * 0.5f));
 		Assert.False(tv.GetComponentInChildren<MediaPlayerCtrl>().IsPlaying);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static void Pan(float fromX, float toX, float releaseDelta)
+	{
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Started, new Vector2(fromX, 200), Vector2.zero);
+		Host.Step();
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Updated, new Vector2(toX, 200), new Vector2(toX - fromX, 0));
+		Host.Step();
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Ended, new Vector2(toX + releaseDelta, 200), new Vector2(releaseDelta, 0));
+	}
+
+	[Fact]
+	public void PanMovesTheCameraInBoundsAndGlidesOnAFastRelease()
+	{
+		StartHome();
+		Transform camera = Camera.main.transform;
+		Pan(250, 270, 0);
+		float moved = camera.position.x;
+		Assert.True(moved > 0.05f);
+		Host.Run(1f);
+		Assert.Equal(moved, camera.position.x, 3);
+
+		Pan(250, 270, 20);
+		Host.Run(1f);
+		Assert.Equal(2 * moved + 20 * 30 / 500f, camera.position.x, 2);
+
+		Pan(900, 100, 0);
+		Assert.Equal(-2.6f, camera.position.x, 2);
+		Host.Run(1f);
+		Assert.Equal(-2.4f, camera.position.x, 2);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void PetFollowsTheFingerFallsBackWalksIntoViewAndReactsToATap()
+	{
+		StartHome();
+		Transform pet = GameWorld.Instance<CCCharacterManager>().MainCharacter.transform;
+		FingerGesturesHost.Tap(Screen(pet.position + Vector3.up * 0.9f));
+		Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Hit_Head.AnimName));
+
+		Pan(900, 100, 0);
+		Host.Run(0.5f);
+		Vector2 grip = Screen(pet.position + Vector3.up * 0.5f);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Started, grip, Vector2.zero);
+		Host.Step();
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Updated, new Vector2(10, grip.y + 100), new Vector2(10 - grip.x, 100));
+		Host.Step();
+		Assert.True(pet.position.x > 2f);
+		Assert.True(pet.position.y > 0.3f);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Ended, new Vector2(10, grip.y + 100), Vector2.zero);
+		Host.Run(1f);
+		Assert.Equal(0.02f, pet.position.y, 2);
+		Host.Run(2.5f);
+		Assert.True(Object.FindObjectOfType<HomeControlCharacter>().InMove);
+		Host.Run(12f);
+		Assert.Equal(-2.4f, pet.position.x, 1);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
