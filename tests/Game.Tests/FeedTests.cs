@@ -28,6 +28,12 @@ public class FeedTests
 		return manager;
 	}
 
+	public static void NoExceptions()
+	{
+		if (Host.Log.Any(l => l.StartsWith("Exception:"))) System.IO.File.WriteAllLines("/tmp/wt10log.txt", Host.Log);//DEBUG
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
 	public static void Enter(GameSceneID id)
 	{
 		GameMainController.EnterScene(id);
@@ -55,13 +61,22 @@ public class FeedTests
 		prompt.m_Bubble = GameWorld.Child(canvas, "Bubble");
 		GameObject panel = GameWorld.Child(canvas, "Panel_Items");
 		panel.AddComponent<RectTransform>();
-		foreach (GameItemID id in new[] { GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_008 })
-			Food(panel, id);
+		GameItemID[] foods = { GameItemID.Feed_002, GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_006, GameItemID.Feed_008 };
+		GameObject[] targets = foods.Select(id => Food(panel, id).gameObject).ToArray();
 		CCButton gift = GameWorld.Button(canvas, GameButtonID.Feed_OpenGift);
 		GameWorld.Child(gift.gameObject, "Count").AddComponent<Text>();
 		gift.gameObject.AddComponent<Animation>();
+		GameObject center = GameWorld.Child(canvas, "Panel_Center");
+		GameObject grayBg = GameWorld.Child(center, "GrayBg");
+		grayBg.AddComponent<CCButton>();
+		grayBg.SetActive(false);
 		GameObject giftObj = GameWorld.Child(manager, "Gift");
-		giftObj.AddComponent<FeedGiftView>();
+		FeedGiftView giftView = giftObj.AddComponent<FeedGiftView>();
+		GameWorld.Set(giftView, "FoodSprite", new Sprite[5]);
+		GameWorld.Set(giftView, "targetGameObject", targets);
+		GameWorld.Set(giftView, "giftImage", GameWorld.Child(giftObj, "Image").AddComponent<Image>());
+		GameWorld.Set(giftView, "giftCount", GameWorld.Child(giftObj, "Count").AddComponent<Text>());
+		GameWorld.Set(giftView, "grayBg", grayBg);
 		giftObj.SetActive(false);
 		GameWorld.Set(feed, "UIGrid", panel);
 		GameWorld.Set(feed, "GiftButton", gift.gameObject);
@@ -70,9 +85,10 @@ public class FeedTests
 		return feed;
 	}
 
-	static void StartFeed(GameCharacterID pet)
+	static void StartFeed(GameCharacterID pet, bool fresh = true)
 	{
-		GameWorld.Start();
+		if (fresh)
+			GameWorld.Start();
 		Host.RegisterPrefab("ItemButtonState", () =>
 		{
 			GameObject go = new GameObject("ItemButtonState");
@@ -117,12 +133,50 @@ public class FeedTests
 		Assert.False(prompt.m_Bubble.activeSelf);
 		FeedToMouth(FoodOf(GameItemID.Feed_004));
 
-		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+		NoExceptions();
 		Assert.Equal("50%", bar.label_Value.text);
 		Assert.True(prompt.m_Bubble.activeSelf);
 		Assert.Contains("Feed_004,0", Record.GetString("GameItem_Count"));
 		Assert.Contains("Feed_008,0", Record.GetString("GameItem_Count"));
 		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
 		Assert.True(FoodOf(GameItemID.Feed_008).transform.parent.GetComponentInChildren<ButtonStateControl>().IsLocked);
+	}
+
+	[Fact]
+	public void EachGiftTapSpendsAGiftThatFillsAFood()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("JumpScore", () =>
+		{
+			GameObject go = new GameObject("JumpScore");
+			GameWorld.Set(go.AddComponent<GameJumpScore>(), "m_Text", GameWorld.Child(go, "Text").AddComponent<Text>());
+			return go;
+		});
+		Record.SetData("Gift_Count", 2);
+		StartFeed(GameCharacterID.Character_1, fresh: false);
+		GameObject button = Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Feed_OpenGift).gameObject;
+		int before = FoodTotal();
+
+		PointerHost.Click(button, Vector2.zero);
+		Host.Run(1f);
+		Assert.Equal("1", button.GetComponentInChildren<Text>().text);
+		FeedGiftView first = Object.FindObjectsOfType<FeedGiftView>().Single();
+
+		// The next tap opens the first gift, which flies to its food, and brings the last one.
+		PointerHost.Click(button, Vector2.zero);
+		Host.Run(0.1f);
+		int opened = int.Parse(GameWorld.Get<Text>(first, "giftCount").text);
+		Host.Run(2f);
+
+		NoExceptions();
+		Assert.Equal(0, Record.GetInt("Gift_Count"));
+		Assert.Single(Object.FindObjectsOfType<FeedGiftView>());
+		Assert.InRange(opened, 1, 3);
+		Assert.Equal(opened, FoodTotal() - before);
+	}
+
+	static int FoodTotal()
+	{
+		return new[] { "Feed_002", "Feed_004", "Feed_005", "Feed_006", "Feed_008" }.Sum(id => GameData.Instance.GetItemCount(id));
 	}
 }
