@@ -25,7 +25,51 @@ public class FeedTests
 		GameObject barObj = GameWorld.Child(canvas, "ProcessBar");
 		bar = barObj.AddComponent<GameProcessBarManager>();
 		bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
+		GameWorld.Button(GameWorld.Child(canvas, "Panel_Photo"), GameButtonID.Photo_ScreenShot);
 		return manager;
+	}
+
+	// The scene's camera move (a clip "camera001" moving its two children), the end gift and the
+	// popups the end of a care scene shows.
+	public static void SceneEnd(CCSceneBase scene)
+	{
+		GameObject cameraAnim = new GameObject("CameraAnim");
+		cameraAnim.AddComponent<Animation>().AddClip(new AnimationClip { name = "camera001" }, "camera001");
+		GameWorld.Child(cameraAnim, "camera001").transform.position = new Vector3(2, 1, -6);
+		GameWorld.Child(cameraAnim, "camera001.target").transform.position = new Vector3(0, 1, 0);
+		GameWorld.Set(scene, "mMainCameraAnimGamobjectPrefabs", cameraAnim);
+	}
+
+	public static void RegisterEndPrefabs()
+	{
+		Host.RegisterPrefab("scene_gift_canvas", () =>
+		{
+			GameObject go = new GameObject("scene_gift_canvas");
+			go.AddComponent<Canvas>();
+			go.AddComponent<SceneSendGift>();
+			return go;
+		});
+		Host.RegisterPrefab("GotoSceneTipPopup", () =>
+		{
+			GameObject go = new GameObject("GotoSceneTipPopup");
+			go.AddComponent<AppModalView>();
+			GameWorld.Button(go, GameButtonID.Popup_Close);
+			GameWorld.Button(go, GameButtonID.Popup_Sure);
+			GotoSceneTipPopupView view = go.AddComponent<GotoSceneTipPopupView>();
+			view.popupkey = "TipGoScene";
+			GameWorld.Set(view, "GoSceneText", GameWorld.Child(go, "Text").AddComponent<Text>());
+			return go;
+		});
+	}
+
+	public static System.Collections.Generic.IList<string> Shown
+	{
+		get { return ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames; }
+	}
+
+	public static CCButton PopupButton(string popup, GameButtonID id)
+	{
+		return Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id && b.transform.parent.name.StartsWith(popup));
 	}
 
 	public static void NoExceptions()
@@ -81,6 +125,7 @@ public class FeedTests
 		GameWorld.Set(feed, "UIGrid", panel);
 		GameWorld.Set(feed, "GiftButton", gift.gameObject);
 		GameWorld.Set(feed, "GiftObj", giftObj);
+		SceneEnd(feed);
 		manager.SetActive(true);
 		return feed;
 	}
@@ -97,6 +142,7 @@ public class FeedTests
 			GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
 			return go;
 		});
+		RegisterEndPrefabs();
 		GameWorld.Instance<CCCharacterManager>().SetCharacter(pet);
 		Host.RegisterScene("Feed", () => BuildFeed());
 		Enter(GameSceneID.Feed);
@@ -178,5 +224,30 @@ public class FeedTests
 	static int FoodTotal()
 	{
 		return new[] { "Feed_002", "Feed_004", "Feed_005", "Feed_006", "Feed_008" }.Sum(id => GameData.Instance.GetItemCount(id));
+	}
+
+	[Fact]
+	public void AFullBarOffersTheRaceThenThePhotoEndsAtTheMap()
+	{
+		StartFeed(GameCharacterID.Character_1);
+		foreach (GameItemID id in new[] { GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_006, GameItemID.Feed_008 })
+			FeedToMouth(FoodOf(id));
+		Host.Run(1.5f);
+
+		Assert.True(GameData.Instance.IsFeedFinish);
+		Assert.Contains("GotoSceneTipPopup", Shown);
+		Assert.True(GameWorld.Instance<CCCharacterManager>().MainCharacter.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Homeplay_Win.AnimName));
+		Vector3 cameraAt = Camera.main.transform.position;
+
+		PointerHost.Click(PopupButton("GotoSceneTipPopup", GameButtonID.Popup_Close).gameObject, Vector2.zero);
+		Host.Run(6f);
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Assert.NotEqual(cameraAt, Camera.main.transform.position);
+
+		// The photo popup, once its photo is saved, sends this as it closes.
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Host.Run(2f);
+		NoExceptions();
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
 	}
 }
