@@ -72,6 +72,39 @@ public class FeedTests
 		return Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id && b.transform.parent.name.StartsWith(popup));
 	}
 
+	// The character prefab with the parts a tap reads: its collider and, under its touch part, the
+	// spine and neck bones that split the body into feet, body and head.
+	public static void RegisterTouchablePlayer()
+	{
+		Host.RegisterPrefab("player", () =>
+		{
+			GameObject player = new GameObject("player");
+			CapsuleCollider body = player.AddComponent<CapsuleCollider>();
+			body.center = new Vector3(0, 1, 0);
+			player.AddComponent<Animation>();
+			GameObject bone = GameWorld.Child(player, "Bone_Main");
+			CCCharacterBoneControl bones = player.AddComponent<CCCharacterBoneControl>();
+			GameWorld.Set(bones, "m_MainBone", bone);
+			GameWorld.Set(bones, "m_Neck", bone);
+			GameWorld.Set(bones, "m_Body_Center", bone);
+			GameObject touch = GameWorld.Child(player, "Touch");
+			GameWorld.Child(touch, "Bip001 Spine").transform.localPosition = new Vector3(0, 0.6f, 0);
+			GameWorld.Child(touch, "Bip001 Neck1").transform.localPosition = new Vector3(0, 1.4f, 0);
+			touch.AddComponent<CCCharacterTouch>();
+			player.AddComponent<CCCharacterControl>();
+			return player;
+		});
+	}
+
+	// Taps the pet's head as the player's finger would and returns the clip it plays.
+	public static bool TapHeadPlays(CCAnimationData reaction)
+	{
+		Camera.main.transform.position = new Vector3(0, 1, -10);
+		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0, 1.8f, 0)));
+		Host.Step();
+		return GameWorld.Instance<CCCharacterManager>().MainCharacter.GetComponent<Animation>().IsPlaying(reaction.AnimName);
+	}
+
 	public static void NoExceptions()
 	{
 		if (Host.Log.Any(l => l.StartsWith("Exception:"))) System.IO.File.WriteAllLines("/tmp/wt10log.txt", Host.Log);//DEBUG
@@ -249,5 +282,15 @@ public class FeedTests
 		Host.Run(2f);
 		NoExceptions();
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ATapOnThePetPlaysItsReaction()
+	{
+		GameWorld.Start();
+		RegisterTouchablePlayer();
+		StartFeed(GameCharacterID.Character_1, fresh: false);
+		Assert.True(TapHeadPlays(GameData.Instance.CA_Feed_Touch));
+		NoExceptions();
 	}
 }
