@@ -78,7 +78,8 @@ public class FeedTests
 	{
 		Host.RegisterPrefab("player", () =>
 		{
-			GameObject player = new GameObject("player");
+			GameObject player = new GameObject("Player");
+			player.tag = "Player";
 			CapsuleCollider body = player.AddComponent<CapsuleCollider>();
 			body.center = new Vector3(0, 1, 0);
 			player.AddComponent<Animation>();
@@ -91,18 +92,20 @@ public class FeedTests
 			GameWorld.Child(touch, "Bip001 Spine").transform.localPosition = new Vector3(0, 0.6f, 0);
 			GameWorld.Child(touch, "Bip001 Neck1").transform.localPosition = new Vector3(0, 1.4f, 0);
 			touch.AddComponent<CCCharacterTouch>();
+			foreach (string tag in new[] { "Head_Bone", "Leaf_Bone", "Scary_Bone", "Head_Model" })
+				GameWorld.Child(touch, tag).tag = tag;
 			player.AddComponent<CCCharacterControl>();
 			return player;
 		});
 	}
 
-	// Taps the pet's head as the player's finger would and returns the clip it plays.
-	public static bool TapHeadPlays(CCAnimationData reaction)
+	// Taps the pet's head as the player's finger would and tells whether it plays the reaction.
+	public static bool TapHeadPlays(CCCharacterControl pet, CCAnimationData reaction)
 	{
 		Camera.main.transform.position = new Vector3(0, 1, -10);
 		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0, 1.8f, 0)));
 		Host.Step();
-		return GameWorld.Instance<CCCharacterManager>().MainCharacter.GetComponent<Animation>().IsPlaying(reaction.AnimName);
+		return pet.GetComponent<Animation>().IsPlaying(reaction.AnimName);
 	}
 
 	public static void NoExceptions()
@@ -290,7 +293,7 @@ public class FeedTests
 		GameWorld.Start();
 		RegisterTouchablePlayer();
 		StartFeed(GameCharacterID.Character_1, fresh: false);
-		Assert.True(TapHeadPlays(GameData.Instance.CA_Feed_Touch));
+		Assert.True(TapHeadPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, GameData.Instance.CA_Feed_Touch));
 		NoExceptions();
 	}
 }

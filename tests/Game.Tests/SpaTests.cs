@@ -1,0 +1,109 @@
+// The spa (a sold scene): its tools worked over the pet as a player would, and its end.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class SpaTests
+{
+	static GameObject s_Canvas;
+
+	static T Tool<T>(GameItemID id) where T : GameItemBaseDragButton
+	{
+		GameObject go = GameWorld.Child(GameWorld.Child(s_Canvas, "Slot_" + id), id.ToString());
+		go.AddComponent<Image>();
+		T tool = go.AddComponent<T>();
+		GameWorld.Set(tool, "m_ItemID", id);
+		tool.m_TriggerPoint = go.transform;
+		return tool;
+	}
+
+	static void BuildSpa()
+	{
+		GameProcessBarManager bar;
+		GameObject manager = FeedTests.CareScene(out s_Canvas, out bar);
+		Camera.main.transform.position = new Vector3(0, 1, -10);
+		GameSpaSceneManager spa = manager.AddComponent<GameSpaSceneManager>();
+		Tool<SpaBrushDragButton>(GameItemID.spa_brush);
+		Tool<SpaPerfumeDragButton>(GameItemID.spa_perfume);
+		FeedTests.SceneEnd(spa);
+		manager.SetActive(true);
+	}
+
+	// A leaf: its root on the bone, and the collider a brush stroke finds.
+	static GameObject Leaf(string name)
+	{
+		GameObject leaf = new GameObject(name);
+		leaf.AddComponent<GameItemIDColliderObject>().m_GameItemID = GameItemID.spa_brush;
+		GameObject hit = GameWorld.Child(leaf, "Leaf");
+		hit.AddComponent<BoxCollider>();
+		hit.AddComponent<GameItemIDColliderObject>().m_GameItemID = GameItemID.spa_brush;
+		return leaf;
+	}
+
+	static void StartSpa()
+	{
+		GameWorld.Start();
+		BillingService.PaidForTests = true;
+		FeedTests.RegisterTouchablePlayer();
+		FeedTests.RegisterEndPrefabs();
+		Host.RegisterPrefab("cleanser_001", () =>
+		{
+			GameObject go = new GameObject("cleanser_001");
+			GameWorld.Child(go, "Mesh").AddComponent<SkinnedMeshRenderer>();
+			return go;
+		});
+		for (int i = 2; i <= 7; i++)
+		{
+			string name = "SPA_Leaf_0" + i;
+			Host.RegisterPrefab(name, () => Leaf(name));
+		}
+		Host.RegisterScene("Spa", BuildSpa);
+		FeedTests.Enter(GameSceneID.Spa);
+	}
+
+	static T Find<T>() where T : Object
+	{
+		return Object.FindObjectOfType<T>();
+	}
+
+	static string Bar { get { return Find<GameProcessBarManager>().label_Value.text; } }
+
+	// Presses the tool, drags it over the screen points one by one (a moment apart) and lets go.
+	static void Stroke(Component tool, params Vector2[] points)
+	{
+		Vector2 from = new Vector2(900, 100);
+		PointerHost.Down(tool.gameObject, from);
+		PointerHost.BeginDrag(tool.gameObject, from);
+		foreach (Vector2 p in points)
+		{
+			PointerHost.Drag(tool.gameObject, p, p - from);
+			from = p;
+			Host.Run(0.6f);
+		}
+		PointerHost.Up(tool.gameObject, from);
+		PointerHost.EndDrag(tool.gameObject, from);
+		Host.Run(2f);
+	}
+
+	static Vector2 OnScreen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	[Fact]
+	public void BrushingSixLeavesOffFinishesTheBrush()
+	{
+		StartSpa();
+		Vector2 leaves = OnScreen(GameObject.FindWithTag("Head_Bone").transform.position);
+		Stroke(Find<SpaBrushDragButton>(), Enumerable.Repeat(leaves, 6).ToArray());
+
+		FeedTests.NoExceptions();
+		Assert.True(Find<SpaBrushDragButton>().hasFinished);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.spa_brush));
+		Assert.Equal("16%", Bar);
+	}
+}
