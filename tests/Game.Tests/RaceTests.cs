@@ -69,6 +69,7 @@ public class RaceTests
 		GameObject left = GameWorld.Child(canvas, "left_panel");
 		GameWorld.Button(left, GameButtonID.Race_Pause).name = "pause";
 		GameWorld.Button(left, GameButtonID.Scene_Back).name = "back";
+		GameWorld.Button(GameWorld.Child(canvas, "photo_panel"), GameButtonID.Photo_ScreenShot);
 		GameObject pause = GameWorld.Get<GameObject>(ui, "mPauseUI");
 		GameWorld.Button(pause, GameButtonID.Race_Rause_Back);
 		GameWorld.Button(pause, GameButtonID.Race_Pause_ReturnHome);
@@ -275,6 +276,95 @@ public class RaceTests
 		Assert.Equal(GameSceneID.Map, GameData.Instance.CurSceneID);
 		Assert.Null(Race);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static bool Flag(string name) { return Field<bool>(name); }
+
+	[Fact]
+	public void FirstRaceGuide()
+	{
+		EnterRace(guide: true);
+		Host.Run(4.5f);
+		Transform guide = GameWorld.Get<Transform>(UI, "mGuidePanel");
+		string[] flags = { "isGuideLeft", "isGuideRight", "isGuideUp" };
+		Vector2[] moves = { new Vector2(-200, 0), new Vector2(200, 0), new Vector2(0, 200) };
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.True(RunUntil(() => Flag(flags[i]), 5));
+			Assert.True(guide.GetChild(i).gameObject.activeSelf);
+			float z = Pet.position.z;
+			Host.Run(1f);
+			Assert.Equal(z, Pet.position.z, 1);
+			Swipe(new Vector2(500, 300), moves[i]);
+			Assert.False(Flag(flags[i]));
+		}
+		Assert.Equal("CenterTrack", State("mCurTrackType"));
+		Assert.True(RunUntil(() => Flag("isGuideTitle"), 5));
+		Assert.True(Record.GetGuideEnale("Guide_Race"));
+		FingerGesturesHost.FingerDown(new Vector2(500, 300));
+		Host.Run(0.5f);
+		Assert.False(guide.gameObject.activeSelf);
+		Assert.False(Record.GetGuideEnale("Guide_Race"));
+		float at = Pet.position.z;
+		Host.Run(1f);
+		Assert.True(Pet.position.z > at + 10);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	// Ends the race at once (the race's F key) and waits for the award panel's buttons.
+	static void Finish()
+	{
+		Host.Run(4.5f);
+		Host.PressKey(KeyCode.F);
+		Host.Run(8f);
+	}
+
+	[Fact]
+	public void RaceAgain()
+	{
+		EnterRace(guide: false);
+		RewardedAds.VideoReadyForTests = true;
+		int requests = 0;
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(d => requests++);
+		Finish();
+		RaceSceneManager first = Race;
+		Click(GameButtonID.Race_Replay);
+		Assert.Equal(1, requests);
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(false, new GameElementData(GameElementType.State, "restart"));
+		Host.Run(1f);
+		Assert.Same(first, Race);
+		Click(GameButtonID.Race_Replay);
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(true, new GameElementData(GameElementType.State, "restart"));
+		Host.Run(2f);
+		Assert.NotSame(first, Race);
+		Assert.Equal(GameSceneID.Race, GameData.Instance.lastSceneId);
+
+		RewardedAds.VideoReadyForTests = false;
+		BillingService.PaidForTests = true;
+		Finish();
+		RaceSceneManager second = Race;
+		Click(GameButtonID.Race_Replay);
+		Host.Run(2f);
+		Assert.NotSame(second, Race);
+		Assert.Equal(2, requests);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void PhotoAfterTheRace()
+	{
+		EnterRace(guide: false);
+		Finish();
+		Click(GameButtonID.Race_CloseGift);
+		Host.Run(2f);
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Assert.False(GameWorld.Get<GameObject>(UI, "mGetAwardPanel").activeInHierarchy);
+		ModalityManager popups = (ModalityManager)GameWorld.Instance<IModalityManager>();
+		Click(GameButtonID.Photo_ScreenShot);
+		Assert.Equal("Panel_takephoto", popups.ShownNames.Last());
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Assert.Equal("GotoSceneTipPopup", popups.ShownNames.Last());
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
