@@ -1,0 +1,170 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class PartyTests
+{
+	// The party room ("HomePlay") as the Unity scene holds it: the room that builds the pieces,
+	// the building bar (category tabs over an item list), the play bar and the camera rig.
+	static void BuildParty()
+	{
+		GameObject manager = GameWorld.Scene();
+		GameObject room = GameWorld.Child(GameObject.FindWithTag("Scene_3D"), "Room");
+		room.AddComponent<PartyBuildControl>();
+		manager.SetActive(false);
+
+		GameObject bar = GameWorld.Child(manager, "BuildBar");
+		GameObject list = GameWorld.Child(bar, "List");
+		list.AddComponent<ScrollRect>();
+		new GameObject("Grid", typeof(RectTransform)).transform.SetParent(list.transform, false);
+		list.transform.GetChild(0).gameObject.AddComponent<GridLayoutGroup>();
+		CCScrollControl scroll = list.AddComponent<CCScrollControl>();
+		scroll.Horizontal = false;
+		foreach (PartyCategory category in new[] { PartyCategory.Sofa, PartyCategory.Floor, PartyCategory.Music })
+		{
+			GameObject tab = GameWorld.Child(bar, "tab_" + category);
+			tab.AddComponent<Image>();
+			PartyCategoryButton button = tab.AddComponent<PartyCategoryButton>();
+			GameWorld.Set(button, "m_Category", category);
+			GameWorld.Set(button, "m_FinishFlag", GameWorld.Child(tab, "finish"));
+		}
+		PartyUIControl ui = bar.AddComponent<PartyUIControl>();
+		GameWorld.Set(ui, "m_ScrollControl", scroll);
+
+		GameObject play = GameWorld.Child(manager, "PlayBar");
+		play.SetActive(false);
+		PartyPlayControl playControl = play.AddComponent<PartyPlayControl>();
+		foreach (string side in new[] { "m_Top", "m_Down", "m_Right" })
+			GameWorld.Set(playControl, side, GameWorld.Child(play, side).transform);
+		GameWorld.Button(play, GameButtonID.Party_PhotoShot);
+		GameWorld.Button(manager, GameButtonID.Party_Start);
+
+		manager.AddComponent<PartyCharacterControl>();
+		PartySceneManager party = manager.AddComponent<PartySceneManager>();
+		GameWorld.Set(party, "m_Play", playControl);
+		GameWorld.Set(party, "m_PartyPlayControl", playControl);
+		GameWorld.Set(party, "m_Build", ui);
+		GameWorld.Set(party, "m_CameraPos", GameWorld.Child(manager, "CameraPos").transform);
+		GameWorld.Set(party, "m_CameraTarget", GameWorld.Child(manager, "CameraTarget").transform);
+		GameWorld.Set(party, "m_CameraAnim", GameWorld.Child(manager, "CameraAnim").AddComponent<Animation>());
+		manager.SetActive(true);
+	}
+
+	// An item of the list: its picture and selection mark.
+	static GameObject Item()
+	{
+		GameObject go = new GameObject("party_item", typeof(RectTransform));
+		PartyItemButton item = go.AddComponent<PartyItemButton>();
+		GameWorld.Set(item, "m_image", GameWorld.Child(go, "image").AddComponent<Image>());
+		GameObject selected = GameWorld.Child(go, "selected");
+		selected.SetActive(false);
+		GameWorld.Set(item, "m_selected", selected);
+		return go;
+	}
+
+	// The lock shown on the items that wait for a video or a purchase.
+	static GameObject Lock()
+	{
+		GameObject go = new GameObject("ItemButtonState");
+		ButtonStateControl state = go.AddComponent<ButtonStateControl>();
+		GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "free"));
+		GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "lock"));
+		return go;
+	}
+
+	// A hat the guests wear: its skinned mesh.
+	static GameObject Hat()
+	{
+		GameObject go = new GameObject("hat");
+		GameWorld.Child(go, "mesh").AddComponent<SkinnedMeshRenderer>();
+		return go;
+	}
+
+	static void EnterParty()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("party_item", Item);
+		Host.RegisterPrefab("ItemButtonState", Lock);
+		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () => new GameObject("sparkle").AddComponent<TallenorSkinnedMeshParticleEffect>().gameObject);
+		for (int i = 10; i <= 16; i++)
+			Host.RegisterPrefab(string.Format("{0}/{0}_{1:D3}_color_001", CCEnum.Get(DressType.Headdress), i), Hat);
+		Host.RegisterScene("HomePlay", BuildParty);
+		GameMainController.EnterScene(GameSceneID.HomePlay);
+		Host.Run(2f);
+	}
+
+	static PartySceneManager Party { get { return Object.FindObjectOfType<PartySceneManager>(); } }
+
+	static PartyItemButton[] Items
+	{
+		get { return Object.FindObjectOfType<CCScrollControl>().GridGroup.GetComponentsInChildren<PartyItemButton>(); }
+	}
+
+	static void Click(Component c, float wait = 0.1f)
+	{
+		PointerHost.Click(c.gameObject, Vector2.zero);
+		Host.Run(wait);
+	}
+
+	static void Tab(PartyCategory category)
+	{
+		Click(Object.FindObjectsOfType<PartyCategoryButton>().First(b => b.Category == category), 1.5f);
+	}
+
+	[Fact]
+	public void DecorateTheRoom()
+	{
+		EnterParty();
+		Assert.Equal(6, Items.Length);
+		Assert.All(Items, i => Assert.Equal(PartyCategory.Sofa, GameWorld.Get<PartyCategory>(i, "m_category")));
+
+		Tab(PartyCategory.Floor);
+		Assert.Equal(6, Items.Length);
+		Assert.All(Items, i => Assert.Equal(PartyCategory.Floor, GameWorld.Get<PartyCategory>(i, "m_category")));
+		PartyBuildControl room = Object.FindObjectOfType<PartyBuildControl>();
+		Click(Items[2]);
+		GameObject floor = GameWorld.Get<GameObject>(room, "m_floor");
+		Assert.StartsWith("party_floor_03", floor.name);
+		Assert.Equal(3, room.GetIndex(PartyCategory.Floor));
+		Assert.True(GameWorld.Get<GameObject>(Object.FindObjectsOfType<PartyCategoryButton>().First(b => b.Category == PartyCategory.Floor), "m_FinishFlag").activeSelf);
+		Assert.Contains(PartyCategory.Floor, GameWorld.Get<System.Collections.Generic.List<PartyCategory>>(Party, "mFinishList"));
+
+		Click(Items[4]);
+		Assert.True(floor == null);
+		Assert.StartsWith("party_floor_05", GameWorld.Get<GameObject>(room, "m_floor").name);
+
+		Tab(PartyCategory.Music);
+		Click(Items[2]);
+		string music = GameAudioData.Instance.GetAudioName(GameAudioType.Party_BgMusic_03);
+		Assert.Equal(new[] { music }, GameWorld.Instance<SoundManager>().GetPlaying(SoundLayer.Music));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void StartTheParty()
+	{
+		EnterParty();
+		PartySceneManager party = Party;
+		GameObject bar = GameWorld.Get<PartyUIControl>(party, "m_Build").gameObject;
+		PartyPlayControl play = GameWorld.Get<PartyPlayControl>(party, "m_Play");
+		Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Party_Start), 0.5f);
+		Assert.Equal(PartyStatus.Dance, PartySceneManager.partyStatus);
+		Assert.False(bar.activeSelf);
+		Assert.False(play.gameObject.activeSelf);
+		Assert.False(GameMainController.Instance.GetTouchEnable());
+
+		Host.Run(4f);
+		Assert.True(play.gameObject.activeSelf);
+		Assert.Equal(0f, GameWorld.Get<Transform>(play, "m_Top").localPosition.y);
+		Assert.True(GameMainController.Instance.GetTouchEnable());
+		PartyCharacterControl guests = party.GetComponent<PartyCharacterControl>();
+		var inRoom = GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(guests, "m_CurCharacter");
+		Assert.Equal(new[] { GameCharacterID.Character_1, GameCharacterID.Character_2, GameCharacterID.Character_3, GameCharacterID.Character_4 }, inRoom.Keys.OrderBy(k => k));
+		Assert.All(inRoom.Values, c => Assert.True(c.gameObject.activeSelf));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+}
