@@ -1,0 +1,144 @@
+// Home: the pet's wish and its gift, the video gift, switching pets and the test controls.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class HomeGiftTests
+{
+	static GameRecordStateModel Record { get { return GameMainController.Record; } }
+
+	static void NoException()
+	{
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	// The Home scene as the Unity scene holds it (room, floor, bar, star bar, play hand, gift canvas).
+	static void BuildHome()
+	{
+		GameObject manager = GameWorld.Scene();
+		GameObject world = new GameObject("Scene");
+		GameObject.FindWithTag("UICamera").transform.SetParent(world.transform, false);
+		Camera.main.transform.SetParent(world.transform, false);
+		Camera.main.transform.localPosition = new Vector3(0, 1.04f, 7.48f);
+		Camera.main.transform.localEulerAngles = new Vector3(0, 180, 0);
+		GameWorld.Child(world, "GameObjectRoot");
+		GameObject canvas = GameMainController.Canvas_UI;
+		canvas.transform.position = new Vector3(0, 0, 10);
+
+		HomeControlBg bg = GameWorld.Child(manager, "HomeControlBg").AddComponent<HomeControlBg>();
+		BoxCollider floor = GameWorld.Child(bg.gameObject, "Floor").AddComponent<BoxCollider>();
+		floor.center = new Vector3(0, -0.5f, 0);
+		floor.size = new Vector3(30, 1, 30);
+		bg.BgCollider = floor;
+		BoxCollider plane = GameWorld.Child(bg.gameObject, "CharacterPlane").AddComponent<BoxCollider>();
+		plane.center = new Vector3(0, 2, 1);
+		plane.size = new Vector3(30, 6, 0.01f);
+		bg.CharacterCollider = plane;
+		GameWorld.Child(manager, "HomeControlCamera").AddComponent<HomeControlCamera>();
+		GameWorld.Child(manager, "HomeControlCharacter").AddComponent<HomeControlCharacter>();
+		GameWorld.Child(manager, "HomeControlGuide").AddComponent<HomeControlGuide>();
+		GameObject anim = GameWorld.Child(manager, "HomeDragAnimation");
+		anim.AddComponent<Animation>();
+		anim.AddComponent<HomeDragAnimation>();
+
+		UI(canvas, "Panel_BottomLeft", new Vector2(0, 0));
+		UI(canvas, "Panel_BottomRight", new Vector2(1024, 0));
+		UI(canvas, "BarEnablePosY", new Vector2(512, 150));
+		UI(canvas, "BarDragPos", new Vector2(512, 300));
+		UI(canvas, "Panel_Top", new Vector2(512, 700));
+		UI(canvas, "button_scene_back", new Vector2(50, 700));
+		GameObject gifts = UI(canvas, "Canvas_Gift", new Vector2(512, 384));
+		gifts.tag = "Canvas_Gift";
+		UI(gifts, "gift_endPos", new Vector2(512, 60));
+		GameObject bar = new GameObject("HomeControlBar", typeof(RectTransform));
+		bar.transform.SetParent(manager.transform, false);
+		GameObject grid = new GameObject("Grid", typeof(RectTransform));
+		grid.transform.SetParent(bar.transform, false);
+		grid.AddComponent<GridLayoutGroup>();
+		bar.AddComponent<CCScrollControl>();
+		GameWorld.Set(bar.AddComponent<HomeControlBar>(), "m_bg", GameWorld.Child(manager, "BarBg"));
+
+		GameWorld.Child(manager, "ProcessBar").AddComponent<GameProcessBarManager>();
+		GameObject play = GameWorld.Child(manager, "HomeControlPlay");
+		GameObject hand = UI(play, "HandRoot", new Vector2(100, 300));
+		hand.AddComponent<Image>();
+		HomePromptDragButton drag = hand.AddComponent<HomePromptDragButton>();
+		foreach (string f in new[] { "m_HomePlay_Shoes", "m_HomePlay_paper", "m_Feed_Xiangchang", "m_Feed_Bingjingling", "m_Homeplay_Dance" })
+			GameWorld.Set(drag, f, GameWorld.Child(hand, f));
+		GameWorld.Button(play, GameButtonID.Popup_Close);
+		GameWorld.Set(play.AddComponent<HomeControlPlay>(), "m_HandRoot", hand);
+		GameWorld.Button(manager, GameButtonID.Scene_Test);
+		GameWorld.Button(manager, GameButtonID.Scene_Check);
+		manager.AddComponent<HomeSceneManager>();
+	}
+
+	static GameObject UI(GameObject parent, string name, Vector2 screen)
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent.transform, false);
+		go.transform.position = CCTool.GetScreenToUIWorldPos(screen);
+		return go;
+	}
+
+	// The wish bubble ("Home_prompt"): its scene icons, the gift icon and the video offer.
+	static GameObject Prompt()
+	{
+		GameObject root = new GameObject("Home_prompt", typeof(RectTransform));
+		HomePrompt prompt = root.AddComponent<HomePrompt>();
+		GameWorld.Button(root, GameButtonID.None);
+		GameWorld.Set(prompt, "m_PromptBubble", GameWorld.Child(root, "Bubble"));
+		foreach (string f in new[] { "m_Feed", "m_HomePlay", "m_Singroom", "m_GiftIcon" })
+			GameWorld.Set(prompt, f, GameWorld.Child(root, f));
+		HomeRvControl rv = GameWorld.Child(root, "RV").AddComponent<HomeRvControl>();
+		GameWorld.Set(rv, "m_FreeObj", GameWorld.Child(rv.gameObject, "Free"));
+		GameWorld.Set(rv, "m_LockObj", GameWorld.Child(rv.gameObject, "Lock"));
+		GameWorld.Set(prompt, "m_RVControl", rv);
+		return root;
+	}
+
+	static void StartHome(string pets = null, string owned = null)
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("Home_prompt", Prompt);
+		Host.RegisterScene("Home", BuildHome);
+		if (pets != null)
+			Record.SetData("HomeData_Character", pets);
+		if (owned != null)
+			Record.SetData("HomeData_Button", owned);
+		GameMainController.EnterScene(GameSceneID.Home);
+		Host.Run(2f);
+	}
+
+	static T[] InBar<T>() where T : Component
+	{
+		return HomeControlBar.Instance.GridGroup.GetComponentsInChildren<T>();
+	}
+
+	static GameObject Button(GameButtonID id)
+	{
+		return Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id).gameObject;
+	}
+
+	[Fact]
+	public void TestControlsFillTheBarResetTheCameraAndAddAGift()
+	{
+		StartHome();
+		Assert.Empty(InBar<HomeButtonMenu>());
+		PointerHost.Click(Button(GameButtonID.Scene_Test), new Vector2(50, 50));
+		Assert.Equal(HomeData.Instance.GetSortList().Count(t => !HomeData.IsBgItem(t)), InBar<HomeButtonMenu>().Length);
+		Assert.Equal(14, InBar<HomeButtonBackground>().Length);
+
+		Camera.main.transform.localPosition = new Vector3(2, 0.5f, 9.1f);
+		PointerHost.Click(Button(GameButtonID.Scene_Check), new Vector2(50, 50));
+		Assert.Equal(new Vector3(0, 1.04f, 7.48f), Camera.main.transform.localPosition);
+
+		Host.PressKey(KeyCode.A);
+		Host.Step();
+		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
+		NoException();
+	}
+}
