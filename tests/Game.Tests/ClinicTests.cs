@@ -1,0 +1,206 @@
+// The clinic ("Clinic"): the scene as Unity would hold it (the scene manager with the UI camera,
+// its canvas, the star bar and the tool grid; the pet with its tagged Scary_Bone and the colliders
+// the tools look for) and the clinic's popups, driven as a player would.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TabTale;
+using TabTale.Zenmenia;
+using Xunit;
+
+public class ClinicTests
+{
+	static GameObject Canvas, Grid;
+	static GameProcessBarManager Bar;
+	static System.Action<GameObject> AddTools;
+
+	static void NoExceptions()
+	{
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	// The pet prefab as the clinic holds it: tagged "Player", with the Scary_Bone the tools load
+	// their marks under and a mouth collider for the tools played on the pet.
+	static Object MakePet()
+	{
+		GameObject player = new GameObject("player");
+		player.tag = "Player";
+		player.AddComponent<CapsuleCollider>();
+		player.AddComponent<Animation>();
+		GameObject bone = GameWorld.Child(player, "Bone_Main");
+		CCCharacterBoneControl bones = player.AddComponent<CCCharacterBoneControl>();
+		GameWorld.Set(bones, "m_MainBone", bone);
+		GameWorld.Set(bones, "m_Neck", bone);
+		GameWorld.Set(bones, "m_Body_Center", bone);
+		GameWorld.Child(player, "Scary_Bone").tag = "Scary_Bone";
+		foreach (GameItemID id in new[] { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject, GameItemID.Clinic_Pill })
+			Target(player, id, GameItemChildID.Non);
+		player.AddComponent<CCCharacterControl>();
+		return player;
+	}
+
+	// A collider the tools look for, before the main camera where the screen's middle shows it.
+	static GameItemIDColliderObject Target(GameObject parent, GameItemID id, GameItemChildID child)
+	{
+		GameObject go = GameWorld.Child(parent, id + "_" + child);
+		go.transform.position = new Vector3(0, 0, 5);
+		go.AddComponent<BoxCollider>();
+		GameItemIDColliderObject target = go.AddComponent<GameItemIDColliderObject>();
+		target.m_GameItemID = id;
+		target.m_ChildID = child;
+		return target;
+	}
+
+	// A tool of the grid: the tool component with its item id, an image and a trigger point.
+	static T Tool<T>(GameObject grid, GameItemID id) where T : GameItemBaseDragButton
+	{
+		GameObject go = new GameObject(id.ToString(), typeof(RectTransform));
+		go.transform.SetParent(grid.transform, false);
+		go.AddComponent<Image>();
+		T tool = go.AddComponent<T>();
+		GameWorld.Set(tool, "m_ItemID", id);
+		tool.m_TriggerPoint = GameWorld.Child(go, "trigger").transform;
+		return tool;
+	}
+
+	static readonly GameItemID[] ToolIDs = { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject,
+		GameItemID.Clinic_Pill, GameItemID.Clinic_Clip, GameItemID.Clinic_Spary, GameItemID.Clinic_Xray, GameItemID.Clinic_Zoom };
+
+	// The first page: the thermometer, the heartbeat, the injection and the pill.
+	static void MeasureTools(GameObject grid)
+	{
+		ClinicItemThermometer temp = Tool<ClinicItemThermometer>(grid, GameItemID.Clinic_Temp);
+		temp.icon = GameWorld.Child(temp.gameObject, "icon").AddComponent<Image>();
+		GameObject meter = GameWorld.Child(temp.gameObject, "thermometer");
+		temp.thermometer = meter.transform;
+		temp.thermometerBar = GameWorld.Child(meter, "bar").AddComponent<Image>();
+		temp.thermometerHead = GameWorld.Child(meter, "head");
+
+		ClinicItemHeartRate heart = Tool<ClinicItemHeartRate>(grid, GameItemID.Clinic_Heart);
+		heart.tool = GameWorld.Child(heart.gameObject, "tool");
+		GameObject rate = GameWorld.Child(Canvas, "heart_rate");
+		heart.rateMgr = rate.AddComponent<ClinicHeartRateTestingManager>();
+		heart.rateMgr.fg = GameWorld.Child(rate, "fg").AddComponent<Image>();
+		heart.rateMgr.trans = rate.transform;
+		heart.rateMgr.heartList = Enumerable.Range(0, 3).Select(i => GameWorld.Child(rate, "heart" + i).AddComponent<Image>()).ToList();
+
+		ClinicItemInject inject = Tool<ClinicItemInject>(grid, GameItemID.Clinic_Inject);
+		inject.tool = GameWorld.Child(inject.gameObject, "tool").AddComponent<Image>();
+		inject.xian = GameWorld.Child(inject.gameObject, "xian");
+		foreach (string part in new[] { "piston", "pushLid", "potion" })
+			GameWorld.Set(inject, part, GameWorld.Child(inject.gameObject, part).AddComponent<Image>());
+		GameWorld.Child(Canvas, "inject");
+
+		ClinicItemPill pill = Tool<ClinicItemPill>(grid, GameItemID.Clinic_Pill);
+		GameWorld.Set(pill, "m_Pill", GameWorld.Child(pill.gameObject, "pill"));
+	}
+
+	static void BuildClinic()
+	{
+		GameObject manager = GameWorld.Scene();
+		manager.SetActive(false);
+		GameObject uiCamera = GameObject.FindWithTag("UICamera");
+		Canvas = GameObject.FindWithTag("Canvas_UI");
+		uiCamera.transform.SetParent(manager.transform, false);
+		uiCamera.transform.position = new Vector3(0, 0, -10);
+		Canvas.transform.SetParent(uiCamera.transform, false);
+		Canvas.transform.position = Vector3.zero;
+		// A camera canvas 10 before its camera: one canvas unit is one screen pixel.
+		Canvas.transform.localScale = Vector3.one * (20f * Mathf.Tan(30f * Mathf.Deg2Rad) / 768f);
+		GameObject barObj = GameWorld.Child(Canvas, "ProcessBar");
+		Bar = barObj.AddComponent<GameProcessBarManager>();
+		Bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
+		GameWorld.Button(Canvas, GameButtonID.Grid_Next);
+		GameWorld.Button(Canvas, GameButtonID.Grid_Prev);
+		GameWorld.Button(Canvas, GameButtonID.Scene_Check);
+		Grid = GameWorld.Child(Canvas, "Grid");
+		Grid.transform.localPosition = new Vector3(0, 280, 0);
+		// The tools a test plays stand in their slots; the other slots hold plain tools.
+		GameClinicSceneManager clinic = manager.AddComponent<GameClinicSceneManager>();
+		GameWorld.Set(clinic, "UIGrid", Grid);
+		if (AddTools != null)
+			AddTools(Grid);
+		foreach (GameItemID id in ToolIDs)
+		{
+			if (Grid.transform.Find(id.ToString()) == null)
+				Tool<GameItemBaseDragButton>(Grid, id);
+		}
+		manager.SetActive(true);
+	}
+
+	// The clinic entered from the start, with the tools already done in this visit.
+	static void OpenClinic(System.Action<GameObject> tools, params GameItemID[] done)
+	{
+		GameWorld.Start();
+		BillingService.PaidForTests = true;
+		foreach (GameItemID id in done)
+			GameData.Instance.GetSceneProcessData(GameSceneID.Clinic).AddItem(id);
+		Host.RegisterPrefab("player", MakePet);
+		AddTools = tools;
+		Host.RegisterScene("Clinic", BuildClinic);
+		GameMainController.EnterScene(GameSceneID.Clinic);
+		Host.Run(1.5f);
+	}
+
+	static void Click(GameButtonID id)
+	{
+		GameObject button = Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id).gameObject;
+		PointerHost.Down(button, Vector2.zero);
+		PointerHost.Up(button, Vector2.zero);
+		PointerHost.Click(button, Vector2.zero);
+	}
+
+	// A drag of the tool from its slot to the screen's middle, held there a while, then let go.
+	static void PlayOnPet(GameItemBaseDragButton tool, float hold)
+	{
+		Vector2 from = new Vector2(100, 700), to = new Vector2(512, 384);
+		PointerHost.Down(tool.gameObject, from);
+		PointerHost.BeginDrag(tool.gameObject, from);
+		PointerHost.Drag(tool.gameObject, to, to - from);
+		Host.Run(hold);
+		PointerHost.Up(tool.gameObject, to);
+		PointerHost.EndDrag(tool.gameObject, to);
+		Host.Run(2f);
+	}
+
+	static T ToolOf<T>() where T : GameItemBaseDragButton
+	{
+		return Grid.GetComponentInChildren<T>();
+	}
+
+	[Fact]
+	public void ToolPagesTurnByButtonAndWhenAPageIsDone()
+	{
+		OpenClinic(MeasureTools, GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject);
+		Assert.Equal("Clinic", Application.loadedLevelName);
+		Click(GameButtonID.Grid_Next);
+		Host.Run(0.5f);
+		Assert.Equal(1058f, Grid.transform.localPosition.y, 1);
+		Click(GameButtonID.Grid_Prev);
+		Host.Run(0.5f);
+		Assert.Equal(280f, Grid.transform.localPosition.y, 1);
+
+		// The last tool of the first page done: it turns to the second by itself.
+		PlayOnPet(ToolOf<ClinicItemPill>(), 2f);
+		Assert.Equal(1058f, Grid.transform.localPosition.y, 1);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void MeasuresAndDosesFinishOnThePet()
+	{
+		OpenClinic(MeasureTools);
+		PlayOnPet(ToolOf<ClinicItemThermometer>(), 3f);
+		Assert.Equal("8%", Bar.label_Value.text);
+		PlayOnPet(ToolOf<ClinicItemHeartRate>(), 7f);
+		Assert.Equal("16%", Bar.label_Value.text);
+		PlayOnPet(ToolOf<ClinicItemInject>(), 2f);
+		Assert.Equal("24%", Bar.label_Value.text);
+		PlayOnPet(ToolOf<ClinicItemPill>(), 2f);
+		Assert.Equal("32%", Bar.label_Value.text);
+		foreach (GameItemID id in new[] { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject, GameItemID.Clinic_Pill })
+			Assert.True(GameData.Instance.GetCurSceneItemFinish(id));
+		NoExceptions();
+	}
+}
