@@ -34,7 +34,7 @@ public class ClinicTests
 		GameWorld.Set(bones, "m_Neck", bone);
 		GameWorld.Set(bones, "m_Body_Center", bone);
 		GameWorld.Child(player, "Scary_Bone").tag = "Scary_Bone";
-		foreach (GameItemID id in new[] { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject, GameItemID.Clinic_Pill })
+		foreach (GameItemID id in new[] { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject, GameItemID.Clinic_Pill, GameItemID.Clinic_Brush })
 			Target(player, id, GameItemChildID.Non);
 		player.AddComponent<CCCharacterControl>();
 		return player;
@@ -167,6 +167,121 @@ public class ClinicTests
 	static T ToolOf<T>() where T : GameItemBaseDragButton
 	{
 		return Grid.GetComponentInChildren<T>();
+	}
+
+	// The teeth brush, the ninth tool, in its slot "clinic_item (8)".
+	static void TeethTool(GameObject grid)
+	{
+		ClinicItemBrush brush = Tool<ClinicItemBrush>(GameWorld.Child(grid, "clinic_item (8)"), GameItemID.Clinic_Brush);
+		brush.mIconImage = GameWorld.Child(brush.gameObject, "icon").AddComponent<Image>();
+		brush.mToolImage = GameWorld.Child(brush.gameObject, "tool").AddComponent<Image>();
+	}
+
+	// The dialog layer: its camera looks orthographically at the DialogCanvas, one unit a pixel,
+	// away from the scene.
+	static readonly Vector3 Dialog = new Vector3(10000, 0, 0);
+
+	static void DialogLayer()
+	{
+		Camera camera = GameObject.Find("DialogCanvas Camera").GetComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 384;
+		camera.transform.position = Dialog + new Vector3(0, 0, -100);
+		GameObject.Find("DialogCanvas").transform.position = Dialog;
+	}
+
+	// A point of the dialog layer, in pixels from the middle of the screen.
+	static Vector2 DialogScreen(float x, float y)
+	{
+		return new Vector2(512 + x, 384 + y);
+	}
+
+	static GameItemIDColliderObject Box(GameObject parent, string name, Vector3 pos, Vector3 size, GameItemID id, GameItemChildID child)
+	{
+		GameObject go = GameWorld.Child(parent, name);
+		go.transform.localPosition = pos;
+		go.AddComponent<BoxCollider>().size = size;
+		GameItemIDColliderObject target = go.AddComponent<GameItemIDColliderObject>();
+		target.m_GameItemID = id;
+		target.m_ChildID = child;
+		return target;
+	}
+
+	// "clinic_brushteeth": the dirty teeth (a 406x366 picture over the dirt collider), nine food
+	// bits on them, the fifteen marks the brush sparkles near, and the electric brush.
+	static GameObject TeethPopup()
+	{
+		GameObject popup = new GameObject("clinic_brushteeth");
+		popup.AddComponent<AppModalView>();
+		Texture2D dirt = new Texture2D(406, 366);
+		dirt.SetPixels(Enumerable.Repeat(new Color(0.5f, 0.4f, 0.2f, 1f), 406 * 366).ToArray());
+		GameObject teeth = GameWorld.Child(popup, "teeth");
+		teeth.transform.localPosition = new Vector3(0, 0, 5);
+		Image image = teeth.AddComponent<Image>();
+		image.sprite = Sprite.Create(dirt, new Rect(0, 0, 406, 366), new Vector2(0.5f, 0.5f));
+		Box(popup, "dirt", new Vector3(0, 0, 5), new Vector3(406, 366, 1), GameItemID.None, GameItemChildID.Brush_dirty);
+		for (int i = 0; i < 9; i++)
+			Box(GameWorld.Child(popup, "food" + i), "bit", new Vector3(-160 + 40 * i, -23, 4), new Vector3(10, 10, 1), GameItemID.Clinic_Brush, GameItemChildID.Non);
+		for (int i = 0; i < 15; i++)
+			GameWorld.Child(popup, "GameObject" + i).transform.localPosition = new Vector3(-200 + 28 * i, 100, 0);
+		GameObject tool = GameWorld.Child(popup, "tool_teeth");
+		tool.transform.localPosition = new Vector3(300, -300, 0);
+		tool.AddComponent<Image>();
+		ClinicTeethManager brush = tool.AddComponent<ClinicTeethManager>();
+		brush.image2D = image;
+		brush.boneID = GameItemID.Clinic_Brush;
+		brush.dirty = GameItemChildID.Brush_dirty;
+		brush.m_TriggerPoint = GameWorld.Child(tool, "trigger").transform;
+		brush.m_OffsetPoint = GameWorld.Child(tool, "offset").transform;
+		brush.show = GameWorld.Child(tool, "show").transform;
+		GameObject ele = GameWorld.Child(brush.show.gameObject, "ele");
+		eleBrush blink = ele.AddComponent<eleBrush>();
+		blink.image1 = GameWorld.Child(ele, "a").AddComponent<Image>();
+		blink.image2 = GameWorld.Child(ele, "b").AddComponent<Image>();
+		brush.star = GameWorld.Child(tool, "star").AddComponent<ParticleSystem>();
+		brush.parTran = GameWorld.Child(tool, "sparkle").AddComponent<ParticleSystem>();
+		popup.AddComponent<TeethPopupManger>();
+		return popup;
+	}
+
+	static ModalityManager Popups { get { return (ModalityManager)GameWorld.Instance<IModalityManager>(); } }
+
+	[Fact]
+	public void TeethBrushedCleanFinishTheBrush()
+	{
+		OpenClinic(TeethTool);
+		DialogLayer();
+		Host.RegisterPrefab("clinic_brushteeth", TeethPopup);
+		PlayOnPet(ToolOf<ClinicItemBrush>(), 0.5f);
+		Assert.Equal("clinic_brushteeth", Popups.ShownNames.Last());
+
+		ClinicTeethManager brush = Object.FindObjectOfType<ClinicTeethManager>();
+		Texture2D dirt = (Texture2D)brush.image2D.mainTexture;
+		Vector2 at = DialogScreen(300, -300);
+		PointerHost.Down(brush.gameObject, at);
+		PointerHost.BeginDrag(brush.gameObject, at);
+		for (int sweep = 0; sweep < 3 && !brush.haveEnd; sweep++)
+		{
+			for (int y = -183; y <= 183; y += 40)
+			{
+				for (int x = -203; x <= 203; x += 40)
+				{
+					Vector2 to = DialogScreen(x, y);
+					PointerHost.Drag(brush.gameObject, to, to - at);
+					at = to;
+				}
+				Host.Step();
+			}
+		}
+		PointerHost.Up(brush.gameObject, at);
+		PointerHost.EndDrag(brush.gameObject, at);
+		Host.Run(3f);
+
+		Assert.Equal(0, brush.dirtyCount);
+		Assert.All(dirt.GetPixels(), c => Assert.Equal(0f, c.a));
+		Assert.False(Popups.IsModalPresent);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Brush));
+		NoExceptions();
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's Camera and Canvas: a plain perspective projection from the camera's
-// transform over the whole Screen, so screen/viewport/world conversions and rays agree. No rendering.
+// Stand-in for UnityEngine's Camera and Canvas: a plain perspective (or orthographic) projection from
+// the camera's transform over the whole Screen, so screen/viewport/world conversions and rays agree.
+// No rendering.
 using System;
 
 namespace UnityEngine
@@ -9,6 +10,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public int cullingMask { get; set; } = -1;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
 
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main
@@ -27,17 +30,18 @@ namespace UnityEngine
         // Viewport (0..1, 0..1, depth along forward) -> world.
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            float z = position.z, t = TanHalf;
-            Vector3 local = new Vector3((position.x * 2f - 1f) * z * t * Aspect, (position.y * 2f - 1f) * z * t, z);
+            float z = position.z, h = orthographic ? orthographicSize : z * TanHalf;
+            Vector3 local = new Vector3((position.x * 2f - 1f) * h * Aspect, (position.y * 2f - 1f) * h, z);
             return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float z = local.z, t = TanHalf;
+            float z = local.z;
             if (Math.Abs(z) < 1e-6f) z = 1e-6f;
-            return new Vector3((local.x / (z * t * Aspect) + 1f) * 0.5f, (local.y / (z * t) + 1f) * 0.5f, local.z);
+            float h = orthographic ? orthographicSize : z * TanHalf;
+            return new Vector3((local.x / (h * Aspect) + 1f) * 0.5f, (local.y / h + 1f) * 0.5f, local.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -51,11 +55,11 @@ namespace UnityEngine
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
-        // From the near plane through the screen point.
+        // From the near plane through the screen point (along the view for an orthographic camera).
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 p = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(p, p - transform.position);
+            return new Ray(p, orthographic ? transform.rotation * Vector3.forward : p - transform.position);
         }
     }
 
