@@ -41,6 +41,14 @@ public class PartyTests
 		foreach (string side in new[] { "m_Top", "m_Down", "m_Right" })
 			GameWorld.Set(playControl, side, GameWorld.Child(play, side).transform);
 		GameWorld.Button(play, GameButtonID.Party_PhotoShot);
+		for (GameCharacterID id = GameCharacterID.Character_1; id <= GameCharacterID.Character_4; id++)
+		{
+			PartyCharacterButton guest = GameWorld.Child(play, "guest_" + id).AddComponent<PartyCharacterButton>();
+			GameWorld.Set(guest, "m_CharacterID", id);
+			GameWorld.Set(guest, "m_selectedSign", GameWorld.Child(guest.gameObject, "sign"));
+		}
+		foreach (GameItemID id in new[] { GameItemID.Party_Caidai, GameItemID.Party_Bubble, GameItemID.Party_Fangk, GameItemID.Party_Star, GameItemID.Party_Hat, GameItemID.Party_Bell })
+			GameWorld.Set(GameWorld.Child(play, id.ToString()).AddComponent<PartyPlayItemButton>(), "m_ItemID", id);
 		GameWorld.Button(manager, GameButtonID.Party_Start);
 
 		manager.AddComponent<PartyCharacterControl>();
@@ -165,6 +173,85 @@ public class PartyTests
 		var inRoom = GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(guests, "m_CurCharacter");
 		Assert.Equal(new[] { GameCharacterID.Character_1, GameCharacterID.Character_2, GameCharacterID.Character_3, GameCharacterID.Character_4 }, inRoom.Keys.OrderBy(k => k));
 		Assert.All(inRoom.Values, c => Assert.True(c.gameObject.activeSelf));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl> Guests(string field)
+	{
+		return GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(Party.GetComponent<PartyCharacterControl>(), field);
+	}
+
+	static Transform Top { get { return GameWorld.Get<Transform>(GameWorld.Get<PartyPlayControl>(Party, "m_Play"), "m_Top"); } }
+
+	static void StartParty()
+	{
+		EnterParty();
+		Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Party_Start), 4.5f);
+	}
+
+	[Fact]
+	public void InviteOrSendAwayAGuest()
+	{
+		StartParty();
+		CCCharacterControl guest = Guests("m_CharacterDict")[GameCharacterID.Character_2];
+		PartyCharacterButton button = Object.FindObjectsOfType<PartyCharacterButton>().First(b => b.CharacterID == GameCharacterID.Character_2);
+		Click(button, 0.6f);
+		Assert.False(button.Selected);
+		Assert.False(GameMainController.Instance.GetTouchEnable());
+		Assert.Equal(150f, Top.localPosition.y);
+		Host.Run(1f);
+		Assert.False(guest.gameObject.activeSelf);
+		Assert.False(Guests("m_CurCharacter").ContainsKey(GameCharacterID.Character_2));
+		Host.Run(3f);
+		Assert.Equal(0f, Top.localPosition.y);
+		Assert.True(GameMainController.Instance.GetTouchEnable());
+
+		Click(button, 0.1f);
+		Assert.True(guest.gameObject.activeSelf);
+		Host.Run(4.5f);
+		Assert.True(Guests("m_CurCharacter").ContainsKey(GameCharacterID.Character_2));
+		Assert.True(GameMainController.Instance.GetTouchEnable());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static void Use(GameItemID id, float wait = 0.1f)
+	{
+		Click(Object.FindObjectsOfType<PartyPlayItemButton>().First(b => b.ItemID == id), wait);
+	}
+
+	[Fact]
+	public void PartyEffects()
+	{
+		StartParty();
+		SoundManager sound = GameWorld.Instance<SoundManager>();
+		var effects = new[] {
+			(GameItemID.Party_Caidai, GameAudioType.Party_Caidai, "CongratulationParticleParent"),
+			(GameItemID.Party_Bubble, GameAudioType.Party_Bubble, "Particle_bubble_01"),
+			(GameItemID.Party_Fangk, GameAudioType.Party_Fangk, "particle_suipian_01"),
+			(GameItemID.Party_Star, GameAudioType.Party_Star, "particle_xingxing_01") };
+		foreach (var (item, audio, effect) in effects)
+		{
+			Use(item);
+			Assert.Equal(GameAudioData.Instance.GetAudioName(audio), sound.GetPlaying(SoundLayer.Main).Last());
+			Assert.Contains(Object.FindObjectsOfType<GameObject>(), g => g.name.StartsWith(effect));
+		}
+
+		var guests = Guests("m_CharacterDict");
+		Use(GameItemID.Party_Hat);
+		foreach (var guest in guests)
+			Assert.Equal(12 + (int)guest.Key, guest.Value.Dress.GetDressItem(DressType.Headdress).m_index);
+		Use(GameItemID.Party_Hat);
+		Assert.Equal(DressType.None, guests[GameCharacterID.Character_1].Dress.GetDressItem(DressType.Headdress).m_DressType);
+		Assert.Equal(10, guests[GameCharacterID.Character_3].Dress.GetDressItem(DressType.Headdress).m_index);
+
+		Use(GameItemID.Party_Bell, 2f);
+		Assert.Equal(150f, Top.localPosition.y);
+		Assert.False(guests[GameCharacterID.Character_1].gameObject.activeSelf);
+		Assert.False(guests[GameCharacterID.Character_3].gameObject.activeSelf);
+		Assert.True(guests[GameCharacterID.Character_4].gameObject.activeSelf);
+		Host.Run(6f);
+		Assert.All(guests.Values, g => Assert.True(g.gameObject.activeSelf));
+		Assert.Equal(0f, Top.localPosition.y);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
