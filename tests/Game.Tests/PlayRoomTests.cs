@@ -291,6 +291,22 @@ public class PlayRoomTests
 		NoExceptions();
 	}
 
+	// The other way in: Park bought while the room waits opens it and spends no daily visit.
+	[Fact]
+	public void EnterPlayRoomBought()
+	{
+		GameWorld.Start();
+		string next = DateTime.Now.AddHours(3).ToString("G");
+		Record.SetData("DailyPresentTime", next);
+		EnterHomePlay(false);
+		Assert.False(HomePlaySceneManager.tempReleaseState);
+		BillingService.PaidForTests = true;
+		Host.Run(0.2f);
+		Assert.True(HomePlaySceneManager.tempReleaseState);
+		Assert.Equal(next, Record.GetString("DailyPresentTime"));
+		NoExceptions();
+	}
+
 	// Job 2: an item dragged onto the pet plays its prop and animation, then the scene's stars and
 	// a smile; the phone and the TV vary their plays.
 	[Fact]
@@ -784,6 +800,7 @@ public class PlayRoomTests
 	public void ToySound()
 	{
 		EnterBedroom();
+		GameWorld.SetStatic(typeof(CCSound), "_this", null);
 		var sounds = GameWorld.Instance<SoundManager>().GetPlaying(SoundLayer.Main);
 		Vector2 toy = Camera.main.WorldToScreenPoint(GameObject.FindWithTag("toy").transform.position);
 		Host.SetMouse(toy, false);
