@@ -259,7 +259,6 @@ public class PlayRoomTests
 
 	static void NoExceptions()
 	{
-		foreach (string l in Host.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:"))) Console.WriteLine(l);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
