@@ -259,7 +259,6 @@ public class PlayRoomTests
 
 	static void NoExceptions()
 	{
-		foreach (string l in Host.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:"))) Console.WriteLine(l);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
@@ -288,6 +287,22 @@ public class PlayRoomTests
 		GameMainController.EnterScene(GameSceneID.Map);
 		Host.Run(1f);
 		Assert.True(store.IsSceneLocked(GameSceneID.HomePlay));
+		NoExceptions();
+	}
+
+	// The other way in: Park bought while the room waits opens it and spends no daily visit.
+	[Fact]
+	public void EnterPlayRoomBought()
+	{
+		GameWorld.Start();
+		string next = DateTime.Now.AddHours(3).ToString("G");
+		Record.SetData("DailyPresentTime", next);
+		EnterHomePlay(false);
+		Assert.False(HomePlaySceneManager.tempReleaseState);
+		BillingService.PaidForTests = true;
+		Host.Run(0.2f);
+		Assert.True(HomePlaySceneManager.tempReleaseState);
+		Assert.Equal(next, Record.GetString("DailyPresentTime"));
 		NoExceptions();
 	}
 
@@ -784,6 +799,7 @@ public class PlayRoomTests
 	public void ToySound()
 	{
 		EnterBedroom();
+		GameWorld.SetStatic(typeof(CCSound), "_this", null);
 		var sounds = GameWorld.Instance<SoundManager>().GetPlaying(SoundLayer.Main);
 		Vector2 toy = Camera.main.WorldToScreenPoint(GameObject.FindWithTag("toy").transform.position);
 		Host.SetMouse(toy, false);
