@@ -401,4 +401,22 @@ public class HomeTests
 		Assert.Equal(-2.4f, pet.position.x, 1);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
+
+	[Fact]
+	public void TestControlsFillTheBarResetTheCameraAndAddAGift()
+	{
+		StartHome("{\"1\":{\"camera\":{\"camera\":1.5}}}");
+		PointerHost.Click(GameObject.Find("Scene_Test"), Vector2.zero);
+		int backgrounds = HomeData.Instance.GetSortList().Count(HomeData.IsBgItem);
+		Assert.Equal(HomeData.Instance.GetSortList().Count - backgrounds, InBar<HomeButtonMenu>().Length);
+		Assert.Equal(backgrounds - 2, InBar<HomeButtonBackground>().Length);
+
+		PointerHost.Click(GameObject.Find("Scene_Check"), Vector2.zero);
+		Assert.Equal(new Vector3(0, 1.04f, 7.48f), Camera.main.transform.localPosition);
+
+		Host.PressKey(KeyCode.A);
+		Host.Step();
+		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
 }
