@@ -41,6 +41,11 @@ public class HomeTests
 		UI(canvas, "Panel_BottomLeft", new Vector2(0, 0));
 		UI(canvas, "Panel_BottomRight", new Vector2(1024, 0));
 		UI(canvas, "BarEnablePosY", new Vector2(512, 150));
+		UI(canvas, "Panel_Top", new Vector2(512, 700));
+		UI(canvas, "BarDragPos", new Vector2(512, 300));
+		UI(canvas, "gift_endPos", new Vector2(100, 60));
+		UI(canvas, "button_scene_back", new Vector2(60, 700));
+		UI(canvas, "Canvas_Gift", new Vector2(512, 384)).tag = "Canvas_Gift";
 		GameObject bar = new GameObject("HomeControlBar", typeof(RectTransform));
 		bar.transform.SetParent(manager.transform, false);
 		GameObject grid = new GameObject("Grid", typeof(RectTransform));
@@ -77,7 +82,10 @@ public class HomeTests
 		GameWorld.Button(root, GameButtonID.None);
 		GameWorld.Set(prompt, "m_PromptBubble", GameWorld.Child(root, "Bubble"));
 		foreach (string f in new[] { "m_Feed", "m_HomePlay", "m_Singroom", "m_GiftIcon" })
+		{
 			GameWorld.Set(prompt, f, GameWorld.Child(root, f));
+			GameWorld.Get<GameObject>(prompt, f).SetActive(false);
+		}
 		HomeRvControl rv = GameWorld.Child(root, "RV").AddComponent<HomeRvControl>();
 		GameWorld.Set(rv, "m_FreeObj", GameWorld.Child(rv.gameObject, "Free"));
 		GameWorld.Set(rv, "m_LockObj", GameWorld.Child(rv.gameObject, "Lock"));
@@ -138,6 +146,37 @@ public class HomeTests
 		return player;
 	}
 
+	// The gift box: its icon, the button opened by three taps, and the effects it turns on and off.
+	static GameObject Gift()
+	{
+		GameObject root = new GameObject("home_gift_effect", typeof(RectTransform));
+		HomeGiftEffect effect = root.AddComponent<HomeGiftEffect>();
+		GameObject icon = GameWorld.Child(root, "GiftIcon");
+		icon.AddComponent<Animation>();
+		effect.GiftIcon = icon.AddComponent<Image>();
+		effect.DarkObj = GameWorld.Child(root, "Dark");
+		effect.EffectObj = GameWorld.Child(root, "Effect");
+		foreach (string f in new[] { "m_LightObj", "m_Shadow", "m_TailEffect" })
+			GameWorld.Set(effect, f, GameWorld.Child(root, f));
+		GameWorld.Set(effect, "m_CharacterSprite", new Sprite[4]);
+		GameObject open = GameWorld.Child(root, "OpenButton");
+		HomeGiftOpenButton button = open.AddComponent<HomeGiftOpenButton>();
+		GameWorld.Set(button, "m_image", open.AddComponent<Image>());
+		GameWorld.Set(button, "m_Sprites", new Sprite[3]);
+		GameWorld.Set(button, "m_ParticleArray", Enumerable.Range(0, 3).Select(i => GameWorld.Child(open, "Particle" + i).AddComponent<ParticleSystem>()).ToArray());
+		GameWorld.Set(effect, "m_OpenButton", button);
+		return root;
+	}
+
+	// Taps the gift box open and waits until its content has flown into the bar.
+	static void OpenGift()
+	{
+		Host.Run(0.6f);
+		for (int i = 0; i < 3; i++)
+			PointerHost.Click(Object.FindObjectOfType<HomeGiftOpenButton>().gameObject, new Vector2(512, 384));
+		Host.Run(2.5f);
+	}
+
 	static void StartHome(string room = null, string owned = null, string pets = null)
 	{
 		GameWorld.Start();
@@ -164,6 +203,7 @@ public class HomeTests
 			return go;
 		});
 		Host.RegisterPrefab("player", Pet);
+		Host.RegisterPrefab("home_gift_effect", Gift);
 		Host.RegisterScene("Home", BuildHome);
 		if (room != null)
 			Record.SetData("HomeData_Scene", room);
@@ -417,6 +457,63 @@ public class HomeTests
 		Host.PressKey(KeyCode.A);
 		Host.Step();
 		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void GiftOpensToFurnitureThenToANewPetByTheRules()
+	{
+		StartHome();
+		int ended = 0;
+		GameWorld.Instance<HomeGiftEndSignal>().AddListener(() => ended++);
+		HomeGiftEffect.ShowGift();
+		OpenGift();
+		Assert.Equal(1, Record.HomeGiftOpened);
+		Assert.Equal(1, ended);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Home_01_Rocker", Record.GetString("HomeData_Button"));
+		Assert.Equal(HomeItemTag.Home_01_Rocker, Assert.Single(InBar<HomeButtonMenu>()).Info.tag);
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+
+		HomeData.Instance.AddButtonItem(HomeItemTag.Home_01_Sofa, HomeColor.Color_1);
+		HomeGiftEffect.ShowGift();
+		OpenGift();
+		Assert.Equal(2, Record.HomeGiftOpened);
+		Assert.Equal(2, ended);
+		Assert.Contains("Character_3", Record.GetString("HomeData_Character"));
+		Assert.Single(InBar<HomeButtonCharacter>());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	static void TapPromptUntil(string shown)
+	{
+		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
+		for (int i = 0; i < 4 && !prompt.transform.Find(shown).gameObject.activeSelf; i++)
+			prompt.Show();
+		PointerHost.Click(prompt.GetComponentInChildren<CCButton>().gameObject, new Vector2(700, 500));
+	}
+
+	[Fact]
+	public void VideoGiftComesAtOnceAfterAVideoOrOpensTheMiniStore()
+	{
+		StartHome();
+		TapPromptUntil("m_GiftIcon");
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Panel_MiniStore", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames);
+
+		RewardedAds.VideoReadyForTests = true;
+		GameElementData asked = null;
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(d => asked = d);
+		TapPromptUntil("m_GiftIcon");
+		Assert.NotNull(asked);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(true, asked);
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		OpenGift();
+
+		BillingService.PaidForTests = true;
+		TapPromptUntil("m_GiftIcon");
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
