@@ -34,6 +34,7 @@ public class HomeTests
 		bg.CharacterCollider = pet;
 		GameWorld.Child(manager, "HomeControlCamera").AddComponent<HomeControlCamera>();
 		GameWorld.Child(manager, "HomeControlCharacter").AddComponent<HomeControlCharacter>();
+		GameWorld.Child(manager, "HomeControlGuide").AddComponent<HomeControlGuide>();
 		GameObject anim = GameWorld.Child(manager, "HomeDragAnimation");
 		anim.AddComponent<Animation>();
 		anim.AddComponent<HomeDragAnimation>();
@@ -514,6 +515,30 @@ public class HomeTests
 		BillingService.PaidForTests = true;
 		TapPromptUntil("m_GiftIcon");
 		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void TappedPetPeekingInOrInTheBarBecomesThePetAtHome()
+	{
+		StartHome(null, null, "[\"Character_1\",\"Character_2\"]");
+		HomeSceneManager first = Object.FindObjectOfType<HomeSceneManager>();
+		HomeSelectGuide guide = null;
+		for (int i = 0; i < 1200 && guide == null; i++, Host.Step())
+			guide = Object.FindObjectOfType<HomeSelectGuide>();
+		string peeking = guide.name;
+		FingerGesturesHost.Tap(Screen(guide.GetComponent<Collider>().bounds.center));
+		Host.Run(2f);
+		Assert.Equal(peeking, GameData.CurCharaterID.ToString());
+		Assert.True(first == null);
+		Assert.NotNull(Object.FindObjectOfType<HomeSceneManager>());
+
+		HomeButtonCharacter button = InBar<HomeButtonCharacter>()[0];
+		GameCharacterID other = GameWorld.Get<GameCharacterID>(button, "mCharacterID");
+		PointerHost.Click(button.gameObject, new Vector2(300, 60));
+		Host.Run(5f);
+		Assert.Equal(other, GameData.CurCharaterID);
+		Assert.Equal(peeking, GameWorld.Get<GameCharacterID>(button, "mCharacterID").ToString());
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
