@@ -28,7 +28,17 @@ public class SpaTests
 		Camera.main.transform.position = new Vector3(0, 1, -10);
 		GameSpaSceneManager spa = manager.AddComponent<GameSpaSceneManager>();
 		Tool<SpaBrushDragButton>(GameItemID.spa_brush);
-		Tool<SpaPerfumeDragButton>(GameItemID.spa_perfume);
+		SpaPerfumeDragButton perfume = Tool<SpaPerfumeDragButton>(GameItemID.spa_perfume);
+		ParticleSystem spray = GameWorld.Child(perfume.gameObject, "Spray").AddComponent<ParticleSystem>();
+		spray.loop = false;
+		spray.duration = 0.3f;
+		spray.Stop();
+		perfume.m_Perticle = spray;
+		// What the spray and the shower are played on: the pet's body.
+		GameObject body = GameWorld.Child(manager, "PetBody");
+		body.transform.position = new Vector3(0, 1, 0);
+		body.AddComponent<BoxCollider>();
+		body.AddComponent<GameItemIDColliderObject>().m_GameItemID = GameItemID.spa_perfume;
 		FeedTests.SceneEnd(spa);
 		manager.SetActive(true);
 	}
@@ -104,6 +114,21 @@ public class SpaTests
 		FeedTests.NoExceptions();
 		Assert.True(Find<SpaBrushDragButton>().hasFinished);
 		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.spa_brush));
+		Assert.Equal("16%", Bar);
+	}
+
+	[Fact]
+	public void TheSixthSprayFinishesThePerfume()
+	{
+		StartSpa();
+		Vector2 pet = OnScreen(new Vector3(0, 1, 0));
+		SpaPerfumeDragButton perfume = Find<SpaPerfumeDragButton>();
+		Stroke(perfume, Enumerable.Repeat(pet, 5).ToArray());
+		Assert.False(perfume.hasFinished);
+		Stroke(perfume, pet);
+
+		FeedTests.NoExceptions();
+		Assert.True(perfume.hasFinished);
 		Assert.Equal("16%", Bar);
 	}
 }

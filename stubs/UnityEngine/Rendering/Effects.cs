@@ -4,20 +4,30 @@ using System;
 
 namespace UnityEngine
 {
-    // Plays from creation (Unity's default play-on-awake) until Stop.
+    // Plays from creation (Unity's default play-on-awake) until Stop; one that does not loop stops
+    // by itself when its duration (seconds of the simulated clock) has passed since it started.
     public class ParticleSystem : Component
     {
         bool m_Playing = true;
+        float m_Started = Time.time;
 
-        public bool isStopped { get { return !m_Playing; } }
-        public bool IsAlive() { return m_Playing; }
+        public bool loop = true;
+        public float duration = 5f;
+
+        public bool isStopped { get { return !IsAlive(); } }
+        public bool IsAlive()
+        {
+            if (m_Playing && !loop && Time.time - m_Started >= duration) m_Playing = false;
+            return m_Playing;
+        }
         public void Play(bool withChildren = true) { Set(true, withChildren); }
         public void Stop(bool withChildren = true) { Set(false, withChildren); }
 
         void Set(bool playing, bool withChildren)
         {
             m_Playing = playing;
-            if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.m_Playing = playing;
+            m_Started = Time.time;
+            if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) { p.m_Playing = playing; p.m_Started = m_Started; }
         }
     }
 
