@@ -62,6 +62,24 @@ public class FeedTests
 		});
 	}
 
+	// A checklist popup: one ticked image for each tool of the scene, the share bar and its text.
+	public static GameObject CheckPopup(string name, params GameItemID[] tools)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<AppModalView>();
+		GameWorld.Button(go, GameButtonID.Popup_Close);
+		foreach (GameItemID id in tools)
+		{
+			GameObject item = GameWorld.Child(go, id.ToString());
+			item.AddComponent<Image>();
+			item.AddComponent<GameCheckListItem>().ItemID = id;
+		}
+		GameCheckPopupView view = go.AddComponent<GameCheckPopupView>();
+		view.ProcressText = GameWorld.Child(go, "Text").AddComponent<Text>();
+		view.ProcressImage = GameWorld.Child(go, "Bar").AddComponent<Image>();
+		return go;
+	}
+
 	public static System.Collections.Generic.IList<string> Shown
 	{
 		get { return ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames; }

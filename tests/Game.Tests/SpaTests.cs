@@ -39,6 +39,7 @@ public class SpaTests
 		body.transform.position = new Vector3(0, 1, 0);
 		body.AddComponent<BoxCollider>();
 		body.AddComponent<GameItemIDColliderObject>().m_GameItemID = GameItemID.spa_perfume;
+		GameWorld.Button(GameWorld.Child(s_Canvas, "Panel_TopRight"), GameButtonID.Scene_Check);
 		FeedTests.SceneEnd(spa);
 		manager.SetActive(true);
 	}
@@ -71,6 +72,8 @@ public class SpaTests
 			string name = "SPA_Leaf_0" + i;
 			Host.RegisterPrefab(name, () => Leaf(name));
 		}
+		Host.RegisterPrefab("spa_check_popup", () => FeedTests.CheckPopup("spa_check_popup",
+			GameItemID.spa_brush, GameItemID.spa_soap, GameItemID.spa_nozzle, GameItemID.spa_towel, GameItemID.spa_perfume));
 		Host.RegisterScene("Spa", BuildSpa);
 		FeedTests.Enter(GameSceneID.Spa);
 	}
@@ -130,5 +133,36 @@ public class SpaTests
 		FeedTests.NoExceptions();
 		Assert.True(perfume.hasFinished);
 		Assert.Equal("16%", Bar);
+	}
+
+	[Fact]
+	public void AFinishedSpaWinsFramesThePhotoAndShowsItsChecklist()
+	{
+		StartSpa();
+		Vector2 pet = OnScreen(new Vector3(0, 1, 0));
+		Stroke(Find<SpaPerfumeDragButton>(), Enumerable.Repeat(pet, 6).ToArray());
+		PointerHost.Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Scene_Check).gameObject, Vector2.zero);
+		Host.Run(1f);
+		Assert.Contains("spa_check_popup", FeedTests.Shown);
+		GameCheckPopupView check = Find<GameCheckPopupView>();
+		Assert.Equal("20%", check.ProcressText.text);
+		Assert.Equal(new[] { false, false, false, false, true }, check.GetComponentsInChildren<GameCheckListItem>().Select(i => i.GetComponent<Image>().enabled));
+		PointerHost.Click(FeedTests.PopupButton("spa_check_popup", GameButtonID.Popup_Close).gameObject, Vector2.zero);
+		Host.Run(1f);
+
+		// The stars of the other four tools, as they send them when finished.
+		GameWorld.Instance<ProcessBarAddSignal>().Dispatch(84);
+		CCCharacterControl pet3D = GameWorld.Instance<CCCharacterManager>().TargetCharacter;
+		Host.Run(0.5f);
+		Assert.True(pet3D.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_SPA_Win.AnimName));
+		Vector3 cameraAt = Camera.main.transform.position;
+		Host.Run(5f);
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Assert.NotEqual(cameraAt, Camera.main.transform.position);
+
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Host.Run(2f);
+		FeedTests.NoExceptions();
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
 	}
 }
