@@ -117,11 +117,11 @@ public class FeedTests
 		});
 	}
 
-	// Taps the pet's head as the player's finger would and tells whether it plays the reaction.
-	public static bool TapHeadPlays(CCCharacterControl pet, CCAnimationData reaction)
+	// Taps the pet at a point as the player's finger would and tells whether it plays the reaction.
+	public static bool TapPlays(CCCharacterControl pet, Vector3 at, CCAnimationData reaction)
 	{
 		Camera.main.transform.position = new Vector3(0, 1, -10);
-		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0, 1.8f, 0)));
+		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(at));
 		Host.Step();
 		return pet.GetComponent<Animation>().IsPlaying(reaction.AnimName);
 	}
@@ -311,7 +311,7 @@ public class FeedTests
 		GameWorld.Start();
 		RegisterTouchablePlayer();
 		StartFeed(GameCharacterID.Character_1, fresh: false);
-		Assert.True(TapHeadPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, GameData.Instance.CA_Feed_Touch));
+		Assert.True(TapPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, new Vector3(0, 1.8f, 0), GameData.Instance.CA_Feed_Touch));
 		NoExceptions();
 	}
 }

@@ -165,4 +165,12 @@ public class SpaTests
 		FeedTests.NoExceptions();
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void ATapOnTheSpaPetPlaysItsReaction()
+	{
+		StartSpa();
+		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_SPA_Touch));
+		FeedTests.NoExceptions();
+	}
 }
