@@ -112,6 +112,8 @@ public class FeedTests
 			touch.AddComponent<CCCharacterTouch>();
 			foreach (string tag in new[] { "Head_Bone", "Leaf_Bone", "Scary_Bone", "Head_Model" })
 				GameWorld.Child(touch, tag).tag = tag;
+			// The head's fur: a procedural material with the dirt and the wet look.
+			touch.transform.Find("Head_Model").gameObject.AddComponent<SkinnedMeshRenderer>().material = new ProceduralMaterial();
 			player.AddComponent<CCCharacterControl>();
 			return player;
 		});

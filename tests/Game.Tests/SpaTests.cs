@@ -14,6 +14,7 @@ public class SpaTests
 	static T Tool<T>(GameItemID id) where T : GameItemBaseDragButton
 	{
 		GameObject go = GameWorld.Child(GameWorld.Child(s_Canvas, "Slot_" + id), id.ToString());
+		go.AddComponent<RectTransform>();
 		go.AddComponent<Image>();
 		T tool = go.AddComponent<T>();
 		GameWorld.Set(tool, "m_ItemID", id);
@@ -39,6 +40,35 @@ public class SpaTests
 		body.transform.position = new Vector3(0, 1, 0);
 		body.AddComponent<BoxCollider>();
 		body.AddComponent<GameItemIDColliderObject>().m_GameItemID = GameItemID.spa_perfume;
+		foreach (GameItemID id in new[] { GameItemID.spa_nozzle, GameItemID.spa_towel })
+		{
+			GameObject part = GameWorld.Child(body, id.ToString());
+			part.AddComponent<BoxCollider>();
+			part.AddComponent<MeshRenderer>();
+			part.AddComponent<GameItemIDColliderObject>().m_GameItemID = id;
+		}
+		// The soap: seven spots on the pet that raise bubbles under "Canvas_bubble".
+		GameObject bubbles = GameWorld.Child(manager, "Canvas_bubble");
+		GameObject spots = GameWorld.Child(manager, "SoapSpots");
+		for (int i = 0; i < 7; i++)
+		{
+			GameObject spot = GameWorld.Child(spots, "Spot" + i);
+			spot.transform.position = SpotAt(i);
+			spot.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+		}
+		SpaSoapDragButton soap = Tool<SpaSoapDragButton>(GameItemID.spa_soap);
+		soap.m_PopupParent = bubbles.transform;
+		soap.m_BoxColliderParent = spots.transform;
+		GameWorld.Set(soap, "m_Popup", new[] { Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero) });
+		// The shower, and what shows the wet fur.
+		SpaNozzleDragButton nozzle = Tool<SpaNozzleDragButton>(GameItemID.spa_nozzle);
+		nozzle.m_Particle = GameWorld.Child(nozzle.gameObject, "Water").AddComponent<ParticleSystem>();
+		nozzle.m_Anim_Particle = GameWorld.Child(nozzle.gameObject, "Shake").AddComponent<ParticleSystem>();
+		GameWorld.Set(nozzle, "m_Tail_Particle", GameWorld.Child(nozzle.gameObject, "Tail").AddComponent<ParticleSystem>());
+		GameWorld.Set(nozzle, "m_ColiderPoint", nozzle.transform);
+		GameWorld.Child(manager, "body_shui").AddComponent<SkinnedMeshRenderer>();
+		GameWorld.Child(manager, "WaterTraces").AddComponent<SpaWaterTracescontrol>();
+		Tool<SpaTowelDragButton>(GameItemID.spa_towel);
 		GameWorld.Button(GameWorld.Child(s_Canvas, "Panel_TopRight"), GameButtonID.Scene_Check);
 		FeedTests.SceneEnd(spa);
 		manager.SetActive(true);
@@ -53,6 +83,25 @@ public class SpaTests
 		hit.AddComponent<BoxCollider>();
 		hit.AddComponent<GameItemIDColliderObject>().m_GameItemID = GameItemID.spa_brush;
 		return leaf;
+	}
+
+	static Vector3 SpotAt(int i)
+	{
+		return new Vector3(-1.5f + 0.5f * i, 2.5f, -1);
+	}
+
+	static SpaWaterTracescontrol Fur { get { return Find<SpaWaterTracescontrol>(); } }
+
+	static void Soap()
+	{
+		Stroke(Find<SpaSoapDragButton>(), OnScreen(SpotAt(0)), OnScreen(SpotAt(1)));
+	}
+
+	// Water over the pet, then over both bubbles.
+	static void Shower()
+	{
+		Vector2 pet = OnScreen(new Vector3(0, 1, 0));
+		Stroke(Find<SpaNozzleDragButton>(), pet, pet, pet, OnScreen(SpotAt(0)), OnScreen(SpotAt(1)), pet);
 	}
 
 	static void StartSpa()
@@ -172,5 +221,53 @@ public class SpaTests
 		StartSpa();
 		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_SPA_Touch));
 		FeedTests.NoExceptions();
+	}
+
+	[Fact]
+	public void SoapingEnoughSpotsClearsTheDirt()
+	{
+		StartSpa();
+		Assert.Equal(1f, Fur.proMat.GetFloat("zangji_Opacity"));
+		Soap();
+
+		FeedTests.NoExceptions();
+		Assert.Equal(2, Find<SpaSoapDragButton>().m_PopupParent.childCount);
+		Assert.Equal(0f, Fur.proMat.GetFloat("zangji_Opacity"));
+		Assert.True(Find<SpaSoapDragButton>().hasFinished);
+		Assert.Equal("25%", Bar);
+	}
+
+	[Fact]
+	public void TheShowerWashesTheBubblesAwayAndWetsTheFur()
+	{
+		StartSpa();
+		Soap();
+		Shower();
+
+		FeedTests.NoExceptions();
+		Assert.Equal(0, Find<SpaSoapDragButton>().m_PopupParent.childCount);
+		Assert.True(Find<SpaNozzleDragButton>().hasFinished);
+		Assert.True(Fur.setFloat > 0.1f);
+		Assert.Equal(Fur.setFloat, Fur.proMat.GetFloat("simao_Opacity"));
+		Assert.Equal("50%", Bar);
+	}
+
+	[Fact]
+	public void TheTowelDriesTheWetFur()
+	{
+		StartSpa();
+		Vector2 pet = OnScreen(new Vector3(0, 1, 0));
+		Stroke(Find<SpaTowelDragButton>(), pet);
+		Assert.False(Find<SpaTowelDragButton>().hasFinished);
+		Soap();
+		Shower();
+		float wet = Fur.setFloat;
+		Stroke(Find<SpaTowelDragButton>(), Enumerable.Repeat(pet, 12).ToArray());
+
+		FeedTests.NoExceptions();
+		Assert.True(wet > 0.1f);
+		Assert.Equal(0f, Fur.setFloat);
+		Assert.True(Find<SpaTowelDragButton>().hasFinished);
+		Assert.Equal("68%", Bar);
 	}
 }
