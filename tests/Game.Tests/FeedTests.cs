@@ -22,6 +22,8 @@ public class FeedTests
 		uiCamera.transform.position = new Vector3(0, 0, -10);
 		canvas.transform.SetParent(uiCamera.transform, false);
 		canvas.transform.position = Vector3.zero;
+		// A camera canvas: its 768 units high fill the UI camera's view.
+		canvas.transform.localScale = Vector3.one * 0.015f;
 		GameObject barObj = GameWorld.Child(canvas, "ProcessBar");
 		bar = barObj.AddComponent<GameProcessBarManager>();
 		bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
