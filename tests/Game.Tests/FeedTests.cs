@@ -22,6 +22,8 @@ public class FeedTests
 		uiCamera.transform.position = new Vector3(0, 0, -10);
 		canvas.transform.SetParent(uiCamera.transform, false);
 		canvas.transform.position = Vector3.zero;
+		// A camera canvas: its 768 units high fill the UI camera's view.
+		canvas.transform.localScale = Vector3.one * 0.015f;
 		GameObject barObj = GameWorld.Child(canvas, "ProcessBar");
 		bar = barObj.AddComponent<GameProcessBarManager>();
 		bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
@@ -62,6 +64,24 @@ public class FeedTests
 		});
 	}
 
+	// A checklist popup: one ticked image for each tool of the scene, the share bar and its text.
+	public static GameObject CheckPopup(string name, params GameItemID[] tools)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<AppModalView>();
+		GameWorld.Button(go, GameButtonID.Popup_Close);
+		foreach (GameItemID id in tools)
+		{
+			GameObject item = GameWorld.Child(go, id.ToString());
+			item.AddComponent<Image>();
+			item.AddComponent<GameCheckListItem>().ItemID = id;
+		}
+		GameCheckPopupView view = go.AddComponent<GameCheckPopupView>();
+		view.ProcressText = GameWorld.Child(go, "Text").AddComponent<Text>();
+		view.ProcressImage = GameWorld.Child(go, "Bar").AddComponent<Image>();
+		return go;
+	}
+
 	public static System.Collections.Generic.IList<string> Shown
 	{
 		get { return ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames; }
@@ -94,16 +114,18 @@ public class FeedTests
 			touch.AddComponent<CCCharacterTouch>();
 			foreach (string tag in new[] { "Head_Bone", "Leaf_Bone", "Scary_Bone", "Head_Model" })
 				GameWorld.Child(touch, tag).tag = tag;
+			// The head's fur: a procedural material with the dirt and the wet look.
+			touch.transform.Find("Head_Model").gameObject.AddComponent<SkinnedMeshRenderer>().material = new ProceduralMaterial();
 			player.AddComponent<CCCharacterControl>();
 			return player;
 		});
 	}
 
-	// Taps the pet's head as the player's finger would and tells whether it plays the reaction.
-	public static bool TapHeadPlays(CCCharacterControl pet, CCAnimationData reaction)
+	// Taps the pet at a point as the player's finger would and tells whether it plays the reaction.
+	public static bool TapPlays(CCCharacterControl pet, Vector3 at, CCAnimationData reaction)
 	{
 		Camera.main.transform.position = new Vector3(0, 1, -10);
-		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0, 1.8f, 0)));
+		FingerGesturesHost.Tap(Camera.main.WorldToScreenPoint(at));
 		Host.Step();
 		return pet.GetComponent<Animation>().IsPlaying(reaction.AnimName);
 	}
@@ -293,7 +315,7 @@ public class FeedTests
 		GameWorld.Start();
 		RegisterTouchablePlayer();
 		StartFeed(GameCharacterID.Character_1, fresh: false);
-		Assert.True(TapHeadPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, GameData.Instance.CA_Feed_Touch));
+		Assert.True(TapPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, new Vector3(0, 1.8f, 0), GameData.Instance.CA_Feed_Touch));
 		NoExceptions();
 	}
 }
