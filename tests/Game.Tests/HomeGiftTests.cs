@@ -104,6 +104,15 @@ public class HomeGiftTests
 	{
 		GameWorld.Start();
 		Host.RegisterPrefab("Home_prompt", Prompt);
+		// The hat pets 3 and 4 wear from the start.
+		string hat = string.Format("{0}/{0}_010_color_001", CCEnum.Get(DressType.Headdress));
+		Host.RegisterPrefab(hat, () =>
+		{
+			GameObject cloth = new GameObject(hat);
+			GameWorld.Child(cloth, "mesh").AddComponent<SkinnedMeshRenderer>().bones = new Transform[0];
+			return cloth;
+		});
+		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () => new GameObject("effect").AddComponent<TallenorSkinnedMeshParticleEffect>().gameObject);
 		Host.RegisterScene("Home", BuildHome);
 		if (pets != null)
 			Record.SetData("HomeData_Character", pets);
@@ -139,6 +148,42 @@ public class HomeGiftTests
 		Host.PressKey(KeyCode.A);
 		Host.Step();
 		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
+		NoException();
+	}
+
+	static Vector2 Screen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	[Fact]
+	public void PeekingPetOrItsBarButtonBecomesThePetAtHome()
+	{
+		StartHome("[\"Character_1\",\"Character_2\"]");
+		CCCharacterManager pets = GameWorld.Instance<CCCharacterManager>();
+		HomeButtonCharacter button = Assert.Single(InBar<HomeButtonCharacter>());
+		PointerHost.Click(button.gameObject, new Vector2(50, 50));
+		Host.Run(6f);
+		Assert.Equal(GameCharacterID.Character_2, GameData.CurCharaterID);
+		Assert.Equal(GameCharacterID.Character_2, pets.MainCharacter.CharacterID);
+		Assert.Equal(GameCharacterID.Character_1, GameWorld.Get<GameCharacterID>(button, "mCharacterID"));
+
+		// A pet other than the one at home peeks in every 30 s.
+		HomeSelectGuide guide = null;
+		for (int i = 0; i < 30 * 200 && (guide == null || !guide.gameObject.activeSelf || GameWorld.Get<GameCharacterID>(guide, "m_CharacterID") == GameData.CurCharaterID); i++)
+		{
+			Host.Step();
+			guide = GameWorld.Get<HomeSelectGuide>(Object.FindObjectOfType<HomeControlGuide>(), "m_CurSelectGuide");
+		}
+		GameCharacterID peeking = GameWorld.Get<GameCharacterID>(guide, "m_CharacterID");
+		Assert.NotEqual(GameCharacterID.Character_2, peeking);
+		HomeSceneManager home = Object.FindObjectOfType<HomeSceneManager>();
+		FingerGesturesHost.Tap(Screen(guide.GetComponent<Collider>().bounds.center));
+		Host.Run(2f);
+		Assert.Equal(peeking, GameData.CurCharaterID);
+		Assert.Equal(peeking, pets.MainCharacter.CharacterID);
+		Assert.Equal("Home", Application.loadedLevelName);
+		Assert.NotSame(home, Object.FindObjectOfType<HomeSceneManager>());
 		NoException();
 	}
 }
