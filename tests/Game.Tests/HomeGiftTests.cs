@@ -92,7 +92,11 @@ public class HomeGiftTests
 		GameWorld.Button(root, GameButtonID.None);
 		GameWorld.Set(prompt, "m_PromptBubble", GameWorld.Child(root, "Bubble"));
 		foreach (string f in new[] { "m_Feed", "m_HomePlay", "m_Singroom", "m_GiftIcon" })
-			GameWorld.Set(prompt, f, GameWorld.Child(root, f));
+		{
+			GameObject icon = GameWorld.Child(root, f);
+			icon.SetActive(false);
+			GameWorld.Set(prompt, f, icon);
+		}
 		HomeRvControl rv = GameWorld.Child(root, "RV").AddComponent<HomeRvControl>();
 		GameWorld.Set(rv, "m_FreeObj", GameWorld.Child(rv.gameObject, "Free"));
 		GameWorld.Set(rv, "m_LockObj", GameWorld.Child(rv.gameObject, "Lock"));
@@ -100,10 +104,32 @@ public class HomeGiftTests
 		return root;
 	}
 
+	// The gift box ("home_gift_effect"): the icon that flies, the box opened in three taps, its effects.
+	static GameObject GiftEffect()
+	{
+		GameObject root = new GameObject("home_gift_effect", typeof(RectTransform));
+		HomeGiftEffect effect = root.AddComponent<HomeGiftEffect>();
+		effect.GiftIcon = UI(root, "GiftIcon", new Vector2(512, 384)).AddComponent<Image>();
+		effect.GiftIcon.gameObject.AddComponent<Animation>();
+		effect.DarkObj = GameWorld.Child(root, "Dark");
+		effect.EffectObj = GameWorld.Child(root, "Effect");
+		foreach (string f in new[] { "m_LightObj", "m_Shadow", "m_TailEffect" })
+			GameWorld.Set(effect, f, GameWorld.Child(root, f));
+		GameWorld.Set(effect, "m_CharacterSprite", Enumerable.Range(1, 4).Select(i => Resources.Load<Sprite>("pet_icon_" + i)).ToArray());
+		GameObject box = UI(root, "OpenButton", new Vector2(512, 384));
+		HomeGiftOpenButton open = box.AddComponent<HomeGiftOpenButton>();
+		GameWorld.Set(open, "m_image", box.AddComponent<Image>());
+		GameWorld.Set(open, "m_Sprites", Enumerable.Range(1, 3).Select(i => Resources.Load<Sprite>("gift_box_" + i)).ToArray());
+		GameWorld.Set(open, "m_ParticleArray", Enumerable.Range(1, 3).Select(i => GameWorld.Child(box, "Particle" + i).AddComponent<ParticleSystem>()).ToArray());
+		GameWorld.Set(effect, "m_OpenButton", open);
+		return root;
+	}
+
 	static void StartHome(string pets = null, string owned = null)
 	{
 		GameWorld.Start();
 		Host.RegisterPrefab("Home_prompt", Prompt);
+		Host.RegisterPrefab("home_gift_effect", GiftEffect);
 		// The hat pets 3 and 4 wear from the start.
 		string hat = string.Format("{0}/{0}_010_color_001", CCEnum.Get(DressType.Headdress));
 		Host.RegisterPrefab(hat, () =>
@@ -184,6 +210,55 @@ public class HomeGiftTests
 		Assert.Equal(peeking, pets.MainCharacter.CharacterID);
 		Assert.Equal("Home", Application.loadedLevelName);
 		Assert.NotSame(home, Object.FindObjectOfType<HomeSceneManager>());
+		NoException();
+	}
+
+	// The wish bubble comes round to the video gift at every fourth showing; closing the store shows it again.
+	static HomePrompt VideoGiftPrompt()
+	{
+		OnPopupClosedSingnal closed = GameWorld.Instance<OnPopupClosedSingnal>();
+		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
+		while (!GameWorld.Get<GameObject>(prompt, "m_GiftIcon").activeSelf)
+			closed.Dispatch("store");
+		return prompt;
+	}
+
+	static void Tap(Component button)
+	{
+		PointerHost.Click(button.gameObject, new Vector2(600, 500));
+		Host.Step();
+	}
+
+	[Fact]
+	public void VideoGiftComesWhenBoughtOrWatchedElseTheMiniStoreOpens()
+	{
+		StartHome();
+		HomePrompt prompt = VideoGiftPrompt();
+		HomeRvControl rv = GameWorld.Get<HomeRvControl>(prompt, "m_RVControl");
+		Assert.True(GameWorld.Get<GameObject>(rv, "m_LockObj").activeSelf);
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Assert.Equal("Panel_MiniStore", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames.Last());
+		Assert.Equal(mStoreType.ItemMini, MiniStoreManager.MiniStoreType);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+
+		RewardedAds.VideoReadyForTests = true;
+		GameElementData asked = null;
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(d => asked = d);
+		VideoGiftPrompt();
+		Assert.True(GameWorld.Get<GameObject>(rv, "m_FreeObj").activeSelf);
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(true, asked);
+		Host.Step();
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Home_01_Rocker", Record.GetString("HomeData_Button"));
+
+		BillingService.PaidForTests = true;
+		VideoGiftPrompt();
+		Assert.False(GameWorld.Get<GameObject>(rv, "m_FreeObj").activeSelf || GameWorld.Get<GameObject>(rv, "m_LockObj").activeSelf);
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Assert.Equal(2, Object.FindObjectsOfType<HomeGiftEffect>().Length);
+		Assert.Contains("Home_01_TV", Record.GetString("HomeData_Button"));
 		NoException();
 	}
 }
