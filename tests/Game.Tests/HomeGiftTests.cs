@@ -261,4 +261,40 @@ public class HomeGiftTests
 		Assert.Contains("Home_01_TV", Record.GetString("HomeData_Button"));
 		NoException();
 	}
+
+	// Taps on the box until it opens, then one more to send what it holds to the bar.
+	static void OpenGift()
+	{
+		HomeGiftOpenButton box = Object.FindObjectOfType<HomeGiftOpenButton>();
+		Host.Run(1f);
+		for (int i = 0; i < 4; i++)
+			Tap(box);
+		Host.Run(1f);
+	}
+
+	[Fact]
+	public void OpenedGiftHoldsANewPetOrFurnitureThatFliesIntoTheBar()
+	{
+		StartHome(null, "{\"1\":[{\"tag\":\"Wall_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"}]}");
+		int ends = 0;
+		GameWorld.Instance<HomeGiftEndSignal>().AddListener(() => ends++);
+		BillingService.PaidForTests = true;
+		Tap(VideoGiftPrompt().GetComponentInChildren<CCButton>());
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+		Assert.Contains("Character_3", Record.GetString("HomeData_Character"));
+		OpenGift();
+		Assert.Equal(1, Record.HomeGiftOpened);
+		Assert.Equal(1, ends);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Equal(GameCharacterID.Character_3, GameWorld.Get<GameCharacterID>(Assert.Single(InBar<HomeButtonCharacter>()), "mCharacterID"));
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+
+		Tap(VideoGiftPrompt().GetComponentInChildren<CCButton>());
+		Assert.Contains("\"tag\":\"Home_01_Rocker\",\"data\":\"Color_1,1\"", Record.GetString("HomeData_Button"));
+		OpenGift();
+		Assert.Equal(2, Record.HomeGiftOpened);
+		Assert.Equal(2, ends);
+		Assert.Contains(InBar<HomeButtonMenu>(), b => b.Info.tag == HomeItemTag.Home_01_Rocker);
+		NoException();
+	}
 }
