@@ -130,6 +130,11 @@ public class HomeGiftTests
 		GameWorld.Start();
 		Host.RegisterPrefab("Home_prompt", Prompt);
 		Host.RegisterPrefab("home_gift_effect", GiftEffect);
+		foreach (string item in new[] { "feed_like_02", "feed_like_06", "homeplay@baozhi", "homeplay@xiezi", "homeplay@shouyinji" })
+		{
+			string name = item;
+			Host.RegisterPrefab(name, () => new GameObject(name).AddComponent<Animation>().gameObject);
+		}
 		// The hat pets 3 and 4 wear from the start.
 		string hat = string.Format("{0}/{0}_010_color_001", CCEnum.Get(DressType.Headdress));
 		Host.RegisterPrefab(hat, () =>
@@ -295,6 +300,48 @@ public class HomeGiftTests
 		Assert.Equal(2, Record.HomeGiftOpened);
 		Assert.Equal(2, ends);
 		Assert.Contains(InBar<HomeButtonMenu>(), b => b.Info.tag == HomeItemTag.Home_01_Rocker);
+		NoException();
+	}
+
+	[Fact]
+	public void WishedItemDraggedOntoThePetPlaysFillsTheStarsAndGivesAGiftOrIsCancelled()
+	{
+		StartHome();
+		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
+		GameItemID wish = GameWorld.Get<GameItemID>(prompt, "m_RandomItemID");
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Host.Run(1f);
+		HomePromptDragButton hand = Object.FindObjectOfType<HomePromptDragButton>();
+		Assert.True(HomeControlPlay.InPlay);
+		Assert.True(hand.gameObject.activeInHierarchy);
+		Assert.Equal(wish, hand.ItemID);
+
+		CCCharacterControl pet = GameWorld.Instance<CCCharacterManager>().MainCharacter;
+		Vector2 from = CCTool.GetUIToScreenPos(hand.transform.position), to = Screen(pet.transform.position + Vector3.up * 0.5f);
+		PointerHost.Down(hand.gameObject, from);
+		PointerHost.BeginDrag(hand.gameObject, from);
+		PointerHost.Drag(hand.gameObject, to, to - from);
+		Host.Step();
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+		if (wish != GameItemID.Homeplay_Shouyinji)
+			Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.GetButtonAniData(wish).charactor_data.AnimName));
+		GameProcessBarManager stars = Object.FindObjectOfType<GameProcessBarManager>();
+		Host.Run(0.5f);
+		Assert.InRange(GameWorld.Get<int>(stars, "mValue"), 1, 99);
+		Host.Run(6f);
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Home_01_Rocker", Record.GetString("HomeData_Button"));
+		Assert.False(HomeControlPlay.InPlay);
+
+		OpenGift();
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Host.Run(1f);
+		Assert.True(hand.gameObject.activeInHierarchy);
+		Tap(Button(GameButtonID.Popup_Close).GetComponent<CCButton>());
+		Host.Run(1f);
+		Assert.False(HomeControlPlay.InPlay);
+		Assert.False(hand.gameObject.activeInHierarchy);
+		Assert.DoesNotContain("Home_01_TV", Record.GetString("HomeData_Button"));
 		NoException();
 	}
 }
