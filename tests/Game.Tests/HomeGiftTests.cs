@@ -92,7 +92,11 @@ public class HomeGiftTests
 		GameWorld.Button(root, GameButtonID.None);
 		GameWorld.Set(prompt, "m_PromptBubble", GameWorld.Child(root, "Bubble"));
 		foreach (string f in new[] { "m_Feed", "m_HomePlay", "m_Singroom", "m_GiftIcon" })
-			GameWorld.Set(prompt, f, GameWorld.Child(root, f));
+		{
+			GameObject icon = GameWorld.Child(root, f);
+			icon.SetActive(false);
+			GameWorld.Set(prompt, f, icon);
+		}
 		HomeRvControl rv = GameWorld.Child(root, "RV").AddComponent<HomeRvControl>();
 		GameWorld.Set(rv, "m_FreeObj", GameWorld.Child(rv.gameObject, "Free"));
 		GameWorld.Set(rv, "m_LockObj", GameWorld.Child(rv.gameObject, "Lock"));
@@ -100,10 +104,46 @@ public class HomeGiftTests
 		return root;
 	}
 
+	// The gift box ("home_gift_effect"): the icon that flies, the box opened in three taps, its effects.
+	static GameObject GiftEffect()
+	{
+		GameObject root = new GameObject("home_gift_effect", typeof(RectTransform));
+		HomeGiftEffect effect = root.AddComponent<HomeGiftEffect>();
+		effect.GiftIcon = UI(root, "GiftIcon", new Vector2(512, 384)).AddComponent<Image>();
+		effect.GiftIcon.gameObject.AddComponent<Animation>();
+		effect.DarkObj = GameWorld.Child(root, "Dark");
+		effect.EffectObj = GameWorld.Child(root, "Effect");
+		foreach (string f in new[] { "m_LightObj", "m_Shadow", "m_TailEffect" })
+			GameWorld.Set(effect, f, GameWorld.Child(root, f));
+		GameWorld.Set(effect, "m_CharacterSprite", Enumerable.Range(1, 4).Select(i => Resources.Load<Sprite>("pet_icon_" + i)).ToArray());
+		GameObject box = UI(root, "OpenButton", new Vector2(512, 384));
+		HomeGiftOpenButton open = box.AddComponent<HomeGiftOpenButton>();
+		GameWorld.Set(open, "m_image", box.AddComponent<Image>());
+		GameWorld.Set(open, "m_Sprites", Enumerable.Range(1, 3).Select(i => Resources.Load<Sprite>("gift_box_" + i)).ToArray());
+		GameWorld.Set(open, "m_ParticleArray", Enumerable.Range(1, 3).Select(i => GameWorld.Child(box, "Particle" + i).AddComponent<ParticleSystem>()).ToArray());
+		GameWorld.Set(effect, "m_OpenButton", open);
+		return root;
+	}
+
 	static void StartHome(string pets = null, string owned = null)
 	{
 		GameWorld.Start();
 		Host.RegisterPrefab("Home_prompt", Prompt);
+		Host.RegisterPrefab("home_gift_effect", GiftEffect);
+		foreach (string item in new[] { "feed_like_02", "feed_like_06", "homeplay@baozhi", "homeplay@xiezi", "homeplay@shouyinji" })
+		{
+			string name = item;
+			Host.RegisterPrefab(name, () => new GameObject(name).AddComponent<Animation>().gameObject);
+		}
+		// The hat pets 3 and 4 wear from the start.
+		string hat = string.Format("{0}/{0}_010_color_001", CCEnum.Get(DressType.Headdress));
+		Host.RegisterPrefab(hat, () =>
+		{
+			GameObject cloth = new GameObject(hat);
+			GameWorld.Child(cloth, "mesh").AddComponent<SkinnedMeshRenderer>().bones = new Transform[0];
+			return cloth;
+		});
+		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () => new GameObject("effect").AddComponent<TallenorSkinnedMeshParticleEffect>().gameObject);
 		Host.RegisterScene("Home", BuildHome);
 		if (pets != null)
 			Record.SetData("HomeData_Character", pets);
@@ -139,6 +179,169 @@ public class HomeGiftTests
 		Host.PressKey(KeyCode.A);
 		Host.Step();
 		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
+		NoException();
+	}
+
+	static Vector2 Screen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	[Fact]
+	public void PeekingPetOrItsBarButtonBecomesThePetAtHome()
+	{
+		StartHome("[\"Character_1\",\"Character_2\"]");
+		CCCharacterManager pets = GameWorld.Instance<CCCharacterManager>();
+		HomeButtonCharacter button = Assert.Single(InBar<HomeButtonCharacter>());
+		PointerHost.Click(button.gameObject, new Vector2(50, 50));
+		Host.Run(6f);
+		Assert.Equal(GameCharacterID.Character_2, GameData.CurCharaterID);
+		Assert.Equal(GameCharacterID.Character_2, pets.MainCharacter.CharacterID);
+		Assert.Equal(GameCharacterID.Character_1, GameWorld.Get<GameCharacterID>(button, "mCharacterID"));
+
+		// A pet other than the one at home peeks in every 30 s.
+		HomeSelectGuide guide = null;
+		for (int i = 0; i < 30 * 200 && (guide == null || !guide.gameObject.activeSelf || GameWorld.Get<GameCharacterID>(guide, "m_CharacterID") == GameData.CurCharaterID); i++)
+		{
+			Host.Step();
+			guide = GameWorld.Get<HomeSelectGuide>(Object.FindObjectOfType<HomeControlGuide>(), "m_CurSelectGuide");
+		}
+		GameCharacterID peeking = GameWorld.Get<GameCharacterID>(guide, "m_CharacterID");
+		Assert.NotEqual(GameCharacterID.Character_2, peeking);
+		HomeSceneManager home = Object.FindObjectOfType<HomeSceneManager>();
+		FingerGesturesHost.Tap(Screen(guide.GetComponent<Collider>().bounds.center));
+		Host.Run(2f);
+		Assert.Equal(peeking, GameData.CurCharaterID);
+		Assert.Equal(peeking, pets.MainCharacter.CharacterID);
+		Assert.Equal("Home", Application.loadedLevelName);
+		Assert.NotSame(home, Object.FindObjectOfType<HomeSceneManager>());
+		NoException();
+	}
+
+	// The wish bubble comes round to the video gift at every fourth showing; closing the store shows it again.
+	static HomePrompt VideoGiftPrompt()
+	{
+		OnPopupClosedSingnal closed = GameWorld.Instance<OnPopupClosedSingnal>();
+		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
+		while (!GameWorld.Get<GameObject>(prompt, "m_GiftIcon").activeSelf)
+			closed.Dispatch("store");
+		return prompt;
+	}
+
+	static void Tap(Component button)
+	{
+		PointerHost.Click(button.gameObject, new Vector2(600, 500));
+		Host.Step();
+	}
+
+	[Fact]
+	public void VideoGiftComesWhenBoughtOrWatchedElseTheMiniStoreOpens()
+	{
+		StartHome();
+		HomePrompt prompt = VideoGiftPrompt();
+		HomeRvControl rv = GameWorld.Get<HomeRvControl>(prompt, "m_RVControl");
+		Assert.True(GameWorld.Get<GameObject>(rv, "m_LockObj").activeSelf);
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Assert.Equal("Panel_MiniStore", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames.Last());
+		Assert.Equal(mStoreType.ItemMini, MiniStoreManager.MiniStoreType);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+
+		RewardedAds.VideoReadyForTests = true;
+		GameElementData asked = null;
+		GameWorld.Instance<RequestRewardedAdsSignal>().AddListener(d => asked = d);
+		VideoGiftPrompt();
+		Assert.True(GameWorld.Get<GameObject>(rv, "m_FreeObj").activeSelf);
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		GameWorld.Instance<RewardedAdResultSignal>().Dispatch(true, asked);
+		Host.Step();
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Home_01_Rocker", Record.GetString("HomeData_Button"));
+
+		BillingService.PaidForTests = true;
+		VideoGiftPrompt();
+		Assert.False(GameWorld.Get<GameObject>(rv, "m_FreeObj").activeSelf || GameWorld.Get<GameObject>(rv, "m_LockObj").activeSelf);
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Assert.Equal(2, Object.FindObjectsOfType<HomeGiftEffect>().Length);
+		Assert.Contains("Home_01_TV", Record.GetString("HomeData_Button"));
+		NoException();
+	}
+
+	// Taps on the box until it opens, then one more to send what it holds to the bar.
+	static void OpenGift()
+	{
+		HomeGiftOpenButton box = Object.FindObjectOfType<HomeGiftOpenButton>();
+		Host.Run(1f);
+		for (int i = 0; i < 4; i++)
+			Tap(box);
+		Host.Run(1f);
+	}
+
+	[Fact]
+	public void OpenedGiftHoldsANewPetOrFurnitureThatFliesIntoTheBar()
+	{
+		StartHome(null, "{\"1\":[{\"tag\":\"Wall_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"}]}");
+		int ends = 0;
+		GameWorld.Instance<HomeGiftEndSignal>().AddListener(() => ends++);
+		BillingService.PaidForTests = true;
+		Tap(VideoGiftPrompt().GetComponentInChildren<CCButton>());
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+		Assert.Contains("Character_3", Record.GetString("HomeData_Character"));
+		OpenGift();
+		Assert.Equal(1, Record.HomeGiftOpened);
+		Assert.Equal(1, ends);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Equal(GameCharacterID.Character_3, GameWorld.Get<GameCharacterID>(Assert.Single(InBar<HomeButtonCharacter>()), "mCharacterID"));
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+
+		Tap(VideoGiftPrompt().GetComponentInChildren<CCButton>());
+		Assert.Contains("\"tag\":\"Home_01_Rocker\",\"data\":\"Color_1,1\"", Record.GetString("HomeData_Button"));
+		OpenGift();
+		Assert.Equal(2, Record.HomeGiftOpened);
+		Assert.Equal(2, ends);
+		Assert.Contains(InBar<HomeButtonMenu>(), b => b.Info.tag == HomeItemTag.Home_01_Rocker);
+		NoException();
+	}
+
+	[Fact]
+	public void WishedItemDraggedOntoThePetPlaysFillsTheStarsAndGivesAGiftOrIsCancelled()
+	{
+		StartHome();
+		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
+		GameItemID wish = GameWorld.Get<GameItemID>(prompt, "m_RandomItemID");
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Host.Run(1f);
+		HomePromptDragButton hand = Object.FindObjectOfType<HomePromptDragButton>();
+		Assert.True(HomeControlPlay.InPlay);
+		Assert.True(hand.gameObject.activeInHierarchy);
+		Assert.Equal(wish, hand.ItemID);
+
+		CCCharacterControl pet = GameWorld.Instance<CCCharacterManager>().MainCharacter;
+		Vector2 from = CCTool.GetUIToScreenPos(hand.transform.position), to = Screen(pet.transform.position + Vector3.up * 0.5f);
+		PointerHost.Down(hand.gameObject, from);
+		PointerHost.BeginDrag(hand.gameObject, from);
+		PointerHost.Drag(hand.gameObject, to, to - from);
+		Host.Step();
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+		if (wish != GameItemID.Homeplay_Shouyinji)
+			Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.GetButtonAniData(wish).charactor_data.AnimName));
+		GameProcessBarManager stars = Object.FindObjectOfType<GameProcessBarManager>();
+		Host.Run(0.5f);
+		Assert.InRange(GameWorld.Get<int>(stars, "mValue"), 1, 99);
+		Host.Run(6f);
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Home_01_Rocker", Record.GetString("HomeData_Button"));
+		Assert.False(HomeControlPlay.InPlay);
+
+		OpenGift();
+		Tap(prompt.GetComponentInChildren<CCButton>());
+		Host.Run(1f);
+		Assert.True(hand.gameObject.activeInHierarchy);
+		Tap(Button(GameButtonID.Popup_Close).GetComponent<CCButton>());
+		Host.Run(1f);
+		Assert.False(HomeControlPlay.InPlay);
+		Assert.False(hand.gameObject.activeInHierarchy);
+		Assert.DoesNotContain("Home_01_TV", Record.GetString("HomeData_Button"));
 		NoException();
 	}
 }
