@@ -284,6 +284,73 @@ public class ClinicTests
 		NoExceptions();
 	}
 
+	// The magnifier: its lens camera, and the hidden spot "clinic_doudou" it loads on the pet.
+	static void MagnifierTool(GameObject grid)
+	{
+		ClinicItemMagnifie lens = Tool<ClinicItemMagnifie>(grid, GameItemID.Clinic_Zoom);
+		lens.magnifier = GameWorld.Child(lens.gameObject, "magnifier").transform;
+		lens.m_camera = GameWorld.Child(lens.magnifier.gameObject, "lens").AddComponent<Camera>();
+		Host.RegisterPrefab("clinic_doudou", () => Target(new GameObject("clinic_doudou"), GameItemID.Clinic_Zoom, GameItemChildID.Non).gameObject);
+	}
+
+	// "findworm_pupup": five worms crawling over the pet's skin.
+	static GameObject WormPopup()
+	{
+		GameObject popup = new GameObject("findworm_pupup");
+		popup.AddComponent<AppModalView>();
+		GameObject worms = GameWorld.Child(popup, "worms");
+		worms.SetActive(false);
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject worm = new GameObject("worm" + i, typeof(RectTransform));
+			worm.transform.SetParent(worms.transform, false);
+			worm.AddComponent<Image>();
+			ClinicWromManager crawler = worm.AddComponent<ClinicWromManager>();
+			GameWorld.Set(crawler, "m_ClinicWormID", GameItemChildID.Worm_001 + i);
+			GameWorld.Set(crawler, "m_WromSpriteArr", new[] { Blank(), Blank() });
+		}
+		worms.SetActive(true);
+		ClinicFindWormPopupView view = popup.AddComponent<ClinicFindWormPopupView>();
+		GameWorld.Set(view, "m_ImageBG", GameWorld.Child(popup, "bg").AddComponent<Image>());
+		return popup;
+	}
+
+	static Sprite Blank()
+	{
+		return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+	}
+
+	static GameObject Particle(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<ParticleSystem>();
+		return go;
+	}
+
+	[Fact]
+	public void MagnifierFindsTheSpotAndFiveWormsFinishIt()
+	{
+		OpenClinic(MagnifierTool);
+		Host.RegisterPrefab("findworm_pupup", WormPopup);
+		Host.RegisterPrefab("Particleworm", () => Particle("Particleworm"));
+		bool? found = null;
+		GameWorld.Instance<FindWormFinishSignal>().AddListener(done => found = done);
+		PlayOnPet(ToolOf<ClinicItemMagnifie>(), 0.5f);
+		Assert.Equal("findworm_pupup", Popups.ShownNames.Last());
+
+		foreach (ClinicWromManager worm in Object.FindObjectsOfType<ClinicWromManager>())
+		{
+			PointerHost.Click(worm.gameObject, Vector2.zero);
+			Host.Run(0.2f);
+		}
+		Host.Run(2f);
+		Assert.True(found);
+		Assert.False(Popups.IsModalPresent);
+		Assert.Equal("20%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Zoom));
+		NoExceptions();
+	}
+
 	[Fact]
 	public void ToolPagesTurnByButtonAndWhenAPageIsDone()
 	{
