@@ -351,6 +351,93 @@ public class ClinicTests
 		NoExceptions();
 	}
 
+	// The x-ray: its viewer holds the three bones one of which is hurt, all under the screen's middle.
+	static void XrayTool(GameObject grid)
+	{
+		ClinicItemXray xray = Tool<ClinicItemXray>(grid, GameItemID.Clinic_Xray);
+		GameObject viewer = GameWorld.Child(Canvas, "xray");
+		xray.xRayMgr = viewer.AddComponent<ClinicXrayManager>();
+		GameObject bg = GameWorld.Child(viewer, "background");
+		xray.xRayMgr.xRayBackground = bg.transform;
+		GameWorld.Set(xray.xRayMgr, "Star", GameWorld.Child(viewer, "star"));
+		GameWorld.Set(xray.xRayMgr, "mBones", Enumerable.Range(0, 3).Select(i =>
+			Box(bg, "bone" + i, Vector3.zero, new Vector3(60, 60, 1), GameItemID.Clinic_Xray, GameItemChildID.Xray_001 + i)).ToArray());
+		GameWorld.Child(Canvas, "tool");
+	}
+
+	// "RepairBone00N": five pieces below and the five places they belong above.
+	static GameObject RepairPopup(string name)
+	{
+		GameObject popup = new GameObject(name);
+		popup.AddComponent<AppModalView>();
+		for (int i = 0; i < 5; i++)
+		{
+			GameItemChildID id = GameItemChildID.Xray_001 + i;
+			Box(popup, "place" + i, new Vector3(-200 + 100 * i, 150, 0), new Vector3(40, 40, 1), GameItemID.None, id);
+			GameObject piece = GameWorld.Child(popup, "piece" + i);
+			piece.transform.localPosition = new Vector3(-200 + 100 * i, -250, 0);
+			ClinicXRayBoneDragButton bone = piece.AddComponent<ClinicXRayBoneDragButton>();
+			bone.boneID = id;
+			bone.targetPosition = new Vector3(-200 + 100 * i, 150, 0);
+		}
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		popup.AddComponent<ClinicXrayMachinePopupView>();
+		return popup;
+	}
+
+	static string OpenXray()
+	{
+		OpenClinic(XrayTool);
+		DialogLayer();
+		foreach (string name in new[] { "RepairBone001", "RepairBone002", "RepairBone003" })
+			Host.RegisterPrefab(name, () => RepairPopup(name));
+		Host.RegisterPrefab("ParticleBone", () => Particle("ParticleBone"));
+		PlayOnPet(ToolOf<ClinicItemXray>(), 0.5f);
+		return Popups.ShownNames.LastOrDefault();
+	}
+
+	[Fact]
+	public void XrayFindsTheHurtBoneAndFivePiecesMendIt()
+	{
+		Assert.StartsWith("RepairBone00", OpenXray());
+		bool? mended = null;
+		GameWorld.Instance<XrayFinishSingnal>().AddListener(done => mended = done);
+		foreach (ClinicXRayBoneDragButton piece in Object.FindObjectsOfType<ClinicXRayBoneDragButton>())
+		{
+			Vector2 from = DialogScreen(-200 + 100 * (piece.boneID - GameItemChildID.Xray_001), -250);
+			Vector2 to = from + new Vector2(0, 400);
+			PointerHost.Down(piece.gameObject, from);
+			PointerHost.BeginDrag(piece.gameObject, from);
+			PointerHost.Drag(piece.gameObject, to, to - from);
+			PointerHost.Up(piece.gameObject, to);
+			PointerHost.EndDrag(piece.gameObject, to);
+			Host.Run(0.2f);
+		}
+		Host.Run(2f);
+		Assert.True(mended);
+		Assert.False(Popups.IsModalPresent);
+		Assert.Equal("20%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Xray));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void XrayClosedEarlyResetsTheTool()
+	{
+		OpenXray();
+		ClinicItemXray xray = ToolOf<ClinicItemXray>();
+		Assert.False(xray.GetComponent<Image>().enabled);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(2f);
+		Assert.False(Popups.IsModalPresent);
+		Assert.True(xray.GetComponent<Image>().enabled);
+		Assert.Equal("0%", Bar.label_Value.text);
+		// Played again, it finds the bone again.
+		PlayOnPet(xray, 0.5f);
+		Assert.Equal(2, Popups.ShownNames.Count);
+		NoExceptions();
+	}
+
 	[Fact]
 	public void ToolPagesTurnByButtonAndWhenAPageIsDone()
 	{
