@@ -62,8 +62,8 @@ public static class CCLoad
 	}
 
 	/// <summary>
-	/// Instantiates the prefab under parent and returns its T; null when the prefab is missing or
-	/// has no T.
+	/// Instantiates the prefab under parent and returns its T, on the new object or one of its
+	/// children; null when the prefab is missing or has no T.
 	/// </summary>
 	public static T LoadResource<T>(string path, Transform parent, bool keepLocal) where T : Component
 	{
@@ -72,7 +72,7 @@ public static class CCLoad
 		{
 			return null;
 		}
-		return go.GetComponent<T>();
+		return go.GetComponentInChildren<T>();
 	}
 
 	/// <summary>

@@ -438,6 +438,112 @@ public class ClinicTests
 		NoExceptions();
 	}
 
+	// A mark the tools load on the pet: the prefab's root with the marked collider inside, at a
+	// place the main camera sees.
+	static void RegisterMark(string name, Vector3 pos, GameItemID id, GameItemChildID child)
+	{
+		Host.RegisterPrefab(name, () =>
+		{
+			GameObject root = new GameObject(name);
+			GameItemIDColliderObject mark = Target(root, id, child);
+			mark.transform.localPosition = pos;
+			mark.gameObject.AddComponent<MeshRenderer>();
+			return root;
+		});
+	}
+
+	static Vector2 OnScreen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	// The spray, and the three scary spots it loads on the pet.
+	static void SprayTool(GameObject grid)
+	{
+		ClinicItemScary spray = Tool<ClinicItemScary>(grid, GameItemID.Clinic_Spary);
+		spray.particleObj = GameWorld.Child(spray.gameObject, "spray");
+		GameWorld.Set(spray, "m_ParticleSystem", spray.particleObj.AddComponent<ParticleSystem>());
+		for (int i = 0; i < 3; i++)
+			RegisterMark("clinic_scary00" + (i + 1), new Vector3(-1 + i, 0, 5), GameItemID.Clinic_Spary, GameItemChildID.Scary_001 + i);
+	}
+
+	[Fact]
+	public void ThreeSpotsSprayedAwayFinishTheSpray()
+	{
+		OpenClinic(SprayTool);
+		ClinicItemScary spray = ToolOf<ClinicItemScary>();
+		Vector2 at = new Vector2(100, 700);
+		PointerHost.Down(spray.gameObject, at);
+		PointerHost.BeginDrag(spray.gameObject, at);
+		for (int i = 0; i < 3; i++)
+		{
+			Vector2 to = OnScreen(new Vector3(-1 + i, 0, 5));
+			PointerHost.Drag(spray.gameObject, to, to - at);
+			at = to;
+			Host.Run(1.5f);
+		}
+		PointerHost.Up(spray.gameObject, at);
+		PointerHost.EndDrag(spray.gameObject, at);
+		Host.Run(2f);
+		Assert.Empty(Object.FindObjectsOfType<GameItemIDColliderObject>().Where(m => m.m_GameItemID == GameItemID.Clinic_Spary));
+		Assert.NotNull(GameObject.FindWithTag("Scary_Bone"));
+		Assert.Equal("14%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Spary));
+		NoExceptions();
+	}
+
+	// The tweezers, the dish they drop thorns in, and the five thorns they load on the pet.
+	static void ClipTool(GameObject grid)
+	{
+		ClinicItemClip clip = Tool<ClinicItemClip>(grid, GameItemID.Clinic_Clip);
+		GameObject dish = GameWorld.Child(Canvas, "dish");
+		dish.AddComponent<BoxCollider>().size = new Vector3(120, 120, 1);
+		clip.plateMgr = dish.AddComponent<ClinicPlateManager>();
+		clip.plateMgr.thornFirst = GameWorld.Child(dish, "thorn1");
+		clip.plateMgr.thornSecond = GameWorld.Child(dish, "thorn2");
+		clip.plateMgr.thornThird = GameWorld.Child(dish, "thorn3");
+		clip.plateMgr.thornFourth = GameWorld.Child(dish, "thorn4");
+		clip.plateMgr.thornFifth = GameWorld.Child(dish, "thorn5");
+		for (int i = 0; i < 5; i++)
+			RegisterMark("clinic_thron00" + (i + 1), ThornAt(i), GameItemID.Clinic_Clip, GameItemChildID.thron_001 + i);
+	}
+
+	static Vector3 ThornAt(int i)
+	{
+		return new Vector3(-1.6f + 0.8f * i, 1, 5);
+	}
+
+	[Fact]
+	public void FiveThornsPulledIntoTheDishFinishTheTweezers()
+	{
+		OpenClinic(ClipTool);
+		ClinicItemClip clip = ToolOf<ClinicItemClip>();
+		ClinicPlateManager dish = clip.plateMgr;
+		Vector2 at = new Vector2(100, 700);
+		PointerHost.Down(clip.gameObject, at);
+		PointerHost.BeginDrag(clip.gameObject, at);
+		for (int i = 0; i < 5; i++)
+		{
+			Vector2 thorn = OnScreen(ThornAt(i));
+			PointerHost.Drag(clip.gameObject, thorn, thorn - at);
+			Host.Run(0.4f);
+			Vector2 inDish = GameMainController.UICamera.WorldToScreenPoint(dish.transform.position);
+			PointerHost.Drag(clip.gameObject, inDish, inDish - thorn);
+			at = inDish;
+			Host.Run(0.6f);
+		}
+		PointerHost.Up(clip.gameObject, at);
+		PointerHost.EndDrag(clip.gameObject, at);
+		Host.Run(2f);
+		GameItemIDColliderObject[] thorns = GameObject.FindWithTag("Scary_Bone").GetComponentsInChildren<GameItemIDColliderObject>(true);
+		Assert.Equal(5, thorns.Length);
+		Assert.All(thorns, thorn => Assert.False(thorn.gameObject.activeSelf));
+		Assert.True(dish.thornFifth.activeSelf);
+		Assert.Equal("14%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Clip));
+		NoExceptions();
+	}
+
 	[Fact]
 	public void ToolPagesTurnByButtonAndWhenAPageIsDone()
 	{
