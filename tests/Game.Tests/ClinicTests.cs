@@ -113,12 +113,20 @@ public class ClinicTests
 		Bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
 		GameWorld.Button(Canvas, GameButtonID.Grid_Next);
 		GameWorld.Button(Canvas, GameButtonID.Grid_Prev);
-		GameWorld.Button(Canvas, GameButtonID.Scene_Check);
+		GameObject topRight = GameWorld.Child(Canvas, "Panel_TopRight");
+		GameWorld.Button(topRight, GameButtonID.Scene_Check);
+		GameWorld.Button(topRight, GameButtonID.Photo_ScreenShot);
 		Grid = GameWorld.Child(Canvas, "Grid");
 		Grid.transform.localPosition = new Vector3(0, 280, 0);
 		// The tools a test plays stand in their slots; the other slots hold plain tools.
 		GameClinicSceneManager clinic = manager.AddComponent<GameClinicSceneManager>();
 		GameWorld.Set(clinic, "UIGrid", Grid);
+		// The photo framing: the camera path animation and the points it moves along.
+		GameObject cameraAnim = GameWorld.Child(manager, "CameraAnim");
+		cameraAnim.AddComponent<Animation>().AddClip(new AnimationClip { name = "camera001" }, "camera001");
+		GameWorld.Child(cameraAnim, "camera001").transform.position = new Vector3(2, 1, -6);
+		GameWorld.Child(cameraAnim, "camera001.target").transform.position = new Vector3(0, 0, 5);
+		GameWorld.Set(clinic, "mMainCameraAnimGamobjectPrefabs", cameraAnim);
 		if (AddTools != null)
 			AddTools(Grid);
 		foreach (GameItemID id in ToolIDs)
@@ -541,6 +549,66 @@ public class ClinicTests
 		Assert.True(dish.thornFifth.activeSelf);
 		Assert.Equal("14%", Bar.label_Value.text);
 		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Clip));
+		NoExceptions();
+	}
+
+	// "clinic_check_popup": a ticked image for each tool, the share bar and its text.
+	static GameObject CheckPopup()
+	{
+		GameObject popup = new GameObject("clinic_check_popup");
+		popup.AddComponent<AppModalView>();
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		foreach (GameItemID id in ToolIDs)
+		{
+			GameObject item = GameWorld.Child(popup, id.ToString());
+			item.AddComponent<Image>();
+			item.AddComponent<GameCheckListItem>().ItemID = id;
+		}
+		GameCheckPopupView view = popup.AddComponent<GameCheckPopupView>();
+		view.ProcressText = GameWorld.Child(popup, "Text").AddComponent<Text>();
+		view.ProcressImage = GameWorld.Child(popup, "Bar").AddComponent<Image>();
+		return popup;
+	}
+
+	[Fact]
+	public void ADoneClinicShowsItsChecklistWinsAndEndsAtTheMap()
+	{
+		OpenClinic(MeasureTools);
+		Host.RegisterPrefab("clinic_check_popup", CheckPopup);
+		Host.RegisterPrefab("scene_gift_canvas", () =>
+		{
+			GameObject gift = new GameObject("scene_gift_canvas");
+			gift.AddComponent<Canvas>();
+			gift.AddComponent<SceneSendGift>();
+			return gift;
+		});
+		PlayOnPet(ToolOf<ClinicItemPill>(), 2f);
+		Click(GameButtonID.Scene_Check);
+		Host.Run(1f);
+		Assert.Equal("clinic_check_popup", Popups.ShownNames.Last());
+		GameCheckPopupView check = Object.FindObjectOfType<GameCheckPopupView>();
+		Assert.Equal("13%", check.ProcressText.text);
+		Assert.Equal(ToolIDs.Select(id => id == GameItemID.Clinic_Pill),
+			check.GetComponentsInChildren<GameCheckListItem>().Select(item => item.GetComponent<Image>().enabled));
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+		Assert.False(Popups.IsModalPresent);
+
+		// The stars of the other tools, as they send them when finished.
+		GameWorld.Instance<ProcessBarAddSignal>().Dispatch(92);
+		Host.Run(0.5f);
+		Assert.Equal("100%", Bar.label_Value.text);
+		CCCharacterControl pet = GameWorld.Instance<CCCharacterManager>().TargetCharacter;
+		Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Clinic_win.AnimName));
+		Vector3 cameraAt = Camera.main.transform.position;
+		Host.Run(5f);
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Assert.NotEqual(cameraAt, Camera.main.transform.position);
+
+		// The photo saved and closed, the clinic ends at the Map.
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Host.Run(2f);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
 		NoExceptions();
 	}
 
