@@ -318,6 +318,7 @@ public class ClinicTests
 			GameWorld.Set(crawler, "m_WromSpriteArr", new[] { Blank(), Blank() });
 		}
 		worms.SetActive(true);
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
 		ClinicFindWormPopupView view = popup.AddComponent<ClinicFindWormPopupView>();
 		GameWorld.Set(view, "m_ImageBG", GameWorld.Child(popup, "bg").AddComponent<Image>());
 		return popup;
@@ -609,6 +610,51 @@ public class ClinicTests
 		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
 		Host.Run(2f);
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void WorkLeftUndoneFinishesNothing()
+	{
+		OpenClinic(grid => { ClipTool(grid); MagnifierTool(grid); });
+		Host.RegisterPrefab("findworm_pupup", WormPopup);
+		Host.RegisterPrefab("Particleworm", () => Particle("Particleworm"));
+
+		// A thorn picked and let go outside the dish goes back into the pet.
+		ClinicItemClip clip = ToolOf<ClinicItemClip>();
+		Vector2 from = new Vector2(100, 700), thorn = OnScreen(ThornAt(0));
+		PointerHost.Down(clip.gameObject, from);
+		PointerHost.BeginDrag(clip.gameObject, from);
+		PointerHost.Drag(clip.gameObject, thorn, thorn - from);
+		Host.Run(0.4f);
+		Assert.False(clip.plateMgr.thornFirst.activeSelf);
+		PointerHost.Up(clip.gameObject, thorn);
+		PointerHost.EndDrag(clip.gameObject, thorn);
+		Host.Run(2f);
+		GameItemIDColliderObject[] thorns = GameObject.FindWithTag("Scary_Bone").GetComponentsInChildren<GameItemIDColliderObject>(true)
+			.Where(m => m.m_GameItemID == GameItemID.Clinic_Clip).ToArray();
+		Assert.Equal(5, thorns.Length);
+		Assert.All(thorns, t => Assert.True(t.gameObject.activeSelf));
+
+		// The worm popup closed with two worms caught: not found; the caught ones stay gone.
+		bool? found = null;
+		GameWorld.Instance<FindWormFinishSignal>().AddListener(done => found = done);
+		PlayOnPet(ToolOf<ClinicItemMagnifie>(), 0.5f);
+		foreach (ClinicWromManager worm in Object.FindObjectsOfType<ClinicWromManager>().Take(2))
+		{
+			PointerHost.Click(worm.gameObject, Vector2.zero);
+			Host.Run(0.2f);
+		}
+		Click(GameButtonID.Popup_Close);
+		Host.Run(2f);
+		Assert.False(found);
+		Assert.False(Popups.IsModalPresent);
+		PlayOnPet(ToolOf<ClinicItemMagnifie>(), 0.5f);
+		Assert.Equal(3, Object.FindObjectsOfType<ClinicWromManager>().Length);
+
+		Assert.Equal("0%", Bar.label_Value.text);
+		Assert.False(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Clip));
+		Assert.False(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Zoom));
 		NoExceptions();
 	}
 
