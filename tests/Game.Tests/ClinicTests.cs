@@ -113,12 +113,20 @@ public class ClinicTests
 		Bar.label_Value = GameWorld.Child(barObj, "Value").AddComponent<Text>();
 		GameWorld.Button(Canvas, GameButtonID.Grid_Next);
 		GameWorld.Button(Canvas, GameButtonID.Grid_Prev);
-		GameWorld.Button(Canvas, GameButtonID.Scene_Check);
+		GameObject topRight = GameWorld.Child(Canvas, "Panel_TopRight");
+		GameWorld.Button(topRight, GameButtonID.Scene_Check);
+		GameWorld.Button(topRight, GameButtonID.Photo_ScreenShot);
 		Grid = GameWorld.Child(Canvas, "Grid");
 		Grid.transform.localPosition = new Vector3(0, 280, 0);
 		// The tools a test plays stand in their slots; the other slots hold plain tools.
 		GameClinicSceneManager clinic = manager.AddComponent<GameClinicSceneManager>();
 		GameWorld.Set(clinic, "UIGrid", Grid);
+		// The photo framing: the camera path animation and the points it moves along.
+		GameObject cameraAnim = GameWorld.Child(manager, "CameraAnim");
+		cameraAnim.AddComponent<Animation>().AddClip(new AnimationClip { name = "camera001" }, "camera001");
+		GameWorld.Child(cameraAnim, "camera001").transform.position = new Vector3(2, 1, -6);
+		GameWorld.Child(cameraAnim, "camera001.target").transform.position = new Vector3(0, 0, 5);
+		GameWorld.Set(clinic, "mMainCameraAnimGamobjectPrefabs", cameraAnim);
 		if (AddTools != null)
 			AddTools(Grid);
 		foreach (GameItemID id in ToolIDs)
@@ -281,6 +289,372 @@ public class ClinicTests
 		Assert.All(dirt.GetPixels(), c => Assert.Equal(0f, c.a));
 		Assert.False(Popups.IsModalPresent);
 		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Brush));
+		NoExceptions();
+	}
+
+	// The magnifier: its lens camera, and the hidden spot "clinic_doudou" it loads on the pet.
+	static void MagnifierTool(GameObject grid)
+	{
+		ClinicItemMagnifie lens = Tool<ClinicItemMagnifie>(grid, GameItemID.Clinic_Zoom);
+		lens.magnifier = GameWorld.Child(lens.gameObject, "magnifier").transform;
+		lens.m_camera = GameWorld.Child(lens.magnifier.gameObject, "lens").AddComponent<Camera>();
+		Host.RegisterPrefab("clinic_doudou", () => Target(new GameObject("clinic_doudou"), GameItemID.Clinic_Zoom, GameItemChildID.Non).gameObject);
+	}
+
+	// "findworm_pupup": five worms crawling over the pet's skin.
+	static GameObject WormPopup()
+	{
+		GameObject popup = new GameObject("findworm_pupup");
+		popup.AddComponent<AppModalView>();
+		GameObject worms = GameWorld.Child(popup, "worms");
+		worms.SetActive(false);
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject worm = new GameObject("worm" + i, typeof(RectTransform));
+			worm.transform.SetParent(worms.transform, false);
+			worm.AddComponent<Image>();
+			ClinicWromManager crawler = worm.AddComponent<ClinicWromManager>();
+			GameWorld.Set(crawler, "m_ClinicWormID", GameItemChildID.Worm_001 + i);
+			GameWorld.Set(crawler, "m_WromSpriteArr", new[] { Blank(), Blank() });
+		}
+		worms.SetActive(true);
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		ClinicFindWormPopupView view = popup.AddComponent<ClinicFindWormPopupView>();
+		GameWorld.Set(view, "m_ImageBG", GameWorld.Child(popup, "bg").AddComponent<Image>());
+		return popup;
+	}
+
+	static Sprite Blank()
+	{
+		return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+	}
+
+	static GameObject Particle(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<ParticleSystem>();
+		return go;
+	}
+
+	[Fact]
+	public void MagnifierFindsTheSpotAndFiveWormsFinishIt()
+	{
+		OpenClinic(MagnifierTool);
+		Host.RegisterPrefab("findworm_pupup", WormPopup);
+		Host.RegisterPrefab("Particleworm", () => Particle("Particleworm"));
+		bool? found = null;
+		GameWorld.Instance<FindWormFinishSignal>().AddListener(done => found = done);
+		PlayOnPet(ToolOf<ClinicItemMagnifie>(), 0.5f);
+		Assert.Equal("findworm_pupup", Popups.ShownNames.Last());
+
+		foreach (ClinicWromManager worm in Object.FindObjectsOfType<ClinicWromManager>())
+		{
+			PointerHost.Click(worm.gameObject, Vector2.zero);
+			Host.Run(0.2f);
+		}
+		Host.Run(2f);
+		Assert.True(found);
+		Assert.False(Popups.IsModalPresent);
+		Assert.Equal("20%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Zoom));
+		NoExceptions();
+	}
+
+	// The x-ray: its viewer holds the three bones one of which is hurt, all under the screen's middle.
+	static void XrayTool(GameObject grid)
+	{
+		ClinicItemXray xray = Tool<ClinicItemXray>(grid, GameItemID.Clinic_Xray);
+		GameObject viewer = GameWorld.Child(Canvas, "xray");
+		xray.xRayMgr = viewer.AddComponent<ClinicXrayManager>();
+		GameObject bg = GameWorld.Child(viewer, "background");
+		xray.xRayMgr.xRayBackground = bg.transform;
+		GameWorld.Set(xray.xRayMgr, "Star", GameWorld.Child(viewer, "star"));
+		GameWorld.Set(xray.xRayMgr, "mBones", Enumerable.Range(0, 3).Select(i =>
+			Box(bg, "bone" + i, Vector3.zero, new Vector3(60, 60, 1), GameItemID.Clinic_Xray, GameItemChildID.Xray_001 + i)).ToArray());
+		GameWorld.Child(Canvas, "tool");
+	}
+
+	// "RepairBone00N": five pieces below and the five places they belong above.
+	static GameObject RepairPopup(string name)
+	{
+		GameObject popup = new GameObject(name);
+		popup.AddComponent<AppModalView>();
+		for (int i = 0; i < 5; i++)
+		{
+			GameItemChildID id = GameItemChildID.Xray_001 + i;
+			Box(popup, "place" + i, new Vector3(-200 + 100 * i, 150, 0), new Vector3(40, 40, 1), GameItemID.None, id);
+			GameObject piece = GameWorld.Child(popup, "piece" + i);
+			piece.transform.localPosition = new Vector3(-200 + 100 * i, -250, 0);
+			ClinicXRayBoneDragButton bone = piece.AddComponent<ClinicXRayBoneDragButton>();
+			bone.boneID = id;
+			bone.targetPosition = new Vector3(-200 + 100 * i, 150, 0);
+		}
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		popup.AddComponent<ClinicXrayMachinePopupView>();
+		return popup;
+	}
+
+	static string OpenXray()
+	{
+		OpenClinic(XrayTool);
+		DialogLayer();
+		foreach (string name in new[] { "RepairBone001", "RepairBone002", "RepairBone003" })
+			Host.RegisterPrefab(name, () => RepairPopup(name));
+		Host.RegisterPrefab("ParticleBone", () => Particle("ParticleBone"));
+		PlayOnPet(ToolOf<ClinicItemXray>(), 0.5f);
+		return Popups.ShownNames.LastOrDefault();
+	}
+
+	[Fact]
+	public void XrayFindsTheHurtBoneAndFivePiecesMendIt()
+	{
+		Assert.StartsWith("RepairBone00", OpenXray());
+		bool? mended = null;
+		GameWorld.Instance<XrayFinishSingnal>().AddListener(done => mended = done);
+		foreach (ClinicXRayBoneDragButton piece in Object.FindObjectsOfType<ClinicXRayBoneDragButton>())
+		{
+			Vector2 from = DialogScreen(-200 + 100 * (piece.boneID - GameItemChildID.Xray_001), -250);
+			Vector2 to = from + new Vector2(0, 400);
+			PointerHost.Down(piece.gameObject, from);
+			PointerHost.BeginDrag(piece.gameObject, from);
+			PointerHost.Drag(piece.gameObject, to, to - from);
+			PointerHost.Up(piece.gameObject, to);
+			PointerHost.EndDrag(piece.gameObject, to);
+			Host.Run(0.2f);
+		}
+		Host.Run(2f);
+		Assert.True(mended);
+		Assert.False(Popups.IsModalPresent);
+		Assert.Equal("20%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Xray));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void XrayClosedEarlyResetsTheTool()
+	{
+		OpenXray();
+		ClinicItemXray xray = ToolOf<ClinicItemXray>();
+		Assert.False(xray.GetComponent<Image>().enabled);
+		Click(GameButtonID.Popup_Close);
+		Host.Run(2f);
+		Assert.False(Popups.IsModalPresent);
+		Assert.True(xray.GetComponent<Image>().enabled);
+		Assert.Equal("0%", Bar.label_Value.text);
+		// Played again, it finds the bone again.
+		PlayOnPet(xray, 0.5f);
+		Assert.Equal(2, Popups.ShownNames.Count);
+		NoExceptions();
+	}
+
+	// A mark the tools load on the pet: the prefab's root with the marked collider inside, at a
+	// place the main camera sees.
+	static void RegisterMark(string name, Vector3 pos, GameItemID id, GameItemChildID child)
+	{
+		Host.RegisterPrefab(name, () =>
+		{
+			GameObject root = new GameObject(name);
+			GameItemIDColliderObject mark = Target(root, id, child);
+			mark.transform.localPosition = pos;
+			mark.gameObject.AddComponent<MeshRenderer>();
+			return root;
+		});
+	}
+
+	static Vector2 OnScreen(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	// The spray, and the three scary spots it loads on the pet.
+	static void SprayTool(GameObject grid)
+	{
+		ClinicItemScary spray = Tool<ClinicItemScary>(grid, GameItemID.Clinic_Spary);
+		spray.particleObj = GameWorld.Child(spray.gameObject, "spray");
+		GameWorld.Set(spray, "m_ParticleSystem", spray.particleObj.AddComponent<ParticleSystem>());
+		for (int i = 0; i < 3; i++)
+			RegisterMark("clinic_scary00" + (i + 1), new Vector3(-1 + i, 0, 5), GameItemID.Clinic_Spary, GameItemChildID.Scary_001 + i);
+	}
+
+	[Fact]
+	public void ThreeSpotsSprayedAwayFinishTheSpray()
+	{
+		OpenClinic(SprayTool);
+		ClinicItemScary spray = ToolOf<ClinicItemScary>();
+		Vector2 at = new Vector2(100, 700);
+		PointerHost.Down(spray.gameObject, at);
+		PointerHost.BeginDrag(spray.gameObject, at);
+		for (int i = 0; i < 3; i++)
+		{
+			Vector2 to = OnScreen(new Vector3(-1 + i, 0, 5));
+			PointerHost.Drag(spray.gameObject, to, to - at);
+			at = to;
+			Host.Run(1.5f);
+		}
+		PointerHost.Up(spray.gameObject, at);
+		PointerHost.EndDrag(spray.gameObject, at);
+		Host.Run(2f);
+		Assert.Empty(Object.FindObjectsOfType<GameItemIDColliderObject>().Where(m => m.m_GameItemID == GameItemID.Clinic_Spary));
+		Assert.NotNull(GameObject.FindWithTag("Scary_Bone"));
+		Assert.Equal("14%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Spary));
+		NoExceptions();
+	}
+
+	// The tweezers, the dish they drop thorns in, and the five thorns they load on the pet.
+	static void ClipTool(GameObject grid)
+	{
+		ClinicItemClip clip = Tool<ClinicItemClip>(grid, GameItemID.Clinic_Clip);
+		GameObject dish = GameWorld.Child(Canvas, "dish");
+		dish.AddComponent<BoxCollider>().size = new Vector3(120, 120, 1);
+		clip.plateMgr = dish.AddComponent<ClinicPlateManager>();
+		clip.plateMgr.thornFirst = GameWorld.Child(dish, "thorn1");
+		clip.plateMgr.thornSecond = GameWorld.Child(dish, "thorn2");
+		clip.plateMgr.thornThird = GameWorld.Child(dish, "thorn3");
+		clip.plateMgr.thornFourth = GameWorld.Child(dish, "thorn4");
+		clip.plateMgr.thornFifth = GameWorld.Child(dish, "thorn5");
+		for (int i = 0; i < 5; i++)
+			RegisterMark("clinic_thron00" + (i + 1), ThornAt(i), GameItemID.Clinic_Clip, GameItemChildID.thron_001 + i);
+	}
+
+	static Vector3 ThornAt(int i)
+	{
+		return new Vector3(-1.6f + 0.8f * i, 1, 5);
+	}
+
+	[Fact]
+	public void FiveThornsPulledIntoTheDishFinishTheTweezers()
+	{
+		OpenClinic(ClipTool);
+		ClinicItemClip clip = ToolOf<ClinicItemClip>();
+		ClinicPlateManager dish = clip.plateMgr;
+		Vector2 at = new Vector2(100, 700);
+		PointerHost.Down(clip.gameObject, at);
+		PointerHost.BeginDrag(clip.gameObject, at);
+		for (int i = 0; i < 5; i++)
+		{
+			Vector2 thorn = OnScreen(ThornAt(i));
+			PointerHost.Drag(clip.gameObject, thorn, thorn - at);
+			Host.Run(0.4f);
+			Vector2 inDish = GameMainController.UICamera.WorldToScreenPoint(dish.transform.position);
+			PointerHost.Drag(clip.gameObject, inDish, inDish - thorn);
+			at = inDish;
+			Host.Run(0.6f);
+		}
+		PointerHost.Up(clip.gameObject, at);
+		PointerHost.EndDrag(clip.gameObject, at);
+		Host.Run(2f);
+		GameItemIDColliderObject[] thorns = GameObject.FindWithTag("Scary_Bone").GetComponentsInChildren<GameItemIDColliderObject>(true);
+		Assert.Equal(5, thorns.Length);
+		Assert.All(thorns, thorn => Assert.False(thorn.gameObject.activeSelf));
+		Assert.True(dish.thornFifth.activeSelf);
+		Assert.Equal("14%", Bar.label_Value.text);
+		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Clip));
+		NoExceptions();
+	}
+
+	// "clinic_check_popup": a ticked image for each tool, the share bar and its text.
+	static GameObject CheckPopup()
+	{
+		GameObject popup = new GameObject("clinic_check_popup");
+		popup.AddComponent<AppModalView>();
+		GameWorld.Button(popup, GameButtonID.Popup_Close);
+		foreach (GameItemID id in ToolIDs)
+		{
+			GameObject item = GameWorld.Child(popup, id.ToString());
+			item.AddComponent<Image>();
+			item.AddComponent<GameCheckListItem>().ItemID = id;
+		}
+		GameCheckPopupView view = popup.AddComponent<GameCheckPopupView>();
+		view.ProcressText = GameWorld.Child(popup, "Text").AddComponent<Text>();
+		view.ProcressImage = GameWorld.Child(popup, "Bar").AddComponent<Image>();
+		return popup;
+	}
+
+	[Fact]
+	public void ADoneClinicShowsItsChecklistWinsAndEndsAtTheMap()
+	{
+		OpenClinic(MeasureTools);
+		Host.RegisterPrefab("clinic_check_popup", CheckPopup);
+		Host.RegisterPrefab("scene_gift_canvas", () =>
+		{
+			GameObject gift = new GameObject("scene_gift_canvas");
+			gift.AddComponent<Canvas>();
+			gift.AddComponent<SceneSendGift>();
+			return gift;
+		});
+		PlayOnPet(ToolOf<ClinicItemPill>(), 2f);
+		Click(GameButtonID.Scene_Check);
+		Host.Run(1f);
+		Assert.Equal("clinic_check_popup", Popups.ShownNames.Last());
+		GameCheckPopupView check = Object.FindObjectOfType<GameCheckPopupView>();
+		Assert.Equal("13%", check.ProcressText.text);
+		Assert.Equal(ToolIDs.Select(id => id == GameItemID.Clinic_Pill),
+			check.GetComponentsInChildren<GameCheckListItem>().Select(item => item.GetComponent<Image>().enabled));
+		Click(GameButtonID.Popup_Close);
+		Host.Run(1f);
+		Assert.False(Popups.IsModalPresent);
+
+		// The stars of the other tools, as they send them when finished.
+		GameWorld.Instance<ProcessBarAddSignal>().Dispatch(92);
+		Host.Run(0.5f);
+		Assert.Equal("100%", Bar.label_Value.text);
+		CCCharacterControl pet = GameWorld.Instance<CCCharacterManager>().TargetCharacter;
+		Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Clinic_win.AnimName));
+		Vector3 cameraAt = Camera.main.transform.position;
+		Host.Run(5f);
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Assert.NotEqual(cameraAt, Camera.main.transform.position);
+
+		// The photo saved and closed, the clinic ends at the Map.
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Host.Run(2f);
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void WorkLeftUndoneFinishesNothing()
+	{
+		OpenClinic(grid => { ClipTool(grid); MagnifierTool(grid); });
+		Host.RegisterPrefab("findworm_pupup", WormPopup);
+		Host.RegisterPrefab("Particleworm", () => Particle("Particleworm"));
+
+		// A thorn picked and let go outside the dish goes back into the pet.
+		ClinicItemClip clip = ToolOf<ClinicItemClip>();
+		Vector2 from = new Vector2(100, 700), thorn = OnScreen(ThornAt(0));
+		PointerHost.Down(clip.gameObject, from);
+		PointerHost.BeginDrag(clip.gameObject, from);
+		PointerHost.Drag(clip.gameObject, thorn, thorn - from);
+		Host.Run(0.4f);
+		Assert.False(clip.plateMgr.thornFirst.activeSelf);
+		PointerHost.Up(clip.gameObject, thorn);
+		PointerHost.EndDrag(clip.gameObject, thorn);
+		Host.Run(2f);
+		GameItemIDColliderObject[] thorns = GameObject.FindWithTag("Scary_Bone").GetComponentsInChildren<GameItemIDColliderObject>(true)
+			.Where(m => m.m_GameItemID == GameItemID.Clinic_Clip).ToArray();
+		Assert.Equal(5, thorns.Length);
+		Assert.All(thorns, t => Assert.True(t.gameObject.activeSelf));
+
+		// The worm popup closed with two worms caught: not found; the caught ones stay gone.
+		bool? found = null;
+		GameWorld.Instance<FindWormFinishSignal>().AddListener(done => found = done);
+		PlayOnPet(ToolOf<ClinicItemMagnifie>(), 0.5f);
+		foreach (ClinicWromManager worm in Object.FindObjectsOfType<ClinicWromManager>().Take(2))
+		{
+			PointerHost.Click(worm.gameObject, Vector2.zero);
+			Host.Run(0.2f);
+		}
+		Click(GameButtonID.Popup_Close);
+		Host.Run(2f);
+		Assert.False(found);
+		Assert.False(Popups.IsModalPresent);
+		PlayOnPet(ToolOf<ClinicItemMagnifie>(), 0.5f);
+		Assert.Equal(3, Object.FindObjectsOfType<ClinicWromManager>().Length);
+
+		Assert.Equal("0%", Bar.label_Value.text);
+		Assert.False(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Clip));
+		Assert.False(GameData.Instance.GetCurSceneItemFinish(GameItemID.Clinic_Zoom));
 		NoExceptions();
 	}
 
