@@ -100,6 +100,7 @@ public class PartyTests
 		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () => new GameObject("sparkle").AddComponent<TallenorSkinnedMeshParticleEffect>().gameObject);
 		for (int i = 10; i <= 16; i++)
 			Host.RegisterPrefab(string.Format("{0}/{0}_{1:D3}_color_001", CCEnum.Get(DressType.Headdress), i), Hat);
+		Host.RegisterPrefab("party_photo_shot", PhotoShot);
 		Host.RegisterScene("HomePlay", BuildParty);
 		GameMainController.EnterScene(GameSceneID.HomePlay);
 		Host.Run(2f);
@@ -252,6 +253,47 @@ public class PartyTests
 		Host.Run(6f);
 		Assert.All(guests.Values, g => Assert.True(g.gameObject.activeSelf));
 		Assert.Equal(0f, Top.localPosition.y);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	// The party photo popup: the picture, keep and close buttons.
+	static GameObject PhotoShot()
+	{
+		GameObject go = new GameObject("party_photo_shot", typeof(RectTransform));
+		go.AddComponent<AppModalView>();
+		GameWorld.Button(go, GameButtonID.Popup_Sure);
+		GameWorld.Button(go, GameButtonID.Popup_Close);
+		PartyPhotoShot shot = go.AddComponent<PartyPhotoShot>();
+		GameWorld.Set(shot, "m_Photo", GameWorld.Child(go, "photo").AddComponent<Image>());
+		return go;
+	}
+
+	// Takes a party photo and closes it with the button; the file the shot was written to.
+	static string Shoot(GameButtonID close)
+	{
+		Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Party_PhotoShot), 1f);
+		PartyPhotoShot shot = Object.FindObjectOfType<PartyPhotoShot>();
+		string path = GameWorld.Get<string>(shot, "m_SavePath");
+		Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, System.IO.File.ReadAllBytes(path).Take(4));
+		Assert.Equal(Screen.height, GameWorld.Get<Image>(shot, "m_Photo").sprite.texture.height);
+		Click(shot.GetComponentsInChildren<CCButton>().First(b => b.ButtonID == close), 1f);
+		Assert.True(shot == null);
+		return path;
+	}
+
+	[Fact]
+	public void PartyPhoto()
+	{
+		StartParty();
+		var saved = new System.Collections.Generic.List<string>();
+		GameWorld.Instance<SaveImageSignal>().AddListener(saved.Add);
+		string kept = Shoot(GameButtonID.Popup_Sure);
+		Assert.Equal(new[] { kept }, saved);
+		Assert.Equal("party_photo_shot", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames.Last());
+
+		string dropped = Shoot(GameButtonID.Popup_Close);
+		Assert.False(System.IO.File.Exists(dropped));
+		Assert.Single(saved);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
