@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,7 +10,7 @@ public class RaceTests
 {
 	static GameRecordStateModel Record { get { return GameMainController.Record; } }
 
-	const float TrackLength = 900f;
+	const float TrackLength = 1500f;
 
 	// The Race scene as the Unity scene holds it: the track from race_waystar_1 to race_wayfinal_1 (the
 	// finish line), the barrier model placed along it, the race UI on Canvas_UI and the scene camera rig.
@@ -35,7 +36,7 @@ public class RaceTests
 		RaceSceneTrackControl track = trackObj.AddComponent<RaceSceneTrackControl>();
 		GameWorld.Set(track, "TrackOne", GameWorld.Child(scene, "TrackOne"));
 		GameWorld.Set(track, "TrackTwo", GameWorld.Child(scene, "TrackTwo"));
-		GameWorld.Set(track, "barrieModels", new System.Collections.Generic.List<TrackBarrierCollierControl> { Barrier() });
+		GameWorld.Set(track, "barrieModels", new List<TrackBarrierCollierControl> { Barrier() });
 		GameWorld.Set(track, "guideGameobjectPrefabs", GuideBarrier());
 		trackObj.SetActive(true);
 
@@ -99,57 +100,36 @@ public class RaceTests
 		return go;
 	}
 
-	// A prefab the scene references (built as an asset, outside the scene).
-	static T Asset<T>(string name, System.Func<GameObject> make) where T : Component
+	// A barrier model the track references (a prefab asset, outside the scene).
+	static TrackBarrierCollierControl Model(string name, System.Action<GameObject> fill)
 	{
-		Host.RegisterPrefab(name, make);
-		return ((GameObject)Resources.Load(name)).GetComponent<T>();
+		Host.RegisterPrefab(name, () => { GameObject model = new GameObject(name); fill(model); return model; });
+		return ((GameObject)Resources.Load(name)).AddComponent<TrackBarrierCollierControl>();
 	}
 
-	// A barrier model: 20 bones down the middle lane, garbage on the right lane.
+	// 10 bones down the middle lane, garbage on the right lane.
 	static TrackBarrierCollierControl Barrier()
 	{
-		return Asset<TrackBarrierCollierControl>("barrier", () =>
+		TrackBarrierCollierControl barrier = Model("barrier", m =>
 		{
-			GameObject model = new GameObject("barrier");
-			for (int i = 0; i < 20; i++)
-				Piece(model, GameObstacleId.Bone, 0, i * 5);
-			Piece(model, GameObstacleId.Garbage, 9, 0);
-			model.AddComponent<TrackBarrierCollierControl>().modeltype = ModelType.MutileLine;
-			return model;
+			for (int i = 0; i < 10; i++)
+				Piece(m, GameObstacleId.Bone, 0, i * 10);
+			Piece(m, GameObstacleId.Garbage, 9, 0);
 		});
+		barrier.modeltype = ModelType.MutileLine;
+		return barrier;
 	}
 
 	// The guide's barrier: one obstacle a move.
 	static TrackBarrierCollierControl GuideBarrier()
 	{
-		return Asset<TrackBarrierCollierControl>("guide", () =>
+		return Model("guide", m =>
 		{
-			GameObject model = new GameObject("guide");
-			Piece(model, GameObstacleId.Guide_left, 0, 0);
-			Piece(model, GameObstacleId.Guide_right, -9, 60);
-			Piece(model, GameObstacleId.Guide_up, 0, 120);
-			Piece(model, GameObstacleId.Guide_finish, 0, 180);
-			model.AddComponent<TrackBarrierCollierControl>();
-			return model;
+			Piece(m, GameObstacleId.Guide_left, 0, 0);
+			Piece(m, GameObstacleId.Guide_right, -9, 60);
+			Piece(m, GameObstacleId.Guide_up, 0, 120);
+			Piece(m, GameObstacleId.Guide_finish, 0, 180);
 		});
-	}
-
-	static GameObject Rival(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.AddComponent<BoxCollider>();
-		go.AddComponent<Animation>();
-		go.AddComponent<CCCharacterAnimation>();
-		return go;
-	}
-
-	static GameObject Shadow()
-	{
-		GameObject go = new GameObject(GameShadow.PrefabName);
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<GameShadow>();
-		return go;
 	}
 
 	// A pet's body with its fur, whose material the race curves with the track.
@@ -161,6 +141,14 @@ public class RaceTests
 		return body;
 	}
 
+	// A rival's model, a body 3 units across at the scale the race gives it.
+	static GameObject Rival(string name)
+	{
+		GameObject go = new GameObject(name, typeof(Animation), typeof(CCCharacterAnimation));
+		go.AddComponent<BoxCollider>().size = Vector3.one * 0.03f;
+		return go;
+	}
+
 	static RaceSceneUIControl UI { get { return GameMainController.Canvas_UI.GetComponent<RaceSceneUIControl>(); } }
 
 	static Transform Pet { get { return GameWorld.Instance<CCCharacterManager>().MainCharacter.transform; } }
@@ -169,9 +157,9 @@ public class RaceTests
 	static void EnterRace(bool guide)
 	{
 		GameWorld.Start();
-		Host.RegisterPrefab("tallenor", () => Rival("tallenor"));
-		Host.RegisterPrefab("molly", () => Rival("molly"));
-		Host.RegisterPrefab(GameShadow.PrefabName, Shadow);
+		foreach (string rival in new[] { "tallenor", "molly" })
+			Host.RegisterPrefab(rival, () => Rival(rival));
+		Host.RegisterPrefab(GameShadow.PrefabName, () => new GameObject(GameShadow.PrefabName, typeof(MeshRenderer), typeof(GameShadow)));
 		foreach (string pet in new[] { "pet_001", "pet_002", "pet_003", "pet_004" })
 			Host.RegisterPrefab(pet, () => FurryPet(pet));
 		Host.RegisterScene("Race", BuildRace);
@@ -216,7 +204,7 @@ public class RaceTests
 		Assert.Equal(2, rivals.Length);
 
 		Assert.True(RunUntil(() => Pet.position.z > 300, 10));
-		Assert.Equal(20, Field<int>("BoneNum"));
+		Assert.Equal(10, Field<int>("BoneNum"));
 		Swipe(new Vector2(500, 300), new Vector2(200, 0));
 		Assert.Equal("RightTrack", State("mCurTrackType"));
 		Assert.True(RunUntil(() => State("mCurBooAnimType") == "Fall", 2));
@@ -228,7 +216,7 @@ public class RaceTests
 		Assert.True(Pet.localPosition.y > 3);
 		Assert.Equal("CenterTrack", State("mCurTrackType"));
 
-		Assert.True(RunUntil(() => State("mCurRaceProgress") == "End", 20));
+		Assert.True(RunUntil(() => State("mCurRaceProgress") == "End", 30));
 		Assert.All(rivals, r => Assert.True(r.transform.position.z > 600));
 		Host.Run(6f);
 		int bones = Field<int>("BoneNum");
@@ -279,8 +267,6 @@ public class RaceTests
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
-	static bool Flag(string name) { return Field<bool>(name); }
-
 	[Fact]
 	public void FirstRaceGuide()
 	{
@@ -291,16 +277,16 @@ public class RaceTests
 		Vector2[] moves = { new Vector2(-200, 0), new Vector2(200, 0), new Vector2(0, 200) };
 		for (int i = 0; i < 3; i++)
 		{
-			Assert.True(RunUntil(() => Flag(flags[i]), 5));
+			Assert.True(RunUntil(() => Field<bool>(flags[i]), 5));
 			Assert.True(guide.GetChild(i).gameObject.activeSelf);
 			float z = Pet.position.z;
 			Host.Run(1f);
 			Assert.Equal(z, Pet.position.z, 1);
 			Swipe(new Vector2(500, 300), moves[i]);
-			Assert.False(Flag(flags[i]));
+			Assert.False(Field<bool>(flags[i]));
 		}
 		Assert.Equal("CenterTrack", State("mCurTrackType"));
-		Assert.True(RunUntil(() => Flag("isGuideTitle"), 5));
+		Assert.True(RunUntil(() => Field<bool>("isGuideTitle"), 5));
 		Assert.True(Record.GetGuideEnale("Guide_Race"));
 		FingerGesturesHost.FingerDown(new Vector2(500, 300));
 		Host.Run(0.5f);
