@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -140,7 +141,7 @@ public class PartyTests
 		Assert.StartsWith("party_floor_03", floor.name);
 		Assert.Equal(3, room.GetIndex(PartyCategory.Floor));
 		Assert.True(GameWorld.Get<GameObject>(Object.FindObjectsOfType<PartyCategoryButton>().First(b => b.Category == PartyCategory.Floor), "m_FinishFlag").activeSelf);
-		Assert.Contains(PartyCategory.Floor, GameWorld.Get<System.Collections.Generic.List<PartyCategory>>(Party, "mFinishList"));
+		Assert.Contains(PartyCategory.Floor, GameWorld.Get<List<PartyCategory>>(Party, "mFinishList"));
 
 		Click(Items[4]);
 		Assert.True(floor == null);
@@ -171,15 +172,15 @@ public class PartyTests
 		Assert.Equal(0f, GameWorld.Get<Transform>(play, "m_Top").localPosition.y);
 		Assert.True(GameMainController.Instance.GetTouchEnable());
 		PartyCharacterControl guests = party.GetComponent<PartyCharacterControl>();
-		var inRoom = GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(guests, "m_CurCharacter");
+		var inRoom = GameWorld.Get<Dictionary<GameCharacterID, CCCharacterControl>>(guests, "m_CurCharacter");
 		Assert.Equal(new[] { GameCharacterID.Character_1, GameCharacterID.Character_2, GameCharacterID.Character_3, GameCharacterID.Character_4 }, inRoom.Keys.OrderBy(k => k));
 		Assert.All(inRoom.Values, c => Assert.True(c.gameObject.activeSelf));
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
-	static System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl> Guests(string field)
+	static Dictionary<GameCharacterID, CCCharacterControl> Guests(string field)
 	{
-		return GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(Party.GetComponent<PartyCharacterControl>(), field);
+		return GameWorld.Get<Dictionary<GameCharacterID, CCCharacterControl>>(Party.GetComponent<PartyCharacterControl>(), field);
 	}
 
 	static Transform Top { get { return GameWorld.Get<Transform>(GameWorld.Get<PartyPlayControl>(Party, "m_Play"), "m_Top"); } }
@@ -285,7 +286,7 @@ public class PartyTests
 	public void PartyPhoto()
 	{
 		StartParty();
-		var saved = new System.Collections.Generic.List<string>();
+		var saved = new List<string>();
 		GameWorld.Instance<SaveImageSignal>().AddListener(saved.Add);
 		string kept = Shoot(GameButtonID.Popup_Sure);
 		Assert.Equal(new[] { kept }, saved);

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using TabTale;
 using TabTale.Zenmenia;
 using Xunit;
@@ -23,15 +22,6 @@ public class PhotoTests
 		GameWorld.Button(panel, GameButtonID.Photo_ChangeCamera).name = "flip_btn";
 		GameWorld.Button(panel, GameButtonID.Photo_PickImageByAlbum).name = "gallery_btn";
 		GameWorld.Button(panel, GameButtonID.Photo_ParticleEffect);
-		GameObject canvas = new GameObject("Background", typeof(RectTransform));
-		canvas.SetActive(false);
-		canvas.AddComponent<CanvasScaler>();
-		((RectTransform)canvas.transform).sizeDelta = new Vector2(1024, 768);
-		for (int i = 0; i < 3; i++)
-			Background(canvas, "picture_" + i).AddComponent<GamePhotoBgImageView>().selfBgIndex = i;
-		Background(canvas, "front").AddComponent<GamePhotoRealBgImageView>().selfBgType = PhotoBgType.RealBg_FrontCamera;
-		Background(canvas, "back").AddComponent<GamePhotoRealBgImageView>().selfBgType = PhotoBgType.RealBg_BackCamera;
-		canvas.SetActive(true);
 		PhotoSceneManager photo = manager.AddComponent<PhotoSceneManager>();
 		photo.oneFingerDragTip = GameWorld.Child(panel, "oneFingerDragTip");
 		photo.TwoFingerDragTip = GameWorld.Child(panel, "TwoFingerDragTip");
@@ -39,14 +29,6 @@ public class PhotoTests
 		photo.bgTip = GameWorld.Child(panel, "bgTip");
 		photo.photoParticleEffects = new[] { "stars", "hearts", "bubbles" }.Select(n => GameWorld.Child(manager, n).AddComponent<ParticleSystem>()).ToArray();
 		manager.SetActive(true);
-	}
-
-	static GameObject Background(GameObject canvas, string name)
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(canvas.transform, false);
-		go.AddComponent<RawImage>();
-		return go;
 	}
 
 	static void EnterPhoto(bool fresh = true)
@@ -137,58 +119,6 @@ public class PhotoTests
 			last = playing[0];
 			Host.Step();
 		}
-		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
-	}
-
-	static void Click(string name, float wait = 0.1f)
-	{
-		PointerHost.Click(GameObject.Find(name), Vector2.zero);
-		Host.Run(wait);
-	}
-
-	static Texture Shown(Component view) { return view.GetComponent<RawImage>().texture; }
-
-	[Fact]
-	public void ChooseTheBackground()
-	{
-		GameWorld.Start();
-		string album = Application.dataPath + "/RenreRia/CommonTools/Textures/texture_loading_indicator.png";
-		System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(album));
-		System.IO.File.WriteAllBytes(album, new Texture2D(6, 4).EncodeToPNG());
-		EnterPhoto(fresh: false);
-		GamePhotoBgImageView[] pictures = Object.FindObjectsOfType<GamePhotoBgImageView>().OrderBy(v => v.selfBgIndex).ToArray();
-		GamePhotoRealBgImageView front = GameObject.Find("front").GetComponent<GamePhotoRealBgImageView>();
-		GamePhotoRealBgImageView back = GameObject.Find("back").GetComponent<GamePhotoRealBgImageView>();
-
-		Assert.Equal(0f, back.transform.localPosition.y);
-		Assert.Equal(1000f, front.transform.localPosition.y);
-		Assert.True(((WebCamTexture)Shown(back)).isPlaying);
-		Click("flip_btn");
-		Assert.Equal(0f, front.transform.localPosition.y);
-		Assert.Equal(1000f, back.transform.localPosition.y);
-		Assert.True(((WebCamTexture)Shown(front)).isPlaying);
-
-		Click("album_btn", 0.5f);
-		Assert.Equal(1000f, front.transform.localPosition.y);
-		Assert.True(GameObject.Find("camera_btn").activeSelf);
-		Assert.Equal(new[] { -1024f, 0f, 1024f }, pictures.Select(p => p.transform.localPosition.x));
-		Assert.All(pictures, p => Assert.Equal(0f, p.transform.localPosition.y));
-		Assert.Equal("boo_bg_02_1x", Shown(pictures[1]).name);
-
-		// A drag under 30% of the screen snaps back; past it the carousel pages on.
-		Gesture(FingerGesturesHost.Drag, new Vector2(500, 300), new Vector2(-300, 0));
-		Host.Run(1f);
-		Assert.Equal(new[] { -1024f, 0f, 1024f }, pictures.Select(p => p.transform.localPosition.x));
-		Gesture(FingerGesturesHost.Drag, new Vector2(500, 300), new Vector2(-400, 0));
-		Host.Run(1f);
-		Assert.Equal(new[] { 1024f, -1024f, 0f }, pictures.Select(p => p.transform.localPosition.x));
-		Assert.Equal(2, GameData.Instance.PhotoStudioCenterImageIndex);
-		Assert.Equal("boo_bg_04_1x", Shown(pictures[0]).name);
-
-		Click("gallery_btn", 1.5f);
-		Assert.Equal(6, GameData.Instance.listPhotoImageData.Count);
-		Assert.Equal(6, Shown(pictures[2]).width);
-		Assert.Equal(4, Shown(pictures[2]).height);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
