@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -100,6 +101,7 @@ public class PartyTests
 		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () => new GameObject("sparkle").AddComponent<TallenorSkinnedMeshParticleEffect>().gameObject);
 		for (int i = 10; i <= 16; i++)
 			Host.RegisterPrefab(string.Format("{0}/{0}_{1:D3}_color_001", CCEnum.Get(DressType.Headdress), i), Hat);
+		Host.RegisterPrefab("party_photo_shot", PhotoShot);
 		Host.RegisterScene("HomePlay", BuildParty);
 		GameMainController.EnterScene(GameSceneID.HomePlay);
 		Host.Run(2f);
@@ -139,7 +141,7 @@ public class PartyTests
 		Assert.StartsWith("party_floor_03", floor.name);
 		Assert.Equal(3, room.GetIndex(PartyCategory.Floor));
 		Assert.True(GameWorld.Get<GameObject>(Object.FindObjectsOfType<PartyCategoryButton>().First(b => b.Category == PartyCategory.Floor), "m_FinishFlag").activeSelf);
-		Assert.Contains(PartyCategory.Floor, GameWorld.Get<System.Collections.Generic.List<PartyCategory>>(Party, "mFinishList"));
+		Assert.Contains(PartyCategory.Floor, GameWorld.Get<List<PartyCategory>>(Party, "mFinishList"));
 
 		Click(Items[4]);
 		Assert.True(floor == null);
@@ -170,15 +172,15 @@ public class PartyTests
 		Assert.Equal(0f, GameWorld.Get<Transform>(play, "m_Top").localPosition.y);
 		Assert.True(GameMainController.Instance.GetTouchEnable());
 		PartyCharacterControl guests = party.GetComponent<PartyCharacterControl>();
-		var inRoom = GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(guests, "m_CurCharacter");
+		var inRoom = GameWorld.Get<Dictionary<GameCharacterID, CCCharacterControl>>(guests, "m_CurCharacter");
 		Assert.Equal(new[] { GameCharacterID.Character_1, GameCharacterID.Character_2, GameCharacterID.Character_3, GameCharacterID.Character_4 }, inRoom.Keys.OrderBy(k => k));
 		Assert.All(inRoom.Values, c => Assert.True(c.gameObject.activeSelf));
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
-	static System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl> Guests(string field)
+	static Dictionary<GameCharacterID, CCCharacterControl> Guests(string field)
 	{
-		return GameWorld.Get<System.Collections.Generic.Dictionary<GameCharacterID, CCCharacterControl>>(Party.GetComponent<PartyCharacterControl>(), field);
+		return GameWorld.Get<Dictionary<GameCharacterID, CCCharacterControl>>(Party.GetComponent<PartyCharacterControl>(), field);
 	}
 
 	static Transform Top { get { return GameWorld.Get<Transform>(GameWorld.Get<PartyPlayControl>(Party, "m_Play"), "m_Top"); } }
@@ -252,6 +254,47 @@ public class PartyTests
 		Host.Run(6f);
 		Assert.All(guests.Values, g => Assert.True(g.gameObject.activeSelf));
 		Assert.Equal(0f, Top.localPosition.y);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	// The party photo popup: the picture, keep and close buttons.
+	static GameObject PhotoShot()
+	{
+		GameObject go = new GameObject("party_photo_shot", typeof(RectTransform));
+		go.AddComponent<AppModalView>();
+		GameWorld.Button(go, GameButtonID.Popup_Sure);
+		GameWorld.Button(go, GameButtonID.Popup_Close);
+		PartyPhotoShot shot = go.AddComponent<PartyPhotoShot>();
+		GameWorld.Set(shot, "m_Photo", GameWorld.Child(go, "photo").AddComponent<Image>());
+		return go;
+	}
+
+	// Takes a party photo and closes it with the button; the file the shot was written to.
+	static string Shoot(GameButtonID close)
+	{
+		Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Party_PhotoShot), 1f);
+		PartyPhotoShot shot = Object.FindObjectOfType<PartyPhotoShot>();
+		string path = GameWorld.Get<string>(shot, "m_SavePath");
+		Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, System.IO.File.ReadAllBytes(path).Take(4));
+		Assert.Equal(Screen.height, GameWorld.Get<Image>(shot, "m_Photo").sprite.texture.height);
+		Click(shot.GetComponentsInChildren<CCButton>().First(b => b.ButtonID == close), 1f);
+		Assert.True(shot == null);
+		return path;
+	}
+
+	[Fact]
+	public void PartyPhoto()
+	{
+		StartParty();
+		var saved = new List<string>();
+		GameWorld.Instance<SaveImageSignal>().AddListener(saved.Add);
+		string kept = Shoot(GameButtonID.Popup_Sure);
+		Assert.Equal(new[] { kept }, saved);
+		Assert.Equal("party_photo_shot", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames.Last());
+
+		string dropped = Shoot(GameButtonID.Popup_Close);
+		Assert.False(System.IO.File.Exists(dropped));
+		Assert.Single(saved);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
