@@ -60,7 +60,9 @@ public class HomeTests
 		GameObject play = GameWorld.Child(manager, "HomeControlPlay");
 		GameObject hand = GameWorld.Child(play, "HandRoot");
 		hand.AddComponent<Image>();
-		hand.AddComponent<HomePromptDragButton>();
+		HomePromptDragButton drag = hand.AddComponent<HomePromptDragButton>();
+		foreach (string f in new[] { "m_HomePlay_Shoes", "m_HomePlay_paper", "m_Feed_Xiangchang", "m_Feed_Bingjingling", "m_Homeplay_Dance" })
+			GameWorld.Set(drag, f, GameWorld.Child(hand, f));
 		GameWorld.Button(play, GameButtonID.Popup_Close);
 		GameWorld.Set(play.AddComponent<HomeControlPlay>(), "m_HandRoot", hand);
 		GameWorld.Button(manager, GameButtonID.Scene_Test);
@@ -539,6 +541,41 @@ public class HomeTests
 		Host.Run(5f);
 		Assert.Equal(other, GameData.CurCharaterID);
 		Assert.Equal(peeking, GameWorld.Get<GameCharacterID>(button, "mCharacterID").ToString());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void PetsWishPlaysTheItemFillsTheStarsAndGivesAGiftOrIsClosed()
+	{
+		StartHome();
+		GameItemID[] wishes = { GameItemID.Feed_003, GameItemID.Feed_006, GameItemID.Homeplay_Baozhi, GameItemID.Homeplay_Xiezi };
+		foreach (GameItemID id in wishes)
+			Host.RegisterPrefab(GameData.Instance.GetButtonAniData(id).itemName, () => { GameObject go = new GameObject("wish"); go.AddComponent<Animation>(); return go; });
+		Host.RegisterPrefab("homeplay@shouyinji", () => { GameObject go = new GameObject("radio"); go.AddComponent<Animation>(); return go; });
+		Transform pet = GameWorld.Instance<CCCharacterManager>().MainCharacter.transform;
+		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
+		PointerHost.Click(prompt.GetComponentInChildren<CCButton>().gameObject, new Vector2(700, 500));
+		Assert.True(HomeControlPlay.InPlay);
+		Host.Run(1f);
+		HomePromptDragButton hand = Object.FindObjectOfType<HomePromptDragButton>();
+		PointerHost.Down(hand.gameObject, new Vector2(100, 300));
+		PointerHost.BeginDrag(hand.gameObject, new Vector2(100, 300));
+		PointerHost.Drag(hand.gameObject, Screen(pet.position + Vector3.up * 0.5f), new Vector2(400, 0));
+		Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.GetButtonAniData(hand.ItemID).charactor_data.AnimName));
+		Assert.Equal(SceneStatus.Using, GameMainController.SceneStaus);
+		Host.Run(7f);
+		Assert.False(HomeControlPlay.InPlay);
+		Assert.NotNull(Object.FindObjectOfType<HomeGiftEffect>());
+		Assert.Contains("Home_01_Rocker", Record.GetString("HomeData_Button"));
+		OpenGift();
+
+		PointerHost.Click(prompt.GetComponentInChildren<CCButton>().gameObject, new Vector2(700, 500));
+		Host.Run(1f);
+		Assert.True(HomeControlPlay.InPlay);
+		PointerHost.Click(GameObject.Find("Popup_Close"), new Vector2(50, 700));
+		Host.Run(1f);
+		Assert.False(HomeControlPlay.InPlay);
+		Assert.Null(Object.FindObjectOfType<HomeGiftEffect>());
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }
