@@ -460,6 +460,18 @@ public class HomeTests
 		Host.PressKey(KeyCode.A);
 		Host.Step();
 		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
+
+		GameData.TestMode = false;
+		try
+		{
+			GameMainController.EnterScene(GameSceneID.Home);
+			Host.Run(2f);
+			Assert.False(GameObject.Find("SceneManager").GetComponentsInChildren<CCButton>(true).First(b => b.ButtonID == GameButtonID.Scene_Test).gameObject.activeSelf);
+		}
+		finally
+		{
+			GameData.TestMode = true;
+		}
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
