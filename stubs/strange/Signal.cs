@@ -15,7 +15,7 @@ namespace strange.extensions.signal.impl
 
 		readonly List<Entry> listeners = new List<Entry>();
 
-		// Raised at the start of every dispatch with the payload (the command binder runs its commands here).
+		// Raised at the end of every dispatch with the payload (the command binder runs its commands here).
 		internal event Action<BaseSignal, object[]> Dispatched;
 
 		// The declared payload types, in order.
