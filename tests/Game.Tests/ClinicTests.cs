@@ -30,7 +30,8 @@ public class ClinicTests
 			GameObject go = GameWorld.Child(GameWorld.Child(clinic.UIGrid, "Slot_" + id), id.ToString());
 			go.AddComponent<RectTransform>();
 			go.AddComponent<Image>();
-			GameItemBaseDragButton tool = id == GameItemID.Clinic_Clip ? clip = go.AddComponent<ClinicItemClip>() : go.AddComponent<GameItemBaseDragButton>();
+			GameItemBaseDragButton tool = id == GameItemID.Clinic_Clip ? clip = go.AddComponent<ClinicItemClip>()
+				: id == GameItemID.Clinic_Spary ? Spray(go) : go.AddComponent<GameItemBaseDragButton>();
 			GameWorld.Set(tool, "m_ItemID", id);
 			tool.m_TriggerPoint = go.transform;
 		}
@@ -50,6 +51,36 @@ public class ClinicTests
 		manager.SetActive(true);
 	}
 
+	static ClinicItemScary Spray(GameObject go)
+	{
+		ClinicItemScary spray = go.AddComponent<ClinicItemScary>();
+		spray.particleObj = GameWorld.Child(go, "Mist");
+		GameWorld.Set(spray, "m_ParticleSystem", spray.particleObj.AddComponent<ParticleSystem>());
+		return spray;
+	}
+
+	// A target on the pet: the prefab's root on the bone, the target on a child.
+	static void RegisterTarget(string name, GameItemID id, GameItemChildID child, Vector3 at)
+	{
+		Host.RegisterPrefab(name, () =>
+		{
+			GameObject root = new GameObject(name);
+			GameObject go = GameWorld.Child(root, "Target");
+			go.transform.localPosition = at;
+			go.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+			go.AddComponent<MeshRenderer>();
+			GameItemIDColliderObject target = go.AddComponent<GameItemIDColliderObject>();
+			target.m_GameItemID = id;
+			target.m_ChildID = child;
+			return root;
+		});
+	}
+
+	static Vector3 ScarySpot(int i)
+	{
+		return new Vector3(-0.4f + 0.4f * i, 0.5f, 0);
+	}
+
 	static void StartClinic(params GameItemID[] finished)
 	{
 		GameWorld.Start();
@@ -58,19 +89,9 @@ public class ClinicTests
 		FeedTests.RegisterTouchablePlayer();
 		FeedTests.RegisterEndPrefabs();
 		for (int i = 1; i <= 5; i++)
-		{
-			string name = "clinic_thron00" + i;
-			GameItemChildID child = (GameItemChildID)System.Enum.Parse(typeof(GameItemChildID), "thron_00" + i);
-			Host.RegisterPrefab(name, () =>
-			{
-				GameObject thorn = new GameObject(name);
-				thorn.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
-				GameItemIDColliderObject target = thorn.AddComponent<GameItemIDColliderObject>();
-				target.m_GameItemID = GameItemID.Clinic_Clip;
-				target.m_ChildID = child;
-				return thorn;
-			});
-		}
+			RegisterTarget("clinic_thron00" + i, GameItemID.Clinic_Clip, GameItemChildID.thron_001 + (i - 1), Vector3.zero);
+		for (int i = 0; i < 3; i++)
+			RegisterTarget("clinic_scary00" + (i + 1), GameItemID.Clinic_Spary, GameItemChildID.Scary_001 + i, ScarySpot(i));
 		Host.RegisterScene("Clinic", BuildClinic);
 		FeedTests.Enter(GameSceneID.Clinic);
 	}
@@ -138,5 +159,23 @@ public class ClinicTests
 		StartClinic();
 		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_Clinic_Touch));
 		FeedTests.NoExceptions();
+	}
+
+	[Fact]
+	public void SprayingTheThreeScarySpotsAwayFinishesTheSpray()
+	{
+		StartClinic();
+		ClinicItemScary spray = Find<ClinicItemScary>();
+		Vector2[] spots = Enumerable.Range(0, 3).Select(i => (Vector2)Camera.main.WorldToScreenPoint(ScarySpot(i)))
+			.SelectMany(p => Enumerable.Repeat(p, 3)).ToArray();
+		Drag(spray, spots.Take(3).ToArray());
+		Assert.False(spray.hasFinished);
+		Drag(spray, spots);
+
+		FeedTests.NoExceptions();
+		Assert.True(spray.hasFinished);
+		Assert.Equal("14%", Bar);
+		Assert.DoesNotContain(Object.FindObjectsOfType<GameItemIDColliderObject>(), t => t.m_GameItemID == GameItemID.Clinic_Spary);
+		Assert.NotNull(GameObject.FindWithTag("Scary_Bone"));
 	}
 }
