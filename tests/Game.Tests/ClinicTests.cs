@@ -30,11 +30,20 @@ public class ClinicTests
 			GameObject go = GameWorld.Child(GameWorld.Child(clinic.UIGrid, "Slot_" + id), id.ToString());
 			go.AddComponent<RectTransform>();
 			go.AddComponent<Image>();
-			GameItemBaseDragButton tool = id == GameItemID.Clinic_Clip ? clip = go.AddComponent<ClinicItemClip>()
-				: id == GameItemID.Clinic_Spary ? Spray(go) : go.AddComponent<GameItemBaseDragButton>();
+			GameItemBaseDragButton tool = id == GameItemID.Clinic_Clip ? clip = go.AddComponent<ClinicItemClip>() : MakeTool(go, id);
 			GameWorld.Set(tool, "m_ItemID", id);
 			tool.m_TriggerPoint = go.transform;
 		}
+		// Where the measures and doses are played: the pet's body.
+		GameObject body = GameWorld.Child(manager, "PetBody");
+		body.transform.position = new Vector3(0, 1, 0);
+		foreach (GameItemID id in new[] { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject, GameItemID.Clinic_Pill })
+		{
+			GameObject part = GameWorld.Child(body, id.ToString());
+			part.AddComponent<BoxCollider>();
+			part.AddComponent<GameItemIDColliderObject>().m_GameItemID = id;
+		}
+		GameWorld.Child(manager, "inject");
 		// The dish the thorns are dropped in, with a place for each thorn.
 		GameObject dish = GameWorld.Child(canvas, "Plate");
 		dish.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
@@ -51,12 +60,49 @@ public class ClinicTests
 		manager.SetActive(true);
 	}
 
-	static ClinicItemScary Spray(GameObject go)
+	static Image Img(GameObject parent, string name)
 	{
-		ClinicItemScary spray = go.AddComponent<ClinicItemScary>();
-		spray.particleObj = GameWorld.Child(go, "Mist");
-		GameWorld.Set(spray, "m_ParticleSystem", spray.particleObj.AddComponent<ParticleSystem>());
-		return spray;
+		return GameWorld.Child(parent, name).AddComponent<Image>();
+	}
+
+	// A tool of the grid with the parts it shows while it works.
+	static GameItemBaseDragButton MakeTool(GameObject go, GameItemID id)
+	{
+		switch (id)
+		{
+		case GameItemID.Clinic_Spary:
+			ClinicItemScary spray = go.AddComponent<ClinicItemScary>();
+			spray.particleObj = GameWorld.Child(go, "Mist");
+			GameWorld.Set(spray, "m_ParticleSystem", spray.particleObj.AddComponent<ParticleSystem>());
+			return spray;
+		case GameItemID.Clinic_Temp:
+			ClinicItemThermometer temp = go.AddComponent<ClinicItemThermometer>();
+			temp.icon = go.GetComponent<Image>();
+			temp.thermometerBar = Img(go, "Bar");
+			temp.thermometer = temp.thermometerBar.transform;
+			temp.thermometerHead = GameWorld.Child(go, "Head");
+			return temp;
+		case GameItemID.Clinic_Heart:
+			ClinicItemHeartRate heart = go.AddComponent<ClinicItemHeartRate>();
+			heart.tool = GameWorld.Child(go, "Stethoscope");
+			heart.rateMgr = GameWorld.Child(go, "Rate").AddComponent<ClinicHeartRateTestingManager>();
+			heart.rateMgr.fg = Img(go, "Fill");
+			heart.rateMgr.heartList = new System.Collections.Generic.List<Image> { Img(go, "Heart") };
+			heart.rateMgr.trans = heart.rateMgr.transform;
+			return heart;
+		case GameItemID.Clinic_Inject:
+			ClinicItemInject inject = go.AddComponent<ClinicItemInject>();
+			inject.tool = go.GetComponent<Image>();
+			inject.xian = GameWorld.Child(go, "Line");
+			foreach (string part in new[] { "piston", "pushLid", "potion" })
+				GameWorld.Set(inject, part, Img(go, part));
+			return inject;
+		case GameItemID.Clinic_Pill:
+			ClinicItemPill pill = go.AddComponent<ClinicItemPill>();
+			GameWorld.Set(pill, "m_Pill", GameWorld.Child(go, "Pill"));
+			return pill;
+		}
+		return go.AddComponent<GameItemBaseDragButton>();
 	}
 
 	// A target on the pet: the prefab's root on the bone, the target on a child.
@@ -177,5 +223,22 @@ public class ClinicTests
 		Assert.Equal("14%", Bar);
 		Assert.DoesNotContain(Object.FindObjectsOfType<GameItemIDColliderObject>(), t => t.m_GameItemID == GameItemID.Clinic_Spary);
 		Assert.NotNull(GameObject.FindWithTag("Scary_Bone"));
+	}
+
+	[Fact]
+	public void MeasuresAndDosesPlayedOnThePetFinishTheirTools()
+	{
+		StartClinic();
+		Vector2 pet = Camera.main.WorldToScreenPoint(new Vector3(0, 1, 0));
+		GameItemBaseDragButton[] tools = { Find<ClinicItemThermometer>(), Find<ClinicItemHeartRate>(), Find<ClinicItemInject>(), Find<ClinicItemPill>() };
+		foreach (GameItemBaseDragButton tool in tools)
+		{
+			Drag(tool, pet);
+			Host.Run(5f);
+		}
+
+		FeedTests.NoExceptions();
+		Assert.All(tools, t => Assert.True(t.hasFinished));
+		Assert.Equal("32%", Bar);
 	}
 }
