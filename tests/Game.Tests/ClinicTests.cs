@@ -17,7 +17,7 @@ public class ClinicTests
 	static void BuildClinic()
 	{
 		GameObject canvas; GameProcessBarManager bar;
-		GameObject manager = FeedTests.CareScene(out canvas, out bar);
+		GameObject manager = Care.CareScene(out canvas, out bar);
 		Camera.main.transform.position = new Vector3(0, 1, -10);
 		GameClinicSceneManager clinic = manager.AddComponent<GameClinicSceneManager>();
 		clinic.UIGrid = GameWorld.Child(canvas, "UIGrid");
@@ -56,7 +56,7 @@ public class ClinicTests
 		clip.plateMgr = plate;
 		GameWorld.Button(canvas, GameButtonID.Grid_Next);
 		GameWorld.Button(canvas, GameButtonID.Grid_Prev);
-		FeedTests.SceneEnd(clinic);
+		Care.SceneEnd(clinic);
 		manager.SetActive(true);
 	}
 
@@ -132,14 +132,14 @@ public class ClinicTests
 		GameWorld.Start();
 		BillingService.PaidForTests = true;
 		s_Finished = finished;
-		FeedTests.RegisterTouchablePlayer();
-		FeedTests.RegisterEndPrefabs();
+		Care.RegisterTouchablePlayer();
+		Care.RegisterEndPrefabs();
 		for (int i = 1; i <= 5; i++)
 			RegisterTarget("clinic_thron00" + i, GameItemID.Clinic_Clip, GameItemChildID.thron_001 + (i - 1), Vector3.zero);
 		for (int i = 0; i < 3; i++)
 			RegisterTarget("clinic_scary00" + (i + 1), GameItemID.Clinic_Spary, GameItemChildID.Scary_001 + i, ScarySpot(i));
 		Host.RegisterScene("Clinic", BuildClinic);
-		FeedTests.Enter(GameSceneID.Clinic);
+		Care.Enter(GameSceneID.Clinic);
 	}
 
 	static T Find<T>() where T : Object
@@ -179,7 +179,7 @@ public class ClinicTests
 		for (int i = 0; i < 5; i++)
 			Drag(clip, thorn, dish);
 
-		FeedTests.NoExceptions();
+		Care.NoExceptions();
 		Assert.True(plate.thornFifth.activeSelf);
 		Assert.True(clip.hasFinished);
 		Assert.Equal("14%", Bar);
@@ -196,15 +196,15 @@ public class ClinicTests
 		PointerHost.Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Grid_Prev).gameObject, Vector2.zero);
 		Host.Run(0.5f);
 		Assert.Equal(280f, GridY);
-		FeedTests.NoExceptions();
+		Care.NoExceptions();
 	}
 
 	[Fact]
 	public void ATapOnTheClinicPetPlaysItsReaction()
 	{
 		StartClinic();
-		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_Clinic_Touch));
-		FeedTests.NoExceptions();
+		Assert.True(Care.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_Clinic_Touch));
+		Care.NoExceptions();
 	}
 
 	[Fact]
@@ -218,7 +218,7 @@ public class ClinicTests
 		Assert.False(spray.hasFinished);
 		Drag(spray, spots);
 
-		FeedTests.NoExceptions();
+		Care.NoExceptions();
 		Assert.True(spray.hasFinished);
 		Assert.Equal("14%", Bar);
 		Assert.DoesNotContain(Object.FindObjectsOfType<GameItemIDColliderObject>(), t => t.m_GameItemID == GameItemID.Clinic_Spary);
@@ -237,7 +237,7 @@ public class ClinicTests
 			Host.Run(5f);
 		}
 
-		FeedTests.NoExceptions();
+		Care.NoExceptions();
 		Assert.All(tools, t => Assert.True(t.hasFinished));
 		Assert.Equal("32%", Bar);
 	}
