@@ -62,8 +62,7 @@ public static class CCLoad
 	}
 
 	/// <summary>
-	/// Instantiates the prefab under parent and returns its T (on the root or else the first below
-	/// it, as the tools' targets sit on a child of their prefab); null when the prefab is missing or
+	/// Instantiates the prefab under parent and returns its T; null when the prefab is missing or
 	/// has no T.
 	/// </summary>
 	public static T LoadResource<T>(string path, Transform parent, bool keepLocal) where T : Component
@@ -73,7 +72,7 @@ public static class CCLoad
 		{
 			return null;
 		}
-		return go.GetComponentInChildren<T>();
+		return go.GetComponent<T>();
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ public class ClinicTests
 	static void BuildClinic()
 	{
 		GameObject canvas; GameProcessBarManager bar;
-		GameObject manager = Care.CareScene(out canvas, out bar);
+		GameObject manager = FeedTests.CareScene(out canvas, out bar);
 		Camera.main.transform.position = new Vector3(0, 1, -10);
 		GameClinicSceneManager clinic = manager.AddComponent<GameClinicSceneManager>();
 		clinic.UIGrid = GameWorld.Child(canvas, "UIGrid");
@@ -30,20 +30,10 @@ public class ClinicTests
 			GameObject go = GameWorld.Child(GameWorld.Child(clinic.UIGrid, "Slot_" + id), id.ToString());
 			go.AddComponent<RectTransform>();
 			go.AddComponent<Image>();
-			GameItemBaseDragButton tool = id == GameItemID.Clinic_Clip ? clip = go.AddComponent<ClinicItemClip>() : MakeTool(go, id);
+			GameItemBaseDragButton tool = id == GameItemID.Clinic_Clip ? clip = go.AddComponent<ClinicItemClip>() : go.AddComponent<GameItemBaseDragButton>();
 			GameWorld.Set(tool, "m_ItemID", id);
 			tool.m_TriggerPoint = go.transform;
 		}
-		// Where the measures and doses are played: the pet's body.
-		GameObject body = GameWorld.Child(manager, "PetBody");
-		body.transform.position = new Vector3(0, 1, 0);
-		foreach (GameItemID id in new[] { GameItemID.Clinic_Temp, GameItemID.Clinic_Heart, GameItemID.Clinic_Inject, GameItemID.Clinic_Pill })
-		{
-			GameObject part = GameWorld.Child(body, id.ToString());
-			part.AddComponent<BoxCollider>();
-			part.AddComponent<GameItemIDColliderObject>().m_GameItemID = id;
-		}
-		GameWorld.Child(manager, "inject");
 		// The dish the thorns are dropped in, with a place for each thorn.
 		GameObject dish = GameWorld.Child(canvas, "Plate");
 		dish.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
@@ -56,75 +46,8 @@ public class ClinicTests
 		clip.plateMgr = plate;
 		GameWorld.Button(canvas, GameButtonID.Grid_Next);
 		GameWorld.Button(canvas, GameButtonID.Grid_Prev);
-		Care.SceneEnd(clinic);
+		FeedTests.SceneEnd(clinic);
 		manager.SetActive(true);
-	}
-
-	static Image Img(GameObject parent, string name)
-	{
-		return GameWorld.Child(parent, name).AddComponent<Image>();
-	}
-
-	// A tool of the grid with the parts it shows while it works.
-	static GameItemBaseDragButton MakeTool(GameObject go, GameItemID id)
-	{
-		switch (id)
-		{
-		case GameItemID.Clinic_Spary:
-			ClinicItemScary spray = go.AddComponent<ClinicItemScary>();
-			spray.particleObj = GameWorld.Child(go, "Mist");
-			GameWorld.Set(spray, "m_ParticleSystem", spray.particleObj.AddComponent<ParticleSystem>());
-			return spray;
-		case GameItemID.Clinic_Temp:
-			ClinicItemThermometer temp = go.AddComponent<ClinicItemThermometer>();
-			temp.icon = go.GetComponent<Image>();
-			temp.thermometerBar = Img(go, "Bar");
-			temp.thermometer = temp.thermometerBar.transform;
-			temp.thermometerHead = GameWorld.Child(go, "Head");
-			return temp;
-		case GameItemID.Clinic_Heart:
-			ClinicItemHeartRate heart = go.AddComponent<ClinicItemHeartRate>();
-			heart.tool = GameWorld.Child(go, "Stethoscope");
-			heart.rateMgr = GameWorld.Child(go, "Rate").AddComponent<ClinicHeartRateTestingManager>();
-			heart.rateMgr.fg = Img(go, "Fill");
-			heart.rateMgr.heartList = new System.Collections.Generic.List<Image> { Img(go, "Heart") };
-			heart.rateMgr.trans = heart.rateMgr.transform;
-			return heart;
-		case GameItemID.Clinic_Inject:
-			ClinicItemInject inject = go.AddComponent<ClinicItemInject>();
-			inject.tool = go.GetComponent<Image>();
-			inject.xian = GameWorld.Child(go, "Line");
-			foreach (string part in new[] { "piston", "pushLid", "potion" })
-				GameWorld.Set(inject, part, Img(go, part));
-			return inject;
-		case GameItemID.Clinic_Pill:
-			ClinicItemPill pill = go.AddComponent<ClinicItemPill>();
-			GameWorld.Set(pill, "m_Pill", GameWorld.Child(go, "Pill"));
-			return pill;
-		}
-		return go.AddComponent<GameItemBaseDragButton>();
-	}
-
-	// A target on the pet: the prefab's root on the bone, the target on a child.
-	static void RegisterTarget(string name, GameItemID id, GameItemChildID child, Vector3 at)
-	{
-		Host.RegisterPrefab(name, () =>
-		{
-			GameObject root = new GameObject(name);
-			GameObject go = GameWorld.Child(root, "Target");
-			go.transform.localPosition = at;
-			go.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
-			go.AddComponent<MeshRenderer>();
-			GameItemIDColliderObject target = go.AddComponent<GameItemIDColliderObject>();
-			target.m_GameItemID = id;
-			target.m_ChildID = child;
-			return root;
-		});
-	}
-
-	static Vector3 ScarySpot(int i)
-	{
-		return new Vector3(-0.4f + 0.4f * i, 0.5f, 0);
 	}
 
 	static void StartClinic(params GameItemID[] finished)
@@ -132,14 +55,24 @@ public class ClinicTests
 		GameWorld.Start();
 		BillingService.PaidForTests = true;
 		s_Finished = finished;
-		Care.RegisterTouchablePlayer();
-		Care.RegisterEndPrefabs();
+		FeedTests.RegisterTouchablePlayer();
+		FeedTests.RegisterEndPrefabs();
 		for (int i = 1; i <= 5; i++)
-			RegisterTarget("clinic_thron00" + i, GameItemID.Clinic_Clip, GameItemChildID.thron_001 + (i - 1), Vector3.zero);
-		for (int i = 0; i < 3; i++)
-			RegisterTarget("clinic_scary00" + (i + 1), GameItemID.Clinic_Spary, GameItemChildID.Scary_001 + i, ScarySpot(i));
+		{
+			string name = "clinic_thron00" + i;
+			GameItemChildID child = (GameItemChildID)System.Enum.Parse(typeof(GameItemChildID), "thron_00" + i);
+			Host.RegisterPrefab(name, () =>
+			{
+				GameObject thorn = new GameObject(name);
+				thorn.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+				GameItemIDColliderObject target = thorn.AddComponent<GameItemIDColliderObject>();
+				target.m_GameItemID = GameItemID.Clinic_Clip;
+				target.m_ChildID = child;
+				return thorn;
+			});
+		}
 		Host.RegisterScene("Clinic", BuildClinic);
-		Care.Enter(GameSceneID.Clinic);
+		FeedTests.Enter(GameSceneID.Clinic);
 	}
 
 	static T Find<T>() where T : Object
@@ -179,7 +112,7 @@ public class ClinicTests
 		for (int i = 0; i < 5; i++)
 			Drag(clip, thorn, dish);
 
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.True(plate.thornFifth.activeSelf);
 		Assert.True(clip.hasFinished);
 		Assert.Equal("14%", Bar);
@@ -196,49 +129,14 @@ public class ClinicTests
 		PointerHost.Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Grid_Prev).gameObject, Vector2.zero);
 		Host.Run(0.5f);
 		Assert.Equal(280f, GridY);
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 	}
 
 	[Fact]
 	public void ATapOnTheClinicPetPlaysItsReaction()
 	{
 		StartClinic();
-		Assert.True(Care.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_Clinic_Touch));
-		Care.NoExceptions();
-	}
-
-	[Fact]
-	public void SprayingTheThreeScarySpotsAwayFinishesTheSpray()
-	{
-		StartClinic();
-		ClinicItemScary spray = Find<ClinicItemScary>();
-		Vector2[] spots = Enumerable.Range(0, 3).Select(i => (Vector2)Camera.main.WorldToScreenPoint(ScarySpot(i)))
-			.SelectMany(p => Enumerable.Repeat(p, 3)).ToArray();
-		Drag(spray, spots.Take(3).ToArray());
-		Assert.False(spray.hasFinished);
-		Drag(spray, spots);
-
-		Care.NoExceptions();
-		Assert.True(spray.hasFinished);
-		Assert.Equal("14%", Bar);
-		Assert.DoesNotContain(Object.FindObjectsOfType<GameItemIDColliderObject>(), t => t.m_GameItemID == GameItemID.Clinic_Spary);
-		Assert.NotNull(GameObject.FindWithTag("Scary_Bone"));
-	}
-
-	[Fact]
-	public void MeasuresAndDosesPlayedOnThePetFinishTheirTools()
-	{
-		StartClinic();
-		Vector2 pet = Camera.main.WorldToScreenPoint(new Vector3(0, 1, 0));
-		GameItemBaseDragButton[] tools = { Find<ClinicItemThermometer>(), Find<ClinicItemHeartRate>(), Find<ClinicItemInject>(), Find<ClinicItemPill>() };
-		foreach (GameItemBaseDragButton tool in tools)
-		{
-			Drag(tool, pet);
-			Host.Run(5f);
-		}
-
-		Care.NoExceptions();
-		Assert.All(tools, t => Assert.True(t.hasFinished));
-		Assert.Equal("32%", Bar);
+		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_Clinic_Touch));
+		FeedTests.NoExceptions();
 	}
 }

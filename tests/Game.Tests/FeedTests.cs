@@ -11,187 +11,6 @@ public class FeedTests
 {
 	static GameRecordStateModel Record { get { return GameMainController.Record; } }
 
-	static FeedItemDragBase Food(GameObject panel, GameItemID id)
-	{
-		GameObject slot = GameWorld.Child(panel, "Slot_" + id);
-		GameObject go = GameWorld.Child(slot, id.ToString());
-		go.AddComponent<Image>();
-		FeedItemDragBase food = go.AddComponent<FeedItemDragBase>();
-		GameWorld.Set(food, "m_ItemID", id);
-		GameWorld.Set(food, "mNumText", GameWorld.Child(go, "Num").AddComponent<Text>());
-		food.mItemPanel = panel;
-		return food;
-	}
-
-	static GameFeedSceneManager BuildFeed()
-	{
-		GameObject canvas; GameProcessBarManager bar;
-		GameObject manager = Care.CareScene(out canvas, out bar);
-		GameFeedSceneManager feed = manager.AddComponent<GameFeedSceneManager>();
-		PromptBubbleManager prompt = manager.AddComponent<PromptBubbleManager>();
-		prompt.m_Bubble = GameWorld.Child(canvas, "Bubble");
-		GameObject panel = GameWorld.Child(canvas, "Panel_Items");
-		panel.AddComponent<RectTransform>();
-		GameItemID[] foods = { GameItemID.Feed_002, GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_006, GameItemID.Feed_008 };
-		GameObject[] targets = foods.Select(id => Food(panel, id).gameObject).ToArray();
-		CCButton gift = GameWorld.Button(canvas, GameButtonID.Feed_OpenGift);
-		GameWorld.Child(gift.gameObject, "Count").AddComponent<Text>();
-		gift.gameObject.AddComponent<Animation>();
-		GameObject center = GameWorld.Child(canvas, "Panel_Center");
-		GameObject grayBg = GameWorld.Child(center, "GrayBg");
-		grayBg.AddComponent<CCButton>();
-		grayBg.SetActive(false);
-		GameObject giftObj = GameWorld.Child(manager, "Gift");
-		FeedGiftView giftView = giftObj.AddComponent<FeedGiftView>();
-		GameWorld.Set(giftView, "FoodSprite", new Sprite[5]);
-		GameWorld.Set(giftView, "targetGameObject", targets);
-		GameWorld.Set(giftView, "giftImage", GameWorld.Child(giftObj, "Image").AddComponent<Image>());
-		GameWorld.Set(giftView, "giftCount", GameWorld.Child(giftObj, "Count").AddComponent<Text>());
-		GameWorld.Set(giftView, "grayBg", grayBg);
-		giftObj.SetActive(false);
-		GameWorld.Set(feed, "UIGrid", panel);
-		GameWorld.Set(feed, "GiftButton", gift.gameObject);
-		GameWorld.Set(feed, "GiftObj", giftObj);
-		Care.SceneEnd(feed);
-		manager.SetActive(true);
-		return feed;
-	}
-
-	static void StartFeed(GameCharacterID pet, bool fresh = true)
-	{
-		if (fresh)
-			GameWorld.Start();
-		Host.RegisterPrefab("ItemButtonState", () =>
-		{
-			GameObject go = new GameObject("ItemButtonState");
-			ButtonStateControl state = go.AddComponent<ButtonStateControl>();
-			GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
-			GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
-			return go;
-		});
-		Care.RegisterEndPrefabs();
-		GameWorld.Instance<CCCharacterManager>().SetCharacter(pet);
-		Host.RegisterScene("Feed", () => BuildFeed());
-		Care.Enter(GameSceneID.Feed);
-	}
-
-	static void FeedToMouth(FeedItemDragBase food)
-	{
-		Vector2 from = new Vector2(100, 100), mouth = new Vector2(512, 384);
-		PointerHost.Down(food.gameObject, from);
-		PointerHost.BeginDrag(food.gameObject, from);
-		PointerHost.Drag(food.gameObject, mouth, mouth - from);
-		PointerHost.Up(food.gameObject, mouth);
-		PointerHost.EndDrag(food.gameObject, mouth);
-		Host.Run(3f);
-	}
-
-	static FeedItemDragBase FoodOf(GameItemID id)
-	{
-		return Object.FindObjectsOfType<FeedItemDragBase>().First(f => f.ItemID == id);
-	}
-
-	[Fact]
-	public void FeedingAFoodEatsItAndCountsIt()
-	{
-		StartFeed(GameCharacterID.Character_2);
-		GameProcessBarManager bar = Object.FindObjectOfType<GameProcessBarManager>();
-		PromptBubbleManager prompt = Object.FindObjectOfType<PromptBubbleManager>();
-		Host.Run(2f);
-		Assert.False(prompt.m_Bubble.activeSelf);
-
-		// Feed_008 is liked and has no prop; Feed_004 (milk) is one this pet does not like.
-		FeedToMouth(FoodOf(GameItemID.Feed_008));
-		Assert.Equal("25%", bar.label_Value.text);
-		Assert.False(prompt.m_Bubble.activeSelf);
-		FeedToMouth(FoodOf(GameItemID.Feed_004));
-
-		Care.NoExceptions();
-		Assert.Equal("50%", bar.label_Value.text);
-		Assert.True(prompt.m_Bubble.activeSelf);
-		Assert.Contains("Feed_004,0", Record.GetString("GameItem_Count"));
-		Assert.Contains("Feed_008,0", Record.GetString("GameItem_Count"));
-		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
-		Assert.True(FoodOf(GameItemID.Feed_008).transform.parent.GetComponentInChildren<ButtonStateControl>().IsLocked);
-	}
-
-	[Fact]
-	public void EachGiftTapSpendsAGiftThatFillsAFood()
-	{
-		GameWorld.Start();
-		Host.RegisterPrefab("JumpScore", () =>
-		{
-			GameObject go = new GameObject("JumpScore");
-			GameWorld.Set(go.AddComponent<GameJumpScore>(), "m_Text", GameWorld.Child(go, "Text").AddComponent<Text>());
-			return go;
-		});
-		Record.SetData("Gift_Count", 2);
-		StartFeed(GameCharacterID.Character_1, fresh: false);
-		GameObject button = Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Feed_OpenGift).gameObject;
-		int before = FoodTotal();
-
-		PointerHost.Click(button, Vector2.zero);
-		Host.Run(1f);
-		Assert.Equal("1", button.GetComponentInChildren<Text>().text);
-		FeedGiftView first = Object.FindObjectsOfType<FeedGiftView>().Single();
-
-		// The next tap opens the first gift, which flies to its food, and brings the last one.
-		PointerHost.Click(button, Vector2.zero);
-		Host.Run(0.1f);
-		int opened = int.Parse(GameWorld.Get<Text>(first, "giftCount").text);
-		Host.Run(2f);
-
-		Care.NoExceptions();
-		Assert.Equal(0, Record.GetInt("Gift_Count"));
-		Assert.Single(Object.FindObjectsOfType<FeedGiftView>());
-		Assert.InRange(opened, 1, 3);
-		Assert.Equal(opened, FoodTotal() - before);
-	}
-
-	static int FoodTotal()
-	{
-		return new[] { "Feed_002", "Feed_004", "Feed_005", "Feed_006", "Feed_008" }.Sum(id => GameData.Instance.GetItemCount(id));
-	}
-
-	[Fact]
-	public void AFullBarOffersTheRaceThenThePhotoEndsAtTheMap()
-	{
-		StartFeed(GameCharacterID.Character_1);
-		foreach (GameItemID id in new[] { GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_006, GameItemID.Feed_008 })
-			FeedToMouth(FoodOf(id));
-		Host.Run(1.5f);
-
-		Assert.True(GameData.Instance.IsFeedFinish);
-		Assert.Contains("GotoSceneTipPopup", Care.Shown);
-		Assert.True(GameWorld.Instance<CCCharacterManager>().MainCharacter.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Homeplay_Win.AnimName));
-		Vector3 cameraAt = Camera.main.transform.position;
-
-		PointerHost.Click(Care.PopupButton("GotoSceneTipPopup", GameButtonID.Popup_Close).gameObject, Vector2.zero);
-		Host.Run(6f);
-		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
-		Assert.NotEqual(cameraAt, Camera.main.transform.position);
-
-		// The photo popup, once its photo is saved, sends this as it closes.
-		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
-		Host.Run(2f);
-		Care.NoExceptions();
-		Assert.Equal("HomeSelect", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void ATapOnThePetPlaysItsReaction()
-	{
-		GameWorld.Start();
-		Care.RegisterTouchablePlayer();
-		StartFeed(GameCharacterID.Character_1, fresh: false);
-		Assert.True(Care.TapPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, new Vector3(0, 1.8f, 0), GameData.Instance.CA_Feed_Touch));
-		Care.NoExceptions();
-	}
-}
-
-// What the kitchen, the spa and the clinic share: the scene frame, the pet, the end of a scene.
-static class Care
-{
 	// What the care scenes share: the scene manager holding the UI camera, its canvas and the star bar.
 	public static GameObject CareScene(out GameObject canvas, out GameProcessBarManager bar)
 	{
@@ -320,5 +139,182 @@ static class Care
 	{
 		GameMainController.EnterScene(id);
 		Host.Run(1.5f);
+	}
+
+	static FeedItemDragBase Food(GameObject panel, GameItemID id)
+	{
+		GameObject slot = GameWorld.Child(panel, "Slot_" + id);
+		GameObject go = GameWorld.Child(slot, id.ToString());
+		go.AddComponent<Image>();
+		FeedItemDragBase food = go.AddComponent<FeedItemDragBase>();
+		GameWorld.Set(food, "m_ItemID", id);
+		GameWorld.Set(food, "mNumText", GameWorld.Child(go, "Num").AddComponent<Text>());
+		food.mItemPanel = panel;
+		return food;
+	}
+
+	static GameFeedSceneManager BuildFeed()
+	{
+		GameObject canvas; GameProcessBarManager bar;
+		GameObject manager = CareScene(out canvas, out bar);
+		GameFeedSceneManager feed = manager.AddComponent<GameFeedSceneManager>();
+		PromptBubbleManager prompt = manager.AddComponent<PromptBubbleManager>();
+		prompt.m_Bubble = GameWorld.Child(canvas, "Bubble");
+		GameObject panel = GameWorld.Child(canvas, "Panel_Items");
+		panel.AddComponent<RectTransform>();
+		GameItemID[] foods = { GameItemID.Feed_002, GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_006, GameItemID.Feed_008 };
+		GameObject[] targets = foods.Select(id => Food(panel, id).gameObject).ToArray();
+		CCButton gift = GameWorld.Button(canvas, GameButtonID.Feed_OpenGift);
+		GameWorld.Child(gift.gameObject, "Count").AddComponent<Text>();
+		gift.gameObject.AddComponent<Animation>();
+		GameObject center = GameWorld.Child(canvas, "Panel_Center");
+		GameObject grayBg = GameWorld.Child(center, "GrayBg");
+		grayBg.AddComponent<CCButton>();
+		grayBg.SetActive(false);
+		GameObject giftObj = GameWorld.Child(manager, "Gift");
+		FeedGiftView giftView = giftObj.AddComponent<FeedGiftView>();
+		GameWorld.Set(giftView, "FoodSprite", new Sprite[5]);
+		GameWorld.Set(giftView, "targetGameObject", targets);
+		GameWorld.Set(giftView, "giftImage", GameWorld.Child(giftObj, "Image").AddComponent<Image>());
+		GameWorld.Set(giftView, "giftCount", GameWorld.Child(giftObj, "Count").AddComponent<Text>());
+		GameWorld.Set(giftView, "grayBg", grayBg);
+		giftObj.SetActive(false);
+		GameWorld.Set(feed, "UIGrid", panel);
+		GameWorld.Set(feed, "GiftButton", gift.gameObject);
+		GameWorld.Set(feed, "GiftObj", giftObj);
+		SceneEnd(feed);
+		manager.SetActive(true);
+		return feed;
+	}
+
+	static void StartFeed(GameCharacterID pet, bool fresh = true)
+	{
+		if (fresh)
+			GameWorld.Start();
+		Host.RegisterPrefab("ItemButtonState", () =>
+		{
+			GameObject go = new GameObject("ItemButtonState");
+			ButtonStateControl state = go.AddComponent<ButtonStateControl>();
+			GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
+			GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
+			return go;
+		});
+		RegisterEndPrefabs();
+		GameWorld.Instance<CCCharacterManager>().SetCharacter(pet);
+		Host.RegisterScene("Feed", () => BuildFeed());
+		Enter(GameSceneID.Feed);
+	}
+
+	static void FeedToMouth(FeedItemDragBase food)
+	{
+		Vector2 from = new Vector2(100, 100), mouth = new Vector2(512, 384);
+		PointerHost.Down(food.gameObject, from);
+		PointerHost.BeginDrag(food.gameObject, from);
+		PointerHost.Drag(food.gameObject, mouth, mouth - from);
+		PointerHost.Up(food.gameObject, mouth);
+		PointerHost.EndDrag(food.gameObject, mouth);
+		Host.Run(3f);
+	}
+
+	static FeedItemDragBase FoodOf(GameItemID id)
+	{
+		return Object.FindObjectsOfType<FeedItemDragBase>().First(f => f.ItemID == id);
+	}
+
+	[Fact]
+	public void FeedingAFoodEatsItAndCountsIt()
+	{
+		StartFeed(GameCharacterID.Character_2);
+		GameProcessBarManager bar = Object.FindObjectOfType<GameProcessBarManager>();
+		PromptBubbleManager prompt = Object.FindObjectOfType<PromptBubbleManager>();
+		Host.Run(2f);
+		Assert.False(prompt.m_Bubble.activeSelf);
+
+		// Feed_008 is liked and has no prop; Feed_004 (milk) is one this pet does not like.
+		FeedToMouth(FoodOf(GameItemID.Feed_008));
+		Assert.Equal("25%", bar.label_Value.text);
+		Assert.False(prompt.m_Bubble.activeSelf);
+		FeedToMouth(FoodOf(GameItemID.Feed_004));
+
+		NoExceptions();
+		Assert.Equal("50%", bar.label_Value.text);
+		Assert.True(prompt.m_Bubble.activeSelf);
+		Assert.Contains("Feed_004,0", Record.GetString("GameItem_Count"));
+		Assert.Contains("Feed_008,0", Record.GetString("GameItem_Count"));
+		Assert.Equal(SceneStatus.Play, GameMainController.SceneStaus);
+		Assert.True(FoodOf(GameItemID.Feed_008).transform.parent.GetComponentInChildren<ButtonStateControl>().IsLocked);
+	}
+
+	[Fact]
+	public void EachGiftTapSpendsAGiftThatFillsAFood()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("JumpScore", () =>
+		{
+			GameObject go = new GameObject("JumpScore");
+			GameWorld.Set(go.AddComponent<GameJumpScore>(), "m_Text", GameWorld.Child(go, "Text").AddComponent<Text>());
+			return go;
+		});
+		Record.SetData("Gift_Count", 2);
+		StartFeed(GameCharacterID.Character_1, fresh: false);
+		GameObject button = Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Feed_OpenGift).gameObject;
+		int before = FoodTotal();
+
+		PointerHost.Click(button, Vector2.zero);
+		Host.Run(1f);
+		Assert.Equal("1", button.GetComponentInChildren<Text>().text);
+		FeedGiftView first = Object.FindObjectsOfType<FeedGiftView>().Single();
+
+		// The next tap opens the first gift, which flies to its food, and brings the last one.
+		PointerHost.Click(button, Vector2.zero);
+		Host.Run(0.1f);
+		int opened = int.Parse(GameWorld.Get<Text>(first, "giftCount").text);
+		Host.Run(2f);
+
+		NoExceptions();
+		Assert.Equal(0, Record.GetInt("Gift_Count"));
+		Assert.Single(Object.FindObjectsOfType<FeedGiftView>());
+		Assert.InRange(opened, 1, 3);
+		Assert.Equal(opened, FoodTotal() - before);
+	}
+
+	static int FoodTotal()
+	{
+		return new[] { "Feed_002", "Feed_004", "Feed_005", "Feed_006", "Feed_008" }.Sum(id => GameData.Instance.GetItemCount(id));
+	}
+
+	[Fact]
+	public void AFullBarOffersTheRaceThenThePhotoEndsAtTheMap()
+	{
+		StartFeed(GameCharacterID.Character_1);
+		foreach (GameItemID id in new[] { GameItemID.Feed_004, GameItemID.Feed_005, GameItemID.Feed_006, GameItemID.Feed_008 })
+			FeedToMouth(FoodOf(id));
+		Host.Run(1.5f);
+
+		Assert.True(GameData.Instance.IsFeedFinish);
+		Assert.Contains("GotoSceneTipPopup", Shown);
+		Assert.True(GameWorld.Instance<CCCharacterManager>().MainCharacter.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Homeplay_Win.AnimName));
+		Vector3 cameraAt = Camera.main.transform.position;
+
+		PointerHost.Click(PopupButton("GotoSceneTipPopup", GameButtonID.Popup_Close).gameObject, Vector2.zero);
+		Host.Run(6f);
+		Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+		Assert.NotEqual(cameraAt, Camera.main.transform.position);
+
+		// The photo popup, once its photo is saved, sends this as it closes.
+		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
+		Host.Run(2f);
+		NoExceptions();
+		Assert.Equal("HomeSelect", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ATapOnThePetPlaysItsReaction()
+	{
+		GameWorld.Start();
+		RegisterTouchablePlayer();
+		StartFeed(GameCharacterID.Character_1, fresh: false);
+		Assert.True(TapPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, new Vector3(0, 1.8f, 0), GameData.Instance.CA_Feed_Touch));
+		NoExceptions();
 	}
 }

@@ -25,7 +25,7 @@ public class SpaTests
 	static void BuildSpa()
 	{
 		GameProcessBarManager bar;
-		GameObject manager = Care.CareScene(out s_Canvas, out bar);
+		GameObject manager = FeedTests.CareScene(out s_Canvas, out bar);
 		Camera.main.transform.position = new Vector3(0, 1, -10);
 		GameSpaSceneManager spa = manager.AddComponent<GameSpaSceneManager>();
 		Tool<SpaBrushDragButton>(GameItemID.spa_brush);
@@ -70,7 +70,7 @@ public class SpaTests
 		GameWorld.Child(manager, "WaterTraces").AddComponent<SpaWaterTracescontrol>();
 		Tool<SpaTowelDragButton>(GameItemID.spa_towel);
 		GameWorld.Button(GameWorld.Child(s_Canvas, "Panel_TopRight"), GameButtonID.Scene_Check);
-		Care.SceneEnd(spa);
+		FeedTests.SceneEnd(spa);
 		manager.SetActive(true);
 	}
 
@@ -108,8 +108,8 @@ public class SpaTests
 	{
 		GameWorld.Start();
 		BillingService.PaidForTests = true;
-		Care.RegisterTouchablePlayer();
-		Care.RegisterEndPrefabs();
+		FeedTests.RegisterTouchablePlayer();
+		FeedTests.RegisterEndPrefabs();
 		Host.RegisterPrefab("cleanser_001", () =>
 		{
 			GameObject go = new GameObject("cleanser_001");
@@ -121,10 +121,10 @@ public class SpaTests
 			string name = "SPA_Leaf_0" + i;
 			Host.RegisterPrefab(name, () => Leaf(name));
 		}
-		Host.RegisterPrefab("spa_check_popup", () => Care.CheckPopup("spa_check_popup",
+		Host.RegisterPrefab("spa_check_popup", () => FeedTests.CheckPopup("spa_check_popup",
 			GameItemID.spa_brush, GameItemID.spa_soap, GameItemID.spa_nozzle, GameItemID.spa_towel, GameItemID.spa_perfume));
 		Host.RegisterScene("Spa", BuildSpa);
-		Care.Enter(GameSceneID.Spa);
+		FeedTests.Enter(GameSceneID.Spa);
 	}
 
 	static T Find<T>() where T : Object
@@ -163,7 +163,7 @@ public class SpaTests
 		Vector2 leaves = OnScreen(GameObject.FindWithTag("Head_Bone").transform.position);
 		Stroke(Find<SpaBrushDragButton>(), Enumerable.Repeat(leaves, 6).ToArray());
 
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.True(Find<SpaBrushDragButton>().hasFinished);
 		Assert.True(GameData.Instance.GetCurSceneItemFinish(GameItemID.spa_brush));
 		Assert.Equal("16%", Bar);
@@ -179,7 +179,7 @@ public class SpaTests
 		Assert.False(perfume.hasFinished);
 		Stroke(perfume, pet);
 
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.True(perfume.hasFinished);
 		Assert.Equal("16%", Bar);
 	}
@@ -192,11 +192,11 @@ public class SpaTests
 		Stroke(Find<SpaPerfumeDragButton>(), Enumerable.Repeat(pet, 6).ToArray());
 		PointerHost.Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Scene_Check).gameObject, Vector2.zero);
 		Host.Run(1f);
-		Assert.Contains("spa_check_popup", Care.Shown);
+		Assert.Contains("spa_check_popup", FeedTests.Shown);
 		GameCheckPopupView check = Find<GameCheckPopupView>();
 		Assert.Equal("20%", check.ProcressText.text);
 		Assert.Equal(new[] { false, false, false, false, true }, check.GetComponentsInChildren<GameCheckListItem>().Select(i => i.GetComponent<Image>().enabled));
-		PointerHost.Click(Care.PopupButton("spa_check_popup", GameButtonID.Popup_Close).gameObject, Vector2.zero);
+		PointerHost.Click(FeedTests.PopupButton("spa_check_popup", GameButtonID.Popup_Close).gameObject, Vector2.zero);
 		Host.Run(1f);
 
 		// The stars of the other four tools, as they send them when finished.
@@ -211,7 +211,7 @@ public class SpaTests
 
 		GameWorld.Instance<SaveAndClosePhotoPopupSignal>().Dispatch();
 		Host.Run(2f);
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
 	}
 
@@ -219,8 +219,8 @@ public class SpaTests
 	public void ATapOnTheSpaPetPlaysItsReaction()
 	{
 		StartSpa();
-		Assert.True(Care.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_SPA_Touch));
-		Care.NoExceptions();
+		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_SPA_Touch));
+		FeedTests.NoExceptions();
 	}
 
 	[Fact]
@@ -230,7 +230,7 @@ public class SpaTests
 		Assert.Equal(1f, Fur.proMat.GetFloat("zangji_Opacity"));
 		Soap();
 
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.Equal(2, Find<SpaSoapDragButton>().m_PopupParent.childCount);
 		Assert.Equal(0f, Fur.proMat.GetFloat("zangji_Opacity"));
 		Assert.True(Find<SpaSoapDragButton>().hasFinished);
@@ -244,7 +244,7 @@ public class SpaTests
 		Soap();
 		Shower();
 
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.Equal(0, Find<SpaSoapDragButton>().m_PopupParent.childCount);
 		Assert.True(Find<SpaNozzleDragButton>().hasFinished);
 		Assert.True(Fur.setFloat > 0.1f);
@@ -264,7 +264,7 @@ public class SpaTests
 		float wet = Fur.setFloat;
 		Stroke(Find<SpaTowelDragButton>(), Enumerable.Repeat(pet, 12).ToArray());
 
-		Care.NoExceptions();
+		FeedTests.NoExceptions();
 		Assert.True(wet > 0.1f);
 		Assert.Equal(0f, Fur.setFloat);
 		Assert.True(Find<SpaTowelDragButton>().hasFinished);
