@@ -132,7 +132,6 @@ public class FeedTests
 
 	public static void NoExceptions()
 	{
-		if (Host.Log.Any(l => l.StartsWith("Exception:"))) System.IO.File.WriteAllLines("/tmp/wt10log.txt", Host.Log);//DEBUG
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
