@@ -278,4 +278,16 @@ public class DressTests
 		Assert.Equal("CoverShoot", Application.loadedLevelName);
 		NoExceptions();
 	}
+
+	[Fact]
+	public void ATapOnTheDressedPetPlaysItsReaction()
+	{
+		GameWorld.Start();
+		FeedTests.RegisterTouchablePlayer();
+		RegisterPrefabs();
+		Host.RegisterScene("Dress", BuildScene);
+		Enter(GameSceneID.Dress);
+		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().MainCharacter, new Vector3(0, 1.8f, 0), GameData.Instance.CA_Hit_Head));
+		NoExceptions();
+	}
 }
