@@ -553,29 +553,11 @@ public class ClinicTests
 		NoExceptions();
 	}
 
-	// "clinic_check_popup": a ticked image for each tool, the share bar and its text.
-	static GameObject CheckPopup()
-	{
-		GameObject popup = new GameObject("clinic_check_popup");
-		popup.AddComponent<AppModalView>();
-		GameWorld.Button(popup, GameButtonID.Popup_Close);
-		foreach (GameItemID id in ToolIDs)
-		{
-			GameObject item = GameWorld.Child(popup, id.ToString());
-			item.AddComponent<Image>();
-			item.AddComponent<GameCheckListItem>().ItemID = id;
-		}
-		GameCheckPopupView view = popup.AddComponent<GameCheckPopupView>();
-		view.ProcressText = GameWorld.Child(popup, "Text").AddComponent<Text>();
-		view.ProcressImage = GameWorld.Child(popup, "Bar").AddComponent<Image>();
-		return popup;
-	}
-
 	[Fact]
 	public void ADoneClinicShowsItsChecklistWinsAndEndsAtTheMap()
 	{
 		OpenClinic(MeasureTools);
-		Host.RegisterPrefab("clinic_check_popup", CheckPopup);
+		Host.RegisterPrefab("clinic_check_popup", () => FeedTests.CheckPopup("clinic_check_popup", ToolIDs));
 		Host.RegisterPrefab("scene_gift_canvas", () =>
 		{
 			GameObject gift = new GameObject("scene_gift_canvas");
