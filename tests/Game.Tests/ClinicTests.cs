@@ -674,4 +674,18 @@ public class ClinicTests
 			Assert.True(GameData.Instance.GetCurSceneItemFinish(id));
 		NoExceptions();
 	}
+
+	[Fact]
+	public void ATapOnTheClinicPetPlaysItsReaction()
+	{
+		GameWorld.Start();
+		BillingService.PaidForTests = true;
+		FeedTests.RegisterTouchablePlayer();
+		AddTools = grid => { };
+		Host.RegisterScene("Clinic", BuildClinic);
+		GameMainController.EnterScene(GameSceneID.Clinic);
+		Host.Run(1.5f);
+		Assert.True(FeedTests.TapPlays(GameWorld.Instance<CCCharacterManager>().TargetCharacter, new Vector3(0.6f, 1.1f, 0), GameData.Instance.CA_Clinic_Touch));
+		NoExceptions();
+	}
 }
