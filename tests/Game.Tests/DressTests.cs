@@ -44,14 +44,7 @@ public class DressTests
 			GameWorld.Set(button, "m_Selected", GameWorld.Child(item, "selected"));
 			return item;
 		});
-		Host.RegisterPrefab("ItemButtonState", () =>
-		{
-			GameObject state = new GameObject("ItemButtonState");
-			ButtonStateControl control = state.AddComponent<ButtonStateControl>();
-			GameWorld.Set(control, "m_FreeObj", GameWorld.Child(state, "free"));
-			GameWorld.Set(control, "m_LockObj", GameWorld.Child(state, "lock"));
-			return state;
-		});
+		Host.RegisterPrefab("ItemButtonState", GameWorld.ItemButtonState);
 		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () =>
 		{
 			GameObject effect = new GameObject("effect");

@@ -191,14 +191,7 @@ public class FeedTests
 	{
 		if (fresh)
 			GameWorld.Start();
-		Host.RegisterPrefab("ItemButtonState", () =>
-		{
-			GameObject go = new GameObject("ItemButtonState");
-			ButtonStateControl state = go.AddComponent<ButtonStateControl>();
-			GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
-			GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
-			return go;
-		});
+		Host.RegisterPrefab("ItemButtonState", GameWorld.ItemButtonState);
 		RegisterEndPrefabs();
 		GameWorld.Instance<CCCharacterManager>().SetCharacter(pet);
 		Host.RegisterScene("Feed", () => BuildFeed());

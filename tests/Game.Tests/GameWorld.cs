@@ -99,6 +99,16 @@ static class GameWorld
 		return button;
 	}
 
+	// "ItemButtonState": the lock and free-video marks a locked item button loads.
+	public static GameObject ItemButtonState()
+	{
+		GameObject go = new GameObject("ItemButtonState");
+		ButtonStateControl state = go.AddComponent<ButtonStateControl>();
+		Set(state, "m_FreeObj", Child(go, "Free"));
+		Set(state, "m_LockObj", Child(go, "Lock"));
+		return go;
+	}
+
 	static UnityEngine.Object MakePlayer()
 	{
 		GameObject player = new GameObject("player");

@@ -75,16 +75,6 @@ public class PartyTests
 		return go;
 	}
 
-	// The lock shown on the items that wait for a video or a purchase.
-	static GameObject Lock()
-	{
-		GameObject go = new GameObject("ItemButtonState");
-		ButtonStateControl state = go.AddComponent<ButtonStateControl>();
-		GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "free"));
-		GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "lock"));
-		return go;
-	}
-
 	// A hat the guests wear: its skinned mesh.
 	static GameObject Hat()
 	{
@@ -97,7 +87,7 @@ public class PartyTests
 	{
 		GameWorld.Start();
 		Host.RegisterPrefab("party_item", Item);
-		Host.RegisterPrefab("ItemButtonState", Lock);
+		Host.RegisterPrefab("ItemButtonState", GameWorld.ItemButtonState);
 		Host.RegisterPrefab("Tallenor SkinnedMesh ParticleEffect", () => new GameObject("sparkle").AddComponent<TallenorSkinnedMeshParticleEffect>().gameObject);
 		for (int i = 10; i <= 16; i++)
 			Host.RegisterPrefab(string.Format("{0}/{0}_{1:D3}_color_001", CCEnum.Get(DressType.Headdress), i), Hat);

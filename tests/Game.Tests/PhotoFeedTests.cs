@@ -99,21 +99,11 @@ public class PhotoFeedTests
 		return popup;
 	}
 
-	// "ItemButtonState": the lock / free-video marks a locked item button loads.
-	static GameObject MakeItemButtonState()
-	{
-		GameObject state = new GameObject("ItemButtonState");
-		ButtonStateControl control = state.AddComponent<ButtonStateControl>();
-		GameWorld.Set(control, "m_FreeObj", GameWorld.Child(state, "Free"));
-		GameWorld.Set(control, "m_LockObj", GameWorld.Child(state, "Lock"));
-		return state;
-	}
-
 	static void StartWithPopups()
 	{
 		GameWorld.Start();
 		Host.RegisterPrefab("Panel_takephoto", MakeTakePhoto);
-		Host.RegisterPrefab("ItemButtonState", MakeItemButtonState);
+		Host.RegisterPrefab("ItemButtonState", GameWorld.ItemButtonState);
 	}
 
 	// The popup shown by name over a plain scene whose dialog camera stands 5 units before the

@@ -53,14 +53,7 @@ public class PlayRoomTests
 	{
 		Host.RegisterPrefab("player", MakePet);
 		Host.RegisterPrefab("CharacterShadow", () => new GameObject("CharacterShadow").AddComponent<GameShadow>().gameObject);
-		Host.RegisterPrefab("ItemButtonState", () =>
-		{
-			GameObject go = new GameObject("ItemButtonState");
-			ButtonStateControl state = go.AddComponent<ButtonStateControl>();
-			GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
-			GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
-			return go;
-		});
+		Host.RegisterPrefab("ItemButtonState", GameWorld.ItemButtonState);
 		Host.RegisterPrefab("camera@park_flyingdisk01b", () =>
 		{
 			GameObject go = new GameObject("camera");

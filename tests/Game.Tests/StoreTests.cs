@@ -356,15 +356,6 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	static Object ItemButtonState()
-	{
-		GameObject go = new GameObject("ItemButtonState");
-		ButtonStateControl state = go.AddComponent<ButtonStateControl>();
-		GameWorld.Set(state, "m_FreeObj", GameWorld.Child(go, "Free"));
-		GameWorld.Set(state, "m_LockObj", GameWorld.Child(go, "Lock"));
-		return go;
-	}
-
 	// A food of the Feed scene's panel, as the scene holds it.
 	static FeedItemDragBase Food(GameObject panel, GameItemID id)
 	{
@@ -384,7 +375,7 @@ public class StoreTests
 	public void LockedFoodUnlocksByFinishedVideo()
 	{
 		Start();
-		Host.RegisterPrefab("ItemButtonState", ItemButtonState);
+		Host.RegisterPrefab("ItemButtonState", GameWorld.ItemButtonState);
 		FeedItemDragBase food = null, other = null;
 		Host.RegisterScene("Feed", () =>
 		{
