@@ -1,6 +1,8 @@
-// Stand-in for the publisher SDK's state models: the state record is kept as JSON (LitJson) in a file under
-// Application.persistentDataPath named after the model type; it is read on construction, Save writes it.
+// Stand-in for the publisher SDK's state models: every model's state record is kept in one database
+// file, Application.persistentDataPath/DB/game.db, a JSON object keyed by the model type's name (each
+// record as LitJson writes it); a model reads its record on construction, Save writes it back.
 using System.IO;
+using System.Text.Json.Nodes;
 using LitJson;
 using UnityEngine;
 
@@ -16,21 +18,29 @@ namespace TabTale
 
 		public StateModel()
 		{
-			string path = FilePath;
-			if (File.Exists(path))
-				_data = JsonMapper.ToObject<T>(File.ReadAllText(path));
+			JsonNode record = ReadDatabase()[GetType().Name];
+			if (record != null)
+				_data = JsonMapper.ToObject<T>(record.ToJsonString());
 			if (_data == null)
 				_data = new T();
 		}
 
 		public void Save()
 		{
-			File.WriteAllText(FilePath, JsonMapper.ToJson(_data));
+			JsonObject database = ReadDatabase();
+			database[GetType().Name] = JsonNode.Parse(JsonMapper.ToJson(_data));
+			Directory.CreateDirectory(Path.GetDirectoryName(DatabasePath));
+			File.WriteAllText(DatabasePath, database.ToJsonString());
 		}
 
-		string FilePath
+		static JsonObject ReadDatabase()
 		{
-			get { return Path.Combine(Application.persistentDataPath, GetType().Name + ".json"); }
+			return File.Exists(DatabasePath) ? (JsonObject)JsonNode.Parse(File.ReadAllText(DatabasePath)) : new JsonObject();
+		}
+
+		static string DatabasePath
+		{
+			get { return Path.Combine(Application.persistentDataPath, "DB", "game.db"); }
 		}
 	}
 }

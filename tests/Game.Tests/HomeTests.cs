@@ -449,6 +449,10 @@ public class HomeTests
 	public void TestControlsFillTheBarResetTheCameraAndAddAGift()
 	{
 		StartHome("{\"1\":{\"camera\":{\"camera\":1.5}}}");
+		Assert.False(GameObject.Find("SceneManager").GetComponentsInChildren<CCButton>(true).First(b => b.ButtonID == GameButtonID.Scene_Test).gameObject.activeSelf);
+		GameData.TestMode = true;
+		GameMainController.EnterScene(GameSceneID.Home);
+		Host.Run(2f);
 		PointerHost.Click(GameObject.Find("Scene_Test"), Vector2.zero);
 		int backgrounds = HomeData.Instance.GetSortList().Count(HomeData.IsBgItem);
 		Assert.Equal(HomeData.Instance.GetSortList().Count - backgrounds, InBar<HomeButtonMenu>().Length);
@@ -461,17 +465,6 @@ public class HomeTests
 		Host.Step();
 		Assert.Contains("\"newgift\":[\"Dress\"]", Record.GetString("HomeData_Gift"));
 
-		GameData.TestMode = false;
-		try
-		{
-			GameMainController.EnterScene(GameSceneID.Home);
-			Host.Run(2f);
-			Assert.False(GameObject.Find("SceneManager").GetComponentsInChildren<CCButton>(true).First(b => b.ButtonID == GameButtonID.Scene_Test).gameObject.activeSelf);
-		}
-		finally
-		{
-			GameData.TestMode = true;
-		}
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 

@@ -224,12 +224,13 @@ public class StoreTests
 	}
 
 	// Job 3 (and job 1's scaling off the Map): the store hides its restore button; in test mode God
-	// grants every product and Reset clears PlayerPrefs and the saved game; out of test mode both
-	// are hidden.
+	// grants every product and Reset clears PlayerPrefs and the saved game, so after a restart
+	// nothing is owned and the record is new; out of test mode (the default) both are hidden.
 	[Fact]
 	public void StoreTestButtonsGrantEverythingAndReset()
 	{
 		Start();
+		GameData.TestMode = true;
 		Enter(GameSceneID.Feed);
 		GameMainController.Instance.ShowPopup("Panel_MainStore");
 		Host.Run(0.25f);
@@ -243,21 +244,18 @@ public class StoreTests
 		InventoryStateModel inventory = GameWorld.Instance<InventoryStateModel>();
 		Assert.All(Products, id => Assert.True(inventory.HasItem(Key(id))));
 		Assert.Equal("txt_store_product_unlocked", GameWorld.Get<Text>(Item(store, GameProductID.Park), "price").text);
+		Assert.NotEqual(0, GameMainController.Record.SceneEntryCount);
 
-		string db = Application.persistentDataPath + "/DB/game.db";
-		System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/DB");
-		System.IO.File.WriteAllText(db, "saved");
 		PlayerPrefs.SetInt("kept", 1);
 		Click(GameButtonID.Store_Reset);
+		GameWorld.Start(keepData: true);
 		Assert.False(PlayerPrefs.HasKey("kept"));
-		Assert.False(System.IO.File.Exists(db));
+		Assert.All(Products, id => Assert.False(GameWorld.Instance<InventoryStateModel>().HasItem(Key(id))));
+		Assert.Equal(0, GameMainController.Record.SceneEntryCount);
 
-		Click(GameButtonID.Popup_Close);
-		Host.Run(1f);
-		GameData.TestMode = false;
+		Start();
 		GameMainController.Instance.ShowPopup("Panel_MainStore");
 		Host.Run(1f);
-		GameData.TestMode = true;
 		Assert.DoesNotContain(Open<MainStoreManager>().GetComponentsInChildren<CCButton>(), b => b.ButtonID == GameButtonID.Store_God || b.ButtonID == GameButtonID.Store_Reset);
 		NoExceptions();
 	}

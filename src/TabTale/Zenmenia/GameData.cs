@@ -16,7 +16,7 @@ namespace TabTale.Zenmenia
 		private Dictionary<string,int[]> 	  mDressColorConfig;
 		private static string				  mItemPrefix = "game_item_id_";
 
-		public static bool 					  TestMode = true;
+		public static bool 					  TestMode = false;
 
 		//-------------------------------------------
 		//  Audio
