@@ -1,8 +1,8 @@
 /*
  * Loads assets from Resources by name. Prefabs are instantiated: at a world position, or under a
  * parent (keeping the prefab's local placement when asked, as UI prefabs need), and the caller may
- * ask for a component of the new object. Sprites are loaded the same way. Screenshots give a new
- * texture of the asked shape, and SaveTexture writes a texture as PNG into the temporary cache
+ * ask for a component of the new object. Sprites are loaded the same way. Screenshots render the
+ * camera into a render texture and read the asked shape from its middle, and SaveTexture writes a texture as PNG into the temporary cache
  * folder, where GameMainController.LoadTexture reads it back by the same file name.
  */
 using System.IO;
@@ -94,9 +94,9 @@ public static class CCLoad
 	}
 
 	/// <summary>
-	/// A shot of the given camera's view (the main camera when none is given) with the aspect
-	/// ratio width / height: as tall as the screen, or as wide as the screen when that ratio is
-	/// wider than the screen's. Here a blank texture of that size stands for the picture.
+	/// A shot of the middle of the given camera's view (the main camera when none is given) with
+	/// the aspect ratio width / height: as tall as the screen, or as wide as the screen when that
+	/// ratio is wider than the screen's.
 	/// </summary>
 	public static Texture2D GetScreenShot(float ratio, Camera cam = null)
 	{
@@ -107,17 +107,36 @@ public static class CCLoad
 			width = Screen.width;
 			height = Mathf.CeilToInt(width / ratio);
 		}
-		return new Texture2D(width, height, TextureFormat.ARGB32, false);
+		return RenderShot(cam == null ? Camera.main : cam, width, height);
 	}
 
 	/// <summary>
 	/// A shot of the middle of the main camera's view, width pixels wide (at most the screen's
-	/// width) and as tall as the screen; a blank texture of that size stands for the picture.
+	/// width) and as tall as the screen.
 	/// </summary>
 	public static Texture2D GetScreenShotWithWidth(float width)
 	{
 		int w = Mathf.Min(Mathf.CeilToInt(width), Screen.width);
-		return new Texture2D(w, Screen.height, TextureFormat.ARGB32, false);
+		return RenderShot(Camera.main, w, Screen.height);
+	}
+
+	/// <summary>
+	/// Renders the camera into a screen-sized render texture and reads the width x height pixels
+	/// in its middle; the camera and the active render target are handed back afterwards.
+	/// </summary>
+	private static Texture2D RenderShot(Camera cam, int width, int height)
+	{
+		RenderTexture target = new RenderTexture(Screen.width, Screen.height, 24);
+		cam.targetTexture = target;
+		cam.Render();
+		RenderTexture.active = target;
+		Texture2D shot = new Texture2D(width, height, TextureFormat.ARGB32, false);
+		shot.ReadPixels(new Rect((Screen.width - width) / 2, (Screen.height - height) / 2, width, height), 0, 0);
+		shot.Apply();
+		cam.targetTexture = null;
+		RenderTexture.active = null;
+		Object.Destroy(target);
+		return shot;
 	}
 
 	/// <summary>

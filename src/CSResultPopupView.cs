@@ -1,9 +1,11 @@
 /*
  * The cover shoot's "cover_result" popup: it shows the three shots, each on a button named after
- * its CoverPhotoID (CS_Cover_01 .. CS_Cover_03). Keeping one (CS_Result_Save) sends its file path
+ * its CoverPhotoID (CS_Cover_01 .. CS_Cover_03). Keeping one (CS_Result_Save) copies it into
+ * persistentDataPath under its file name, where the feed reads its pictures, sends the copy's path
  * through SaveImageSignal, makes it the contest's picture (GameData.CoverShoot_Path) and goes to
- * the contest; retaking (CS_Result_Close) sends CSRestartSingal.
+ * the contest; retaking (CS_Result_Close, or the back key) sends CSRestartSingal.
  */
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using TabTale;
@@ -33,7 +35,9 @@ public class CSResultPopupView : CCPopupView
 		switch (button.ButtonID)
 		{
 		case GameButtonID.CS_Result_Save:
-			string path = GameCoverShootSceneManager.Instance.GetPhotoPath(button.name.GetEnmu<CoverPhotoID>());
+			string shot = GameCoverShootSceneManager.Instance.GetPhotoPath(button.name.GetEnmu<CoverPhotoID>());
+			string path = Path.Combine(Application.persistentDataPath, Path.GetFileName(shot));
+			File.Copy(shot, path, true);
 			GameData.CoverShoot_Path = path;
 			m_SavePhotoSingal.Dispatch(path);
 			GameMainController.EnterScene(GameSceneID.Contest);
@@ -47,5 +51,15 @@ public class CSResultPopupView : CCPopupView
 			base.OnButtonClick(button);
 			break;
 		}
+	}
+
+	public override bool OnBackButtonPress()
+	{
+		if (base.OnBackButtonPress())
+		{
+			return true;
+		}
+		m_RestartSingal.Dispatch();
+		return false;
 	}
 }

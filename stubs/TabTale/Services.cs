@@ -52,9 +52,12 @@ namespace TabTale
 
 		public event Action<string[], bool[]> OnRequestPermissionsResultEvent;
 
+		readonly HashSet<string> held = new HashSet<string>();
+
+		// Held only once a request has granted it.
 		public bool CheckSelfPermission(string permission)
 		{
-			return !RefusedForTests.Contains(permission);
+			return held.Contains(permission);
 		}
 
 		// Answers at once: every permission asked for is granted, but the refused ones.
@@ -62,7 +65,11 @@ namespace TabTale
 		{
 			bool[] granted = new bool[permissions.Length];
 			for (int i = 0; i < granted.Length; i++)
+			{
 				granted[i] = !RefusedForTests.Contains(permissions[i]);
+				if (granted[i])
+					held.Add(permissions[i]);
+			}
 			if (OnRequestPermissionsResultEvent != null)
 				OnRequestPermissionsResultEvent(permissions, granted);
 		}

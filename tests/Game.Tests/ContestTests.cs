@@ -16,21 +16,32 @@ public class ContestTests
 	static GameObject[] Stages;
 	static ContestUiControl Ui;
 
-	// The contest as the cover shoot leaves it: the kept shot under temporaryCachePath.
+	// The contest as the cover shoot leaves it: three shots taken and the second kept, its file
+	// red as if the camera had drawn that (the renderer stand-in draws nothing).
 	static string Open()
 	{
-		GameWorld.Start();
+		CoverShootTests.ShootThree();
 		RegisterPopups();
 		Host.RegisterScene("Contest", BuildScene);
-		return Again();
+		Host.RegisterPrefab("Panel_mobile", PhotoFeedTests.MakeFeed);
+		File.WriteAllBytes(GameCoverShootSceneManager.Instance.GetPhotoPath(CoverPhotoID.CS_Cover_02), Shot(Color.red));
+		CoverShootTests.ClickPopup("CS_Cover_02");
+		Host.Run(1f);
+		return GameData.CoverShoot_Path;
 	}
 
-	// One more contest with a new shot, GameData going on as it was.
-	static string Again()
+	static byte[] Shot(Color color)
 	{
 		Texture2D shot = new Texture2D(6, 4);
-		string path = Application.temporaryCachePath + "/shot_1.png";
-		File.WriteAllBytes(path, shot.EncodeToPNG());
+		shot.SetPixels(Enumerable.Repeat(color, 24).ToArray());
+		return shot.EncodeToPNG();
+	}
+
+	// One more contest with a new shot kept, GameData going on as it was.
+	static string Again()
+	{
+		string path = Application.persistentDataPath + "/shot_1.png";
+		File.WriteAllBytes(path, Shot(Color.blue));
 		GameData.CoverShoot_Path = path;
 		DressTests.Enter(GameSceneID.Contest);
 		return path;
@@ -149,10 +160,12 @@ public class ContestTests
 
 		Assert.Same(Stages[1].transform, Mine.transform.parent);
 		Assert.Same(Mine, GameWorld.Get<ContestImagePanel>(Ui, "FirstRankPanel"));
-		Assert.Equal("shot_1.png", GameWorld.Instance<StagramStateModel>().GetItems().Last().imageUrl);
+		Assert.Equal(Path.GetFileName(path), GameWorld.Instance<StagramStateModel>().GetItems().Last().imageUrl);
 		Assert.True(File.Exists(path));
 		Assert.Equal("", GameData.CoverShoot_Path);
 		Assert.Equal("Panel_mobile", Popups.ShownNames.Last());
+		StagramMessageItem post = Object.FindObjectsOfType<StagramMessageItem>().OrderBy(i => i.ID).Last();
+		Assert.Equal(Color.red, ((Texture2D)GameWorld.Get<RawImage>(post, "stagramMainImage").texture).GetPixel(0, 0));
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 

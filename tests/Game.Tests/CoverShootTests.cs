@@ -134,6 +134,8 @@ public class CoverShootTests
 		Assert.NotNull(Slot(0).Photo.sprite);
 		Assert.InRange(Vector3.Distance(CameraPos[1], CameraControl.transform.localPosition), 0, 0.05f);
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(Shots[0]).Take(4));
+		Assert.Equal(new Vector2(768, 768), new Vector2(Slot(0).Photo.sprite.texture.width, Slot(0).Photo.sprite.texture.height));
+		Assert.Null(Camera.main.targetTexture);
 
 		Shoot();
 		Assert.InRange(Vector3.Distance(CameraPos[2], CameraControl.transform.localPosition), 0, 0.05f);
@@ -141,6 +143,11 @@ public class CoverShootTests
 		Assert.Equal(3, Shots.Length);
 		Assert.False(Manager.transform.Find("Photo_Photoshot").gameObject.activeSelf);
 		Assert.Equal("cover_result", Popups.ShownNames.Last());
+
+		GameWorld.Instance<BackButtonService>().PressBack();
+		Host.Run(1f);
+		Assert.Equal("cover_start", Popups.ShownNames.Last());
+		Assert.True(Manager.transform.Find("Photo_Photoshot").gameObject.activeSelf);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
@@ -164,9 +171,10 @@ public class CoverShootTests
 		ClickPopup("CS_Cover_02");
 		Host.Run(2f);
 		Assert.Equal("Contest", Application.loadedLevelName);
-		Assert.Equal(kept, GameData.CoverShoot_Path);
-		Assert.Equal(new[] { kept }, Shots.Select(p => p.Replace('\\', '/')));
-		Assert.Contains(kept, PhotoAlbum.SavedPaths);
+		string copy = Path.Combine(Application.persistentDataPath, Path.GetFileName(kept));
+		Assert.Equal(copy, GameData.CoverShoot_Path);
+		Assert.Empty(Shots);
+		Assert.Equal(File.ReadAllBytes(copy), File.ReadAllBytes(PhotoAlbum.SavedPaths.Last()));
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }

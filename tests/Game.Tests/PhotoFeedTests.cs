@@ -241,7 +241,9 @@ public class PhotoFeedTests
 		Assert.Equal(file, Feed.GetItems().Single().imageUrl);
 		Assert.Equal(file, new StagramStateModel().GetItems().Single().imageUrl);
 		Assert.Equal(Shots()[0], saved);
-		Assert.Equal(saved, PhotoAlbum.SavedPaths.Last());
+		Assert.Equal(File.ReadAllBytes(saved), File.ReadAllBytes(PhotoAlbum.SavedPaths.Last()));
+		File.Delete(saved);
+		Assert.True(File.Exists(PhotoAlbum.SavedPaths.Last()));
 		Host.Run(2f);
 		Assert.Equal(1, closed);
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
@@ -262,7 +264,7 @@ public class PhotoFeedTests
 
 	// "Panel_mobile": the empty panel, the scrolled grid of posts, the delete confirmation and the
 	// popup's buttons; the item prefabs are assets beside it.
-	static GameObject MakeFeed()
+	internal static GameObject MakeFeed()
 	{
 		GameObject popup = new GameObject("Panel_mobile", typeof(RectTransform));
 		MobilestagramManager manager = popup.AddComponent<MobilestagramManager>();
@@ -412,6 +414,7 @@ public class PhotoFeedTests
 		AndroidPermissionsWrapper.RefusedForTests.Clear();
 		Click(Find(feed.gameObject, "Mobile_EnterPhoto"));
 		Host.Run(2f);
+		Assert.Contains("Log: Permissions Guaranteed ...", Host.Log);
 		Assert.Equal("Photo", Application.loadedLevelName);
 		Assert.NotNull(Object.FindObjectOfType<PhotoSceneManager>());
 		NoExceptions();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Camera and Canvas: a plain perspective (or orthographic) projection from
 // the camera's transform over the whole Screen, so screen/viewport/world conversions and rays agree.
-// No rendering.
+// No rendering: Render() draws nothing into the targetTexture.
 using System;
 
 namespace UnityEngine
@@ -12,6 +12,9 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
+        public RenderTexture targetTexture { get; set; }
+
+        public void Render() { }
 
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main

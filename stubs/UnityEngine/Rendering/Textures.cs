@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine's Texture, Texture2D, TextureFormat and Sprite: a Texture2D keeps real
-// pixels in memory; EncodeToPNG writes a real PNG and LoadImage reads one back (8-bit gray, RGB,
-// RGBA, gray+alpha or palette, non-interlaced). Nothing is uploaded or drawn.
+// Stand-in for UnityEngine's Texture, Texture2D, TextureFormat, RenderTexture and Sprite: a Texture2D
+// keeps real pixels in memory; EncodeToPNG writes a real PNG and LoadImage reads one back (8-bit gray,
+// RGB, RGBA, gray+alpha or palette, non-interlaced). Nothing is uploaded or drawn: a RenderTexture is
+// only its size, and ReadPixels reads its cleared picture (transparent black).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,18 @@ namespace UnityEngine
     {
         public virtual int width { get { return 0; } }
         public virtual int height { get { return 0; } }
+    }
+
+    public class RenderTexture : Texture
+    {
+        int m_W, m_H;
+
+        public RenderTexture(int width, int height, int depth) { m_W = width; m_H = height; }
+
+        public static RenderTexture active { get; set; }
+
+        public override int width { get { return m_W; } }
+        public override int height { get { return m_H; } }
     }
 
     public class Texture2D : Texture
@@ -98,6 +111,15 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+
+        // Copies the source block of the active render target to (destX, destY); nothing is drawn,
+        // so the block holds the target's cleared picture.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int j = 0; j < (int)source.height; j++)
+                for (int i = 0; i < (int)source.width; i++)
+                    SetPixel(destX + i, destY + j, new Color(0f, 0f, 0f, 0f));
+        }
 
         // Like Unity, the contents after a resize are undefined; here they are cleared.
         public bool Resize(int width, int height) { Allocate(width, height); return true; }
