@@ -1,6 +1,7 @@
 /*
  * Keeps one child radio button selected. Awake collects the IRadioButton children, and each
- * selection (RadioMenuSignal) unselects the previous button before selecting the new one.
+ * selection of one of them (RadioMenuSignal) unselects the previous button before selecting the
+ * new one; other menus' buttons are left to their menus.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -36,7 +37,7 @@ public class CCRadioMenu : TabTale.GameView
 	void OnButtonSelected(IRadioButton button)
 	{
 		// Choosing the current button again calls neither SetUnSelected nor SetSelected.
-		if ( m_SelectedButton == button )
+		if ( m_SelectedButton == button || !m_ButtonList.Contains(button) )
 			return;
 
 

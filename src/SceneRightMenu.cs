@@ -139,7 +139,7 @@ public class SceneRightMenu :GameView
 			StopCoroutine(m_MoveCoroutine);    // 先停止之前没有执行完的动
 		}
 
-		this.StartCoroutine(IMovePage(index));
+		m_MoveCoroutine = this.StartCoroutine(IMovePage(index));
 	}
 
 

@@ -301,7 +301,7 @@ public class StoreData : GameView
 				{
 					return false;
 				}
-				if(HomePlaySceneManager.tempReleaseState)
+				if(HomePlaySceneManager.tempReleaseState || PartySceneManager.tempReleaseState)
 				{
 					return false;
 				}

@@ -19,23 +19,44 @@ public class ComponentTests
 		Assert.InRange(actual, expected - 0.1f, expected + 0.1f);
 	}
 
-	[Fact]
-	public void RadioMenuKeepsOneChoice()
+	// A radio button that only its menu selects (the party tabs also unselect each other).
+	class Choice : MonoBehaviour, IRadioButton
 	{
-		GameWorld.Start();
+		bool selected;
+		public void SetSelected() { selected = true; }
+		public void SetUnSelected() { selected = false; }
+		public bool GetSelectedState() { return selected; }
+	}
+
+	static T[] RadioMenu<T>() where T : Component
+	{
 		GameObject menu = new GameObject("Menu");
 		menu.SetActive(false);
-		PartyCategoryButton first = GameWorld.Child(menu, "First").AddComponent<PartyCategoryButton>();
-		PartyCategoryButton second = GameWorld.Child(menu, "Second").AddComponent<PartyCategoryButton>();
+		T[] buttons = { GameWorld.Child(menu, "First").AddComponent<T>(), GameWorld.Child(menu, "Second").AddComponent<T>() };
 		menu.AddComponent<CCRadioMenu>();
 		menu.SetActive(true);
 		Host.Step();
+		return buttons;
+	}
 
-		PointerHost.Click(first.gameObject, Vector2.zero);
-		Assert.True(first.GetSelectedState());
-		PointerHost.Click(second.gameObject, Vector2.zero);
-		Assert.True(second.GetSelectedState());
-		Assert.False(first.GetSelectedState());
+	// Two menus: the party's tabs, clicked, and a menu of plain buttons; each keeps one choice of its own.
+	[Fact]
+	public void RadioMenusEachKeepOneChoice()
+	{
+		GameWorld.Start();
+		PartyCategoryButton[] tabs = RadioMenu<PartyCategoryButton>();
+		Choice[] choices = RadioMenu<Choice>();
+
+		PointerHost.Click(tabs[0].gameObject, Vector2.zero);
+		PointerHost.Click(tabs[1].gameObject, Vector2.zero);
+		Assert.True(tabs[1].GetSelectedState());
+		Assert.False(tabs[0].GetSelectedState());
+		RadioMenuSignal selected = GameWorld.Instance<RadioMenuSignal>();
+		selected.Dispatch(choices[0]);
+		selected.Dispatch(choices[1]);
+		Assert.True(choices[1].GetSelectedState());
+		Assert.False(choices[0].GetSelectedState());
+		Assert.True(tabs[1].GetSelectedState());
 		NoException();
 	}
 
@@ -168,10 +189,12 @@ public class ComponentTests
 	{
 	}
 
+	// On Android, where the logo reads the device's locale.
 	[Fact]
 	public void LogoAndTextFollowTheLanguage()
 	{
 		GameWorld.Start();
+		Host.SetPlatform(RuntimePlatform.Android);
 		Host.SetLanguage(SystemLanguage.Chinese);
 		GameObject chinese = new GameObject("LogoChinese", typeof(RectTransform), typeof(Image));
 		chinese.SetActive(false);
@@ -362,6 +385,15 @@ public class ComponentTests
 		PointerHost.Click(prev.gameObject, Vector2.zero);
 		Host.Run(0.35f);
 		Near(390f, grid.transform.localPosition.y);
+
+		// A second press within the slide: touch stays off until the second slide ends.
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Host.Run(0.2f);
+		PointerHost.Click(prev.gameObject, Vector2.zero);
+		Host.Run(0.15f);
+		Assert.False(GameMainController.Instance.GetTouchEnable());
+		Host.Run(0.2f);
+		Assert.True(GameMainController.Instance.GetTouchEnable());
 		NoException();
 	}
 }

@@ -93,8 +93,7 @@ public class PartyTests
 			Host.RegisterPrefab(string.Format("{0}/{0}_{1:D3}_color_001", CCEnum.Get(DressType.Headdress), i), Hat);
 		Host.RegisterPrefab("party_photo_shot", PhotoShot);
 		Host.RegisterScene("HomePlay", BuildParty);
-		GameMainController.EnterScene(GameSceneID.HomePlay);
-		Host.Run(2f);
+		DressTests.Enter(GameSceneID.HomePlay);
 	}
 
 	static PartySceneManager Party { get { return Object.FindObjectOfType<PartySceneManager>(); } }
@@ -119,6 +118,7 @@ public class PartyTests
 	public void DecorateTheRoom()
 	{
 		EnterParty();
+		Assert.DoesNotContain("Panel_SceneLock", ((ModalityManager)GameWorld.Instance<IModalityManager>()).ShownNames);
 		Assert.Equal(6, Items.Length);
 		Assert.All(Items, i => Assert.Equal(PartyCategory.Sofa, GameWorld.Get<PartyCategory>(i, "m_category")));
 

@@ -59,9 +59,9 @@ public class PlayRoomTests
 			GameObject go = new GameObject("camera");
 			go.AddComponent<Animation>();
 			CameraFollowControl follow = go.AddComponent<CameraFollowControl>();
-			// The rig's camera point looks at the pet from the scene camera's place.
+			// The rig's camera point looks down at the pet from above the scene camera's place.
 			GameObject move = GameWorld.Child(go, "Move");
-			move.transform.localPosition = new Vector3(0, 0.5f, 3);
+			move.transform.localPosition = new Vector3(0, 1.5f, 3);
 			GameWorld.Set(follow, "m_MoveTrans", move.transform);
 			GameObject look = GameWorld.Child(go, "Look");
 			look.transform.localPosition = new Vector3(0, 0.5f, 0);
@@ -345,6 +345,9 @@ public class PlayRoomTests
 				Assert.True(Playing(data.CA_Homeplay_TV_03));
 				Host.Run(0.3f);
 				Assert.True(Playing(data.CA_Homeplay_TV_04));
+				Transform place = GameObject.Find("GameObjectPos").transform;
+				Assert.Equal(place.position, Camera.main.transform.position);
+				Assert.Equal(place.rotation, Camera.main.transform.rotation);
 			}
 			Host.Run(3f);
 		}

@@ -376,8 +376,8 @@ namespace UnityEngine
             RunInvokes();
             Coroutines.RunFramePass();
             RunPass("LateUpdate");
+            ProcessDestroys();          // destroyed objects are gone before the end of the frame
             Coroutines.RunEndOfFramePass();
-            ProcessDestroys();
             Input.EndFrame();
         }
     }
