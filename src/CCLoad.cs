@@ -2,8 +2,9 @@
  * Loads assets from Resources by name. Prefabs are instantiated: at a world position, or under a
  * parent (keeping the prefab's local placement when asked, as UI prefabs need), and the caller may
  * ask for a component of the new object. Sprites are loaded the same way. Screenshots render the
- * camera into a render texture and read the asked shape from its middle, and SaveTexture writes a texture as PNG into the temporary cache
- * folder, where GameMainController.LoadTexture reads it back by the same file name.
+ * camera into a render texture and read the asked shape from its middle, and SaveTexture writes a
+ * texture as PNG into the temporary cache folder, where GameMainController.LoadTexture reads it
+ * back by the same file name.
  */
 using System.IO;
 using UnityEngine;
