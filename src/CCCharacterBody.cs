@@ -69,7 +69,8 @@ public class CCCharacterBody : MonoBehaviour {
         // Unity's renderer.materials returns instanced copies, so changes here affect only this
         // renderer.
         Material[] Materials = m_bodyMeshRenderer.materials;
-        // RemoveTatton relies on this array, so SetTattoo must run before it.
+        // RemoveTatton keeps the first material of this array (before any SetTattoo, the
+        // renderer's own).
         oldM = m_bodyMeshRenderer.materials;
 
         // An existing second material is reused. Otherwise a new one is created with the custom
@@ -102,13 +103,13 @@ public class CCCharacterBody : MonoBehaviour {
 
     public void RemoveTatton() 
     {
-        Material[] Materials = oldM;
+        Material[] Materials = oldM ?? m_bodyMeshRenderer.materials;
         Material[] chs = {
             Materials[0],
         };
 
 
-        // Only the first material saved by the last SetTattoo remains.
+        // Only the first material saved by the last SetTattoo (else the renderer's first) remains.
         m_bodyMeshRenderer.materials = chs;
     }
 }

@@ -9,6 +9,7 @@ public class CCCharacterDress : MonoBehaviour
 	Dictionary<DressType,GameObject> m_DressObject;
 	Dictionary<DressType,CCDressItemData> m_DressData;
 	CCCharacterBody m_Body;
+	GameCharacterID m_CharacterID = GameCharacterID.Character_1;
 	
 	bool WithAir = false;
 	bool isInDress=false;
@@ -83,6 +84,7 @@ public class CCCharacterDress : MonoBehaviour
 		if( m_hips == null)
 		{	m_hips = this.GetComponentsInChildren<Transform>();
 		}
+		m_CharacterID = ID;
 		string name = GetCharacterName(ID);
 		LoadCharacter(name);
 	}
@@ -192,10 +194,11 @@ public class CCCharacterDress : MonoBehaviour
 			}
 		}else
 		{
-			if(!m_DressData.ContainsKey(DressType.Dress) && WithAir)
+			if(!m_DressData.ContainsKey(DressType.Dress) && WithAir &&
+			   !(m_DressData.ContainsKey(DressType.Headdress) && NoEarHeaddress.Contains(m_DressData[DressType.Headdress].m_index)))
 			{	WithAir = false;
 				GameObject.Destroy(m_Body.gameObject);
-				LoadCharacter(GetCharacterName(GameCharacterID.Character_1));
+				LoadCharacter(GetCharacterName(m_CharacterID));
 			}
 		}
 		SetMaterials();

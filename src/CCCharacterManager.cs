@@ -125,8 +125,8 @@ public class CCCharacterManager : GameView
 					CCDressItemData itemdata = new CCDressItemData(str);
 					datalist.Add(itemdata);
 				}
-				SetDressData(id,datalist.ToArray());
 			}
+			SetDressData(id,datalist.ToArray());
 		}
 
 	}

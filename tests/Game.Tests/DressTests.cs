@@ -87,7 +87,7 @@ public class DressTests
 		scroll.GridGroup = grid.AddComponent<GridLayoutGroup>();
 		UI = ui.AddComponent<DressUIControl>();
 		GameWorld.Set(UI, "m_ItemScroll", scroll);
-		foreach (DressType type in new[] { DressType.Top, DressType.Bottom, DressType.Dress, DressType.Headdress })
+		foreach (DressType type in new[] { DressType.Top, DressType.Bottom, DressType.Dress, DressType.Headdress, DressType.Tattoo })
 		{
 			GameObject tab = GameWorld.Child(ui, "tab_" + type);
 			tab.AddComponent<Image>();
@@ -196,6 +196,59 @@ public class DressTests
 		Host.RegisterScene("Dress", BuildScene);
 		Enter(GameSceneID.Dress);
 		Assert.Equal(4, Pet.GetDressItem(DressType.Top).m_index);
+		NoExceptions();
+	}
+
+	// Character_3 starts with headdress 10, which hides the ears.
+	[Fact]
+	public void AnEarHidingHeaddressKeepsThePetsOwnBodyAndTakingAllOffIsKept()
+	{
+		GameWorld.Start();
+		GameWorld.Instance<CCCharacterManager>().SetCharacter(GameCharacterID.Character_3);
+		RegisterPrefabs();
+		Host.RegisterScene("Dress", BuildScene);
+		Enter(GameSceneID.Dress);
+		Transform pet = GameWorld.Instance<CCCharacterManager>().MainCharacter.transform;
+		Assert.NotNull(pet.Find("pet_noear(Clone)"));
+		Click(Item(4));
+		Click(Item(4));
+		Assert.NotNull(pet.Find("pet_noear(Clone)"));
+		Tab(DressType.Headdress);
+		Click(Item(10));
+		Assert.NotNull(pet.Find("pet_003(Clone)"));
+		Assert.Null(pet.Find("pet_noear(Clone)"));
+
+		GameWorld.Start(keepData: true);
+		GameWorld.Instance<CCCharacterManager>().SetCharacter(GameCharacterID.Character_3);
+		RegisterPrefabs();
+		Host.RegisterScene("Dress", BuildScene);
+		Enter(GameSceneID.Dress);
+		Assert.Equal(0, Pet.GetDressItem(DressType.Headdress).m_index);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ATattooGoesOnTheBodyAndComesOff()
+	{
+		GameWorld.Start();
+		Host.RegisterPrefab("pet_001", () =>
+		{
+			GameObject body = new GameObject("pet_001");
+			SkinnedMeshRenderer skin = GameWorld.Child(body, "skin").AddComponent<SkinnedMeshRenderer>();
+			skin.material = new Material(Shader.Find("Standard"));
+			GameWorld.Set(body.AddComponent<CCCharacterBody>(), "m_bodyMeshRenderer", skin);
+			return body;
+		});
+		RegisterPrefabs();
+		Host.RegisterScene("Dress", BuildScene);
+		Enter(GameSceneID.Dress);
+		Tab(DressType.Tattoo);
+		Click(Item(1));
+		SkinnedMeshRenderer body = GameWorld.Instance<CCCharacterManager>().MainCharacter.transform.Find("pet_001(Clone)/skin").GetComponent<SkinnedMeshRenderer>();
+		Assert.Equal(2, body.sharedMaterials.Length);
+		Assert.Contains("Tattoo,1,1", Saved);
+		Click(Item(1));
+		Assert.Single(body.sharedMaterials);
 		NoExceptions();
 	}
 
