@@ -67,7 +67,7 @@ public class CSCameraControl : GameView
             m_MoveCoroutine = null;
         }
 
-        StartCoroutine(MoveInAction(index));
+        m_MoveCoroutine = StartCoroutine(MoveInAction(index));
     }
 
     private IEnumerator MoveInAction(int index)
