@@ -28,7 +28,7 @@ public class CSAnimationData : ISceneAnimationData {
             RandomList();
         }
 
-        var tmp = m_RandomData.GetRandomItem();
+        var tmp = m_RandomData[0];
         m_LastAnimation = tmp;
         m_RandomData.Remove(tmp);
 

@@ -62,10 +62,7 @@ public class DressSceneManager: CCSceneBase
         mGuide = GameMainController.Guide;
 
         EnableGuide = GameMainController.Record.GetGuideEnale("Guide_Dress_Photo");
-        if (EnableGuide)
-        {
-            StartCoroutine("StartPhotoGuide");
-        }
+        StartCoroutine("StartPhotoGuide");
     }
 
     public GameObject photoGameObject;

@@ -134,11 +134,11 @@ public class GameAIPlayerController : GameView {
         Shader tShader = Shader.Find("Custom/Curved");
         foreach (Renderer render in tRenders)
         {
-            Material[] tNewMats = new Material[render.materials.Length];
-            for (int i = 0; i < render.materials.Length; ++i)
+            Material[] tNewMats = new Material[render.sharedMaterials.Length];
+            for (int i = 0; i < render.sharedMaterials.Length; ++i)
             {
                 Material tMaterial = new Material(tShader);
-                tMaterial.mainTexture = render.materials[i].mainTexture;
+                tMaterial.mainTexture = render.sharedMaterials[i].mainTexture;
                 tMaterial.SetFloat("_Brightness", 2.15f);
                 tMaterial.SetVector("_QOffset", pQOffset);
                 tNewMats[i] = tMaterial;

@@ -819,7 +819,7 @@ public class RaceSceneManager : CCSceneBase
     {
         if (mIsLimitSpeed == false)
         {
-            mCurSpeed = Mathf.Lerp(mCurSpeed, Max_Speed, Time.deltaTime * 4);
+            mCurSpeed = Mathf.Lerp(mCurSpeed, mMaxSpeed, Time.deltaTime * 4);
             mRealSpeed = Mathf.Lerp(mRealSpeed, mCurSpeed, Time.deltaTime * 4);
         }
     }

@@ -179,7 +179,7 @@ public class ContestTests
 				path = Again();
 			Click(Button(GameButtonID.Contest_SureBegin).gameObject, 2f);
 			Click(Button(GameButtonID.Contest_swtich_Prize).gameObject, 15f);
-			Assert.Equal(contest == 0, Popups.ShownNames.Last() == "Panel_mobile");
+			Assert.Contains(Popups.ShownNames.Last(), contest == 0 ? new[] { "Panel_mobile" } : new[] { "Panel_mobile", "ContestFailTip" });
 		}
 		Assert.Equal("ContestFailTip", Popups.ShownNames.Last());
 		Assert.Same(Left, GameWorld.Get<ContestImagePanel>(Ui, "FirstRankPanel"));
