@@ -127,8 +127,8 @@ public class DressColorButton : CCButton
     }
     
     /// <summary>
-    /// Writes colorIndex into the passed data object itself, so the lock key and product ID built
-    /// in InitLock carry this button's colour.
+    /// Writes colorIndex into this button's own copy of the item data (a struct), so the lock key
+    /// and product ID built in InitLock carry this button's colour.
     /// </summary>
     public void Init(CCDressItemData data)
     {
