@@ -151,6 +151,22 @@ public class CoverShootTests
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
+	// A second move-in before the first ends leaves one idle camera loop: in the loop's first 5 s
+	// the camera moves in x and z only.
+	[Fact]
+	public void AMoveInDuringAMoveInLeavesOneIdleLoop()
+	{
+		Open();
+		CameraControl.MoveIn(1);
+		Host.Run(0.5f);
+		CameraControl.MoveIn(2);
+		Host.Run(1.5f);
+		CameraControl.MoveIn(0);
+		Host.Run(5.6f);
+		Assert.Equal(CameraPos[0].y, CameraControl.transform.localPosition.y, 3);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
 	[Fact]
 	public void KeepOneGoesToTheContestWithItOrRetakeForThreeMore()
 	{
