@@ -206,7 +206,8 @@ public class DragStickerItem : CCDragButton,IGameItem
 
 	protected bool colliderwithFreeDragRange (Vector3 pos)
 	{
-		Ray r = renderCamera.ScreenPointToRay (pos);
+		// Without the dialog camera the drop is tested with the UI camera the drag moved on.
+		Ray r = (renderCamera != null ? renderCamera : GameMainController.UICamera).ScreenPointToRay (pos);
 		RaycastHit hit;
 		if (Physics.Raycast (r, out hit, 10.0f, 1 << LayerMask.NameToLayer ("UI"))) {
 			if (hit.collider.name.Equals ("Mask")) {

@@ -160,12 +160,13 @@ public class StagramPhotoManager : CCPopupView
 			}
 			mCurSelectSticker.transform.localScale=mCurSelectSticker.transform.localScale*maxMaxScaleZoom0OrOut;
 
-			// The arccos of the dot product of the unit vectors gives the unsigned angle; the
-			// slope comparison below chooses its sign.
+			// The arccos of the dot product of the unit vectors gives the unsigned angle (the
+			// product is clamped, as rounding can take parallel vectors past 1); the sign of their
+			// cross product below chooses its sign.
 			float angle=Vector2.Dot(startV.normalized,lastV.normalized);
-			float xiabiao=Mathf.Acos(angle);
+			float xiabiao=Mathf.Acos(Mathf.Clamp(angle,-1f,1f));
 
-			if(lastV.y/lastV.x> startV.y/startV.x)
+			if(lastV.x*startV.y-lastV.y*startV.x<0)
 			{
 				xiabiao=	-Mathf.Rad2Deg*xiabiao;
 			}

@@ -170,6 +170,12 @@ public class PhotoFeedTests
 		Assert.Equal(Mathf.Sqrt(2f), heart.transform.localScale.x, 3);
 		Assert.Equal(45f, Mathf.Abs(Mathf.DeltaAngle(0, heart.transform.localEulerAngles.z)), 1);
 		Assert.Contains("Guide_Spin", GameMainController.Record.GetStickerControlTips());
+		// Dragged straight out from the centre, the sticker grows and keeps its turn.
+		PointerHost.BeginDrag(border, centre + new Vector2(60, 40));
+		PointerHost.Drag(border, centre + new Vector2(120, 80), new Vector2(60, 40));
+		PointerHost.EndDrag(border, centre + new Vector2(120, 80));
+		Assert.Equal(2 * Mathf.Sqrt(2f), heart.transform.localScale.x, 3);
+		Assert.Equal(45f, Mathf.Abs(Mathf.DeltaAngle(0, heart.transform.localEulerAngles.z)), 1);
 
 		Click(Find(popup.gameObject, "left_top_btn"));
 		Host.Run(1f);
@@ -194,6 +200,19 @@ public class PhotoFeedTests
 		Click(Find(popup.gameObject, "Grid_Prev"));
 		Host.Run(1f);
 		Assert.Equal(-150f, palette.transform.localPosition.y, 1);
+
+		// In a scene without the dialog camera a sticker drops through the UI camera.
+		Click(Find(popup.gameObject, "Popup_Close"));
+		Host.Run(1f);
+		GameObject.Find("DialogCanvas Camera").name = "Camera";
+		GameMainController.UICamera.transform.position = GameMainController.TabtaleCamera.transform.position;
+		GameMainController.Instance.ShowPopup("Panel_takephoto");
+		Host.Run(1f);
+		popup = Object.FindObjectOfType<StagramPhotoManager>();
+		photo = GameWorld.Get<Image>(popup, "m_MainPhoto").transform;
+		heart = Find(GameWorld.Get<GameObject>(popup, "stickerParent"), "Sticker_heart");
+		DragSticker(heart, ScreenPoint(photo.position));
+		Assert.Same(photo, heart.transform.parent);
 		NoExceptions();
 	}
 
