@@ -142,10 +142,10 @@ public class MobilestagramManager : CCPopupView
     {
         float newPos = itemGird.transform.localPosition.y;
 
-        // One item is recycled per qualifying scroll event. For example, from a LastShowPos of
-        // -2045.5, moving the grid to -1472.5 or higher triggers the downward update and
-        // LastShowPos becomes -1472.5.
-        if (Mathf.Abs(newPos - LastShowPos) >= itemHeight)
+        // One item is recycled per item height the grid moved since the last recycle. For
+        // example, from a LastShowPos of -2045.5, moving the grid to -1472.5 or higher triggers
+        // the downward update and LastShowPos becomes -1472.5.
+        while (Mathf.Abs(newPos - LastShowPos) >= itemHeight)
         {
             if(curShowItems == null || curShowItems.Count <= 0)
             {

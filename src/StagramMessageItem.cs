@@ -1,8 +1,8 @@
 /*
  * One entry in the photo feed. Assigning ItemMessage fills the time and likes texts and loads the
  * picture file asynchronously from the persistent data root. DeletedItem collapses the row and
- * reports its ID once. Textures loaded for the row are destroyed when a different image replaces
- * them or when the view unregisters.
+ * reports its ID once. Textures loaded for the row are destroyed when another load replaces them
+ * or when the view unregisters.
  */
 using UnityEngine;
 using System.Collections;
@@ -27,8 +27,8 @@ public class StagramMessageItem : GameView
 		{
 			if(itemMessage!=null)
 			{
-				// Only a changed image path frees the old texture; assigning the same data again
-				// keeps it while LoadImage reloads it.
+				// Only a changed image path frees the old texture at once; assigning the same data
+				// again keeps it until LoadImage replaces it.
 				if(itemMessage.imageUrl!=value.imageUrl)
 				{
 					if(stagramMainImage.texture!=null)
@@ -61,7 +61,11 @@ public class StagramMessageItem : GameView
 		string imagePath=RenreRia.GlobalCommon.BrideTixSpecialSettings.AssetpersistentDataRootUrl+imageName;
 		WWW image=new WWW(imagePath);
 		yield return image;
-		// The texture is taken before the request is disposed.
+		// The texture is taken before the request is disposed; the one it replaces is freed.
+		if(stagramMainImage.texture!=null)
+		{
+			Destroy(stagramMainImage.texture);
+		}
 		stagramMainImage.texture=image.texture;
 		image.Dispose();
 	}

@@ -371,6 +371,11 @@ public class PhotoFeedTests
 		GameWorld.Get<ScrollRect>(feed, "mScroll").onValueChanged.Invoke(Vector2.zero);
 		Host.StepFrames(2);
 		Assert.Equal(new[] { 4, 3, 2 }, Items(feed).Select(i => i.ID));
+		// A drag of two item heights in one scroll event recycles two items.
+		grid.transform.localPosition += new Vector3(0, 2 * 573, 0);
+		GameWorld.Get<ScrollRect>(feed, "mScroll").onValueChanged.Invoke(Vector2.zero);
+		Host.StepFrames(2);
+		Assert.Equal(new[] { 2, 1, 0 }, Items(feed).Select(i => i.ID));
 		NoExceptions();
 	}
 
