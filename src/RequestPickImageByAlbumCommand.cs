@@ -58,13 +58,19 @@ public class RequestPickImageByAlbumCommand : strange.extensions.command.impl.Co
         // Clear the event or we will be get recursive callbacks...
         AndroidPermissionsWrapper.Instance.OnRequestPermissionsResultEvent -= HandlePermissionRequest;
 
-        // Both storage permissions must be granted; if either is refused, nothing further happens.
+        // Both storage permissions must be granted; if either is refused, the command ends as a
+        // cancelled pick does, with an empty path.
         if (WasPermissionGranted("android.permission.READ_EXTERNAL_STORAGE", permissions, isGranted)
             && WasPermissionGranted("android.permission.WRITE_EXTERNAL_STORAGE", permissions, isGranted))
         {
             Debug.Log("Permissions Guaranteed ...");
            
             mainController.StartCoroutine(ProcessPickImageByAlbum());
+        }
+        else
+        {
+            tallenorAssetData.targetIconPaths = new string[]{targetImagePath};
+            OnPickImageFinished();
         }
     }
 

@@ -476,6 +476,11 @@ public class PhotoFeedTests
 		var retained = GameWorld.Get<System.Collections.Generic.List<strange.extensions.command.impl.Command>>(binder, "retained");
 
 		Click(GameObject.Find("album_btn"));
+		AndroidPermissionsWrapper.RefusedForTests.Add("android.permission.READ_EXTERNAL_STORAGE");
+		Click(GameObject.Find("gallery_btn"));
+		Assert.Empty(retained);
+		Assert.Equal("", Assert.Single(picked.targetIconPaths));
+		AndroidPermissionsWrapper.RefusedForTests.Clear();
 		Click(GameObject.Find("gallery_btn"));
 		Assert.IsType<RequestPickImageByAlbumCommand>(Assert.Single(retained));
 		Host.Run(1.5f);
