@@ -274,6 +274,9 @@ public class ClinicTests
 			{
 				for (int x = -203; x <= 203; x += 40)
 				{
+					// The top right is left dirty: past 99.5% clean the rest clears itself.
+					if (y == 177 && x > 0)
+						continue;
 					Vector2 to = DialogScreen(x, y);
 					PointerHost.Drag(brush.gameObject, to, to - at);
 					at = to;

@@ -129,10 +129,10 @@ namespace TabTale.Zenmenia
 					Vector3 pos = image2D.gameObject.transform.InverseTransformPoint (m_TriggerPoint.position);
 
 					for (int x = (int)pos.x - R; x < (int)pos.x + R; x++) {
-						if (x + 203 < 0 || x + 203 > 406)
+						if (x + 203 < 0 || x + 203 >= 406)
 							continue;
 						for (int y = (int)pos.y - R; y < (int)pos.y + R; y++) {
-							if (y + 183 < 0 || y + 183 > 366)
+							if (y + 183 < 0 || y + 183 >= 366)
 								continue;
 							if (Mathf.Pow (x - pos.x,2) + Mathf.Pow( y - pos.y,2) > Mathf.Pow (R ,2) )
 								continue;
@@ -161,12 +161,8 @@ namespace TabTale.Zenmenia
 						if (perA >= x) {
 							end = true;
 							Color[] allcolorArray = imageColor.GetPixels ();
-							addTime += Time.deltaTime;
-							if (addTime >= reTime) {
-								addTime = 0;
-								for (int i = 0; i < allcolorArray.Length; i++) {
-									allcolorArray [i].a = 0;
-								}
+							for (int i = 0; i < allcolorArray.Length; i++) {
+								allcolorArray [i].a = 0;
 							}
 							imageColor.SetPixels (allcolorArray);
 							imageColor.Apply ();
