@@ -280,7 +280,7 @@ public enum GameButtonID
 	CS_SavePhoto = 3003,
 	CS_Result_Close = 3004,
 	Feed_OpenGift = 4001,
-	Feed_AddFood = 4001,
+	Feed_AddFood = 4002,
 	Store_Restore = 9001,
 	Store_Gostore = 9002,
 	Store_God = 9003,

@@ -167,6 +167,7 @@ public class FeedTests
 		CCButton gift = GameWorld.Button(canvas, GameButtonID.Feed_OpenGift);
 		GameWorld.Child(gift.gameObject, "Count").AddComponent<Text>();
 		gift.gameObject.AddComponent<Animation>();
+		GameWorld.Button(canvas, GameButtonID.Feed_AddFood);
 		GameObject center = GameWorld.Child(canvas, "Panel_Center");
 		GameObject grayBg = GameWorld.Child(center, "GrayBg");
 		grayBg.AddComponent<CCButton>();
@@ -252,6 +253,10 @@ public class FeedTests
 		StartFeed(GameCharacterID.Character_1, fresh: false);
 		GameObject button = Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Feed_OpenGift).gameObject;
 		int before = FoodTotal();
+		// The add-food button opens no gift.
+		PointerHost.Click(Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == GameButtonID.Feed_AddFood).gameObject, Vector2.zero);
+		Host.Run(1f);
+		Assert.Equal(2, Record.GetInt("Gift_Count"));
 
 		PointerHost.Click(button, Vector2.zero);
 		Host.Run(1f);
