@@ -365,7 +365,10 @@ public class GameFeedSceneManager : CCSceneBase
         // The 2.5 s wait covers the 2 s camera tween and the 0.8 s button tween.
         yield return new WaitForSeconds(2.5f);
         // Pulses the photo button between scale 1 and 1.1 repeatedly.
-        LeanTween.scale(mTakePhotoBtn, Vector3.one*1.1f, 1).setLoopPingPong();
+        if (mTakePhotoBtn != null)
+        {
+            LeanTween.scale(mTakePhotoBtn, Vector3.one*1.1f, 1).setLoopPingPong();
+        }
 		mCameraAnimation ["camera001"].normalizedTime = 0f;
 		mCameraAnimation.Play ();
 		// While the clip plays, the main camera follows the animated position and looks at the

@@ -36,24 +36,26 @@ namespace TabTale.Zenmenia {
                 {
                     if (m_ItemChild[i].gameObject != null && m_ItemChild[i].gameObject.activeSelf == true)
 					{
-						if(i == 0) {
-                       		GameClinicSceneManager.guides[i].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Up); 
+						// Each thorn keeps its own guide and arrow, though pulled ones leave the list.
+						int n = m_ItemChild[i].m_ChildID - GameItemChildID.thron_001;
+						if(n == 0) {
+                       		GameClinicSceneManager.guides[n].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Up); 
 						}
-						if(i == 1) {
-                       		GameClinicSceneManager.guides[i].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Left); 
+						if(n == 1) {
+                       		GameClinicSceneManager.guides[n].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Left); 
 						}
-						if(i == 2) {
-                       		GameClinicSceneManager.guides[i].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Right);
+						if(n == 2) {
+                       		GameClinicSceneManager.guides[n].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Right);
 						}
-						if(i == 3) {
-                       		GameClinicSceneManager.guides[i].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Down); 
+						if(n == 3) {
+                       		GameClinicSceneManager.guides[n].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Down); 
 						}
-						if(i == 4) {
-                       		GameClinicSceneManager.guides[i].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Down); 
+						if(n == 4) {
+                       		GameClinicSceneManager.guides[n].ShowTip(CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position), GuideArrowType.Down); 
 						}
 						if(!showFinger){
 							showFinger = true;
-							GameClinicSceneManager.guides[i].ShowFinger(startPos, CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position));
+							GameClinicSceneManager.guides[n].ShowFinger(startPos, CCTool.GetSceneToUIWorldPos(m_ItemChild[i].transform.position));
 						}
 					}
                 }

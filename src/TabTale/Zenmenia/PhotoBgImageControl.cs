@@ -254,6 +254,10 @@ namespace TabTale.Zenmenia
 				if (pData.targetIconPaths [0] != null && selfImage != null) {
 					Debug.LogWarning (pData.targetIndex + " -- " + selfBgIndex + " " + Time.time + "---------" +pData.targetIconPaths[0]);
 					StartCoroutine (loadAlbumImage (pData.targetIconPaths [0], (Texture texure) => {
+						// A load that finishes after this view changed its image again is dropped.
+						if (tallenorAssetData != pData) {
+							return;
+						}
 						selfImage.texture = texure;
 						InitShowTexUv ();
 					}));
@@ -271,6 +275,7 @@ namespace TabTale.Zenmenia
 			}else{
 				Debug.LogError("Load Image From Album Fail");
 			}
+			image.Dispose();
 		}
 
 		private void ResultDownloadImage(TallenorAssetData pData)

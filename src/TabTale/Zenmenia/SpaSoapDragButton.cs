@@ -159,7 +159,7 @@ namespace TabTale.Zenmenia
             CCAction.ScaleTo(tGo, Vector3.one, .4f, LeanTweenType.linear);
             yield return new WaitForSeconds(0.4f);
             pItem.finished = true;
-            if (AllSoapPopupFinish() && !hasFinished)
+            if (!hasFinished && AllSoapPopupFinish())
             {
                 this.SetFinishStatus();
                 this.StopDrag();
@@ -182,6 +182,7 @@ namespace TabTale.Zenmenia
             {
                 yield break;
             }
+            Destroy(tGo);
         }
 
         public bool AllSoapPopupFinish()
