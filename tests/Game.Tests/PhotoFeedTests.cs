@@ -170,6 +170,12 @@ public class PhotoFeedTests
 		Assert.Equal(Mathf.Sqrt(2f), heart.transform.localScale.x, 3);
 		Assert.Equal(45f, Mathf.Abs(Mathf.DeltaAngle(0, heart.transform.localEulerAngles.z)), 1);
 		Assert.Contains("Guide_Spin", GameMainController.Record.GetStickerControlTips());
+		// Dragged straight out from the centre, the sticker grows and keeps its turn.
+		PointerHost.BeginDrag(border, centre + new Vector2(60, 40));
+		PointerHost.Drag(border, centre + new Vector2(120, 80), new Vector2(60, 40));
+		PointerHost.EndDrag(border, centre + new Vector2(120, 80));
+		Assert.Equal(2 * Mathf.Sqrt(2f), heart.transform.localScale.x, 3);
+		Assert.Equal(45f, Mathf.Abs(Mathf.DeltaAngle(0, heart.transform.localEulerAngles.z)), 1);
 
 		Click(Find(popup.gameObject, "left_top_btn"));
 		Host.Run(1f);
@@ -194,6 +200,19 @@ public class PhotoFeedTests
 		Click(Find(popup.gameObject, "Grid_Prev"));
 		Host.Run(1f);
 		Assert.Equal(-150f, palette.transform.localPosition.y, 1);
+
+		// In a scene without the dialog camera a sticker drops through the UI camera.
+		Click(Find(popup.gameObject, "Popup_Close"));
+		Host.Run(1f);
+		GameObject.Find("DialogCanvas Camera").name = "Camera";
+		GameMainController.UICamera.transform.position = GameMainController.TabtaleCamera.transform.position;
+		GameMainController.Instance.ShowPopup("Panel_takephoto");
+		Host.Run(1f);
+		popup = Object.FindObjectOfType<StagramPhotoManager>();
+		photo = GameWorld.Get<Image>(popup, "m_MainPhoto").transform;
+		heart = Find(GameWorld.Get<GameObject>(popup, "stickerParent"), "Sticker_heart");
+		DragSticker(heart, ScreenPoint(photo.position));
+		Assert.Same(photo, heart.transform.parent);
 		NoExceptions();
 	}
 
@@ -352,6 +371,11 @@ public class PhotoFeedTests
 		GameWorld.Get<ScrollRect>(feed, "mScroll").onValueChanged.Invoke(Vector2.zero);
 		Host.StepFrames(2);
 		Assert.Equal(new[] { 4, 3, 2 }, Items(feed).Select(i => i.ID));
+		// A drag of two item heights in one scroll event recycles two items.
+		grid.transform.localPosition += new Vector3(0, 2 * 573, 0);
+		GameWorld.Get<ScrollRect>(feed, "mScroll").onValueChanged.Invoke(Vector2.zero);
+		Host.StepFrames(2);
+		Assert.Equal(new[] { 2, 1, 0 }, Items(feed).Select(i => i.ID));
 		NoExceptions();
 	}
 
@@ -452,6 +476,11 @@ public class PhotoFeedTests
 		var retained = GameWorld.Get<System.Collections.Generic.List<strange.extensions.command.impl.Command>>(binder, "retained");
 
 		Click(GameObject.Find("album_btn"));
+		AndroidPermissionsWrapper.RefusedForTests.Add("android.permission.READ_EXTERNAL_STORAGE");
+		Click(GameObject.Find("gallery_btn"));
+		Assert.Empty(retained);
+		Assert.Equal("", Assert.Single(picked.targetIconPaths));
+		AndroidPermissionsWrapper.RefusedForTests.Clear();
 		Click(GameObject.Find("gallery_btn"));
 		Assert.IsType<RequestPickImageByAlbumCommand>(Assert.Single(retained));
 		Host.Run(1.5f);
