@@ -191,7 +191,7 @@ public class HomeDragProps : HomeDragBase
         HomeDragItem comp = obj.GetComponent<HomeDragItem>();
         if (comp == null)
             return false;
-        if (m_info.tag != HomeItemTag.Home_01_Fireplace)
+        if (comp.m_info.tag != HomeItemTag.Home_01_Fireplace)
             return false;
         return true;
     }

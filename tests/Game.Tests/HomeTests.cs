@@ -189,6 +189,7 @@ public class HomeTests
 		Host.RegisterPrefab("Home_Button_Item", MenuButton);
 		Host.RegisterPrefab("home_01_sofa_01", () => Piece("home_01_sofa_01", HomeDragBase.DragType.Floor));
 		Host.RegisterPrefab("home_01_chair_01", () => { GameObject go = Piece("home_01_chair_01", HomeDragBase.DragType.Floor); go.GetComponent<HomeDragItem>().Platform_A = true; return go; });
+		Host.RegisterPrefab("home_01_fireplace_01", () => { GameObject go = Piece("home_01_fireplace_01", HomeDragBase.DragType.Floor); go.GetComponent<HomeDragItem>().Platform_A = true; return go; });
 		Host.RegisterPrefab("home_01_vase_01", () => Piece<HomeDragProps>("home_01_vase_01", HomeDragBase.DragType.Props));
 		Host.RegisterPrefab("home_01_lamp_01", Lamp);
 		Host.RegisterPrefab("home_01_radio_01", () =>
@@ -320,6 +321,21 @@ public class HomeTests
 		Assert.True(Camera.main.transform.position.x > cameraX + 0.05f);
 		Assert.True(sofa.transform.position.x > 0.5f);
 		Assert.Equal(sofa.transform.position.x, sofa.LockPos.x, 2);
+	}
+
+	[Fact]
+	public void PropDroppedOnTheFireplaceSitsOnItsShelf()
+	{
+		StartHome("{\"1\":{\"items\":[" + Item("Home_01_Fireplace", "-1.5,0,-1") + "," + Item("Home_01_Vase", "1.5,0,-1") + "]}}");
+		HomeDragBase fire = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Fireplace);
+		HomeDragBase vase = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Vase);
+		Vector2 grip = Screen(vase.transform.position + Vector3.up * 0.5f);
+		Drag(grip, Screen(fire.transform.position) + grip - Screen(vase.transform.position));
+		Host.Run(1f);
+		Assert.Same(fire.transform, vase.transform.parent);
+		Assert.Equal(fire.transform.position.y + 0.94f, vase.transform.position.y, 1);
+		Assert.Equal(fire.transform.position.z + 0.231f, vase.transform.position.z, 2);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
 	static string Item(string tag, string position)
