@@ -44,7 +44,7 @@ public class HomeGiftSlot
         mGiftDict = new Dictionary<GameSceneID, List<HomeItemTag>>();
         AddItemTag(GameSceneID.Dress, HomeItemTag.Home_01_Photoframe, HomeItemTag.Home_01_Lamp, HomeItemTag.Home_01_Window, HomeItemTag.Home_01_Bed);
         AddItemTag(GameSceneID.Feed, HomeItemTag.Home_01_Vase, HomeItemTag.Home_01_Sofa, HomeItemTag.Home_01_Chair);
-        AddItemTag(GameSceneID.HomePlay, HomeItemTag.Home_01_Toy, HomeItemTag.Home_01_TV, HomeItemTag.Home_01_Stacker);
+        AddItemTag(GameSceneID.HomePlay, HomeItemTag.Home_01_Toy, HomeItemTag.Home_01_TV, HomeItemTag.Home_01_Dart);
         AddItemTag(GameSceneID.Singroom, HomeItemTag.Home_01_Radio, HomeItemTag.Carpet_01, HomeItemTag.Home_01_Bookshelf);
         AddItemTag(GameSceneID.Clinic, HomeItemTag.Home_01_Clock, HomeItemTag.Home_01_Minitrain, HomeItemTag.Carpet_02);
         AddItemTag(GameSceneID.Spa, HomeItemTag.Home_01_Stacker, HomeItemTag.Home_01_Rocker, HomeItemTag.Home_01_Fireplace);
@@ -53,7 +53,7 @@ public class HomeGiftSlot
     private void InitSlot2()
     {
         mGiftDict = new Dictionary<GameSceneID, List<HomeItemTag>>();
-        AddItemTag(GameSceneID.Dress, HomeItemTag.Home_02_Clock, HomeItemTag.Home_02_Window, HomeItemTag.Home_02_Bed);
+        AddItemTag(GameSceneID.Dress, HomeItemTag.Home_02_Lamp, HomeItemTag.Home_02_Window, HomeItemTag.Home_02_Bed);
         AddItemTag(GameSceneID.Feed, HomeItemTag.Home_02_Chair, HomeItemTag.Home_02_Vase, HomeItemTag.Home_02_Sofa);
         AddItemTag(GameSceneID.HomePlay, HomeItemTag.Home_02_Toy, HomeItemTag.Home_02_Hat, HomeItemTag.Home_02_TV);
         AddItemTag(GameSceneID.Singroom, HomeItemTag.Carpet_01, HomeItemTag.Home_02_Radio, HomeItemTag.Home_02_Bookshelf);

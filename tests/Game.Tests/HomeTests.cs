@@ -509,6 +509,21 @@ public class HomeTests
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
+	[Fact]
+	public void GiftFromAPlaceIsTracedBackToThatPlace()
+	{
+		GameWorld.Start();
+		for (GameCharacterID pet = GameCharacterID.Character_1; pet <= GameCharacterID.Character_4; pet++)
+		{
+			GameData.CurCharaterID = pet;
+			foreach (GameSceneID scene in new[] { GameSceneID.Dress, GameSceneID.Feed, GameSceneID.HomePlay, GameSceneID.Singroom, GameSceneID.Clinic, GameSceneID.Spa })
+				for (int i = 0; i < 12; i++)
+					Assert.Equal(scene, HomeData.Instance.GetGiftSceneID(HomeData.Instance.GetEnableGift(scene)));
+		}
+		GameData.CurCharaterID = GameCharacterID.Character_1;
+		Assert.Equal(1, HomeData.Instance.GetIndex(HomeItemTag.Home_01_Stacker));
+	}
+
 	static void TapPromptUntil(string shown)
 	{
 		HomePrompt prompt = Object.FindObjectOfType<HomePrompt>();
