@@ -9,7 +9,7 @@ public struct HomeItemInfo
 {
     public HomeItemTag tag;
     public HomeColor color;
-    public HomeItemInfo(string str)
+    public HomeItemInfo(string str) : this()
     {
         string[] ss = str.Split(',');
         if (ss.Length < 2)

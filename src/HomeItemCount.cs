@@ -9,7 +9,7 @@ public class HomeItemCount
     public HomeItemCount(string str)
     {
 
-        string[] arry = str.Split('|');
+        string[] arry = str.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (string item in arry)
         {
             string[] array = item.Split(',');

@@ -230,7 +230,7 @@ public class HomeTests
 	}
 
 	const string Owned = "{\"1\":[{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"},{\"tag\":\"Wall_01\",\"data\":\"Color_1,1\"},"
-		+ "{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_03\",\"data\":\"Color_1,1\"}]}";
+		+ "{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_03\",\"data\":\"Color_1,1\"},{\"tag\":\"Home_01_Vase\",\"data\":\"\"}]}";
 	const string Room = "{\"1\":{\"items\":[{\"name\":\"Home_01_Sofa,Color_1\",\"position\":\"-1.5,0,-1\",\"props\":\"\"}],"
 		+ "\"background\":{\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"},\"camera\":{\"camera\":0.5}}}";
 
