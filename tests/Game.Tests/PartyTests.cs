@@ -203,6 +203,15 @@ public class PartyTests
 		Host.Run(4.5f);
 		Assert.True(Guests("m_CurCharacter").ContainsKey(GameCharacterID.Character_2));
 		Assert.True(GameMainController.Instance.GetTouchEnable());
+
+		// A way in longer than the locked screen: sent away while still coming in, the guest leaves after.
+		guest.GetComponent<Animation>().AddClip(new AnimationClip { length = 6f }, GameData.Instance.CA_Party_In_02.AnimName);
+		Click(button, 5f);
+		Click(button, 4.6f);
+		Assert.True(GameMainController.Instance.GetTouchEnable());
+		Click(button, 6f);
+		Assert.False(button.Selected);
+		Assert.False(guest.gameObject.activeSelf);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
