@@ -233,6 +233,11 @@ public class PartyCharacterControl : TabTale.GameView
 
     IEnumerator MoveOut(GameCharacterID ID)
     {
+        while (m_MoveCharacter.ContainsKey(ID) && !m_CurCharacter.ContainsKey(ID))
+        {
+            yield return null;
+        }
+
         if (!m_CurCharacter.ContainsKey(ID))
         {
             yield break;
