@@ -208,6 +208,7 @@ public class HomeControlCharacter : GameView
 			InitOffset();
 			InDrag = true;
 			StopMove();
+			StopCoroutine("StartStopMove");
 			mCharacterPlayer.PlayAnimation(m_AniDrag);
 			CCSound.Play(this.gameObject, GameAudioType.Character_Home_StartDrag);
 		}

@@ -456,7 +456,13 @@ public class HomeTests
 		Assert.Equal(0.02f, pet.position.y, 2);
 		Host.Run(2.5f);
 		Assert.True(Object.FindObjectOfType<HomeControlCharacter>().InMove);
-		Host.Run(12f);
+		grip = Screen(pet.position + Vector3.up * 0.5f);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Started, grip, Vector2.zero);
+		Host.Run(4f);
+		Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Home_Drag.AnimName));
+		Assert.False(Object.FindObjectOfType<HomeControlCharacter>().InMove);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Ended, grip, Vector2.zero);
+		Host.Run(16f);
 		Assert.Equal(-2.4f, pet.position.x, 1);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
