@@ -73,10 +73,12 @@ public class HomeControlCamera : MonoBehaviour
 		Ray ray_2 = Camera.main.ScreenPointToRay( Div_2 );
 		
 		RaycastHit hit_1;
-		FloorCollider.Raycast(ray_1, out hit_1, 1000);
+		if(!FloorCollider.Raycast(ray_1, out hit_1, 1000))
+			return;
 		
 		RaycastHit hit_2;
-		FloorCollider.Raycast(ray_2, out hit_2, 1000);
+		if(!FloorCollider.Raycast(ray_2, out hit_2, 1000))
+			return;
 		
 		float Width = Mathf.Abs( (hit_1.point - hit_2.point).x );
 		MoveScale = Width / DivWidth;

@@ -56,6 +56,7 @@ public class HomeControlGuide : GameView {
     public void StopGuide()
     {
         StopCoroutine(m_guide);
+        m_guide = null;
         foreach(KeyValuePair<GameCharacterID, HomeSelectGuide> pair in m_CharacterDict)
         {
             pair.Value.gameObject.SetActive(false);

@@ -717,7 +717,7 @@ public class HomeData
             {
                 return true;
             }
-        }else if (count >= 49)
+        }else if (count >= 48)
         {
             if (m_SaveCharater.Count == 3)
             {

@@ -115,6 +115,10 @@ public class PartyCharacterControl : TabTale.GameView
         character.transform.position = new Vector3(100, 0, 0);
         character.Animation.PlayAnimation(GoAni);
         yield return new WaitForSeconds(0.3f);
+        if (m_MoveCharacter.ContainsKey(character.CharacterID) || m_CurCharacter.ContainsKey(character.CharacterID))
+        {
+            yield break;
+        }
         character.transform.position = m_CharacterPos[character.CharacterID];
         character.transform.localEulerAngles = m_CharacterAngle[character.CharacterID];
         character.SetActive(false);
@@ -262,7 +266,8 @@ public class PartyCharacterControl : TabTale.GameView
     {
         if (enable)
         {
-            AddCharacterEnterFlurry();
+            if (!m_CurCharacter.ContainsKey(ID) && !m_MoveCharacter.ContainsKey(ID))
+                AddCharacterEnterFlurry();
             StartCoroutine(MoveIn(ID));
         }
         else

@@ -208,6 +208,10 @@ public class PartyPlayControl : TabTale.GameView
 
     IEnumerator PlayBell()
     {
+        if (InPlayBell)
+        {
+            yield break;
+        }
         CCSound.Play("6.08");
 
         var tHasCharacterInScene = false;

@@ -663,6 +663,8 @@ namespace TabTale.Zenmenia
                 if (BallTrans != null)
                 {
                     Object.Destroy(BallTrans.gameObject);
+                    Object.Destroy(MiddleTrans.gameObject);
+                    Object.Destroy(EndTrans.gameObject);
                 }
                 CCAction.Move(TargetHead, this.HeadScenePos, 0.5f, LeanTweenType.linear);
                 CCAction.RotateTo(TargetHead, HeadSceneAngles, 0.5f, LeanTweenType.linear);
