@@ -9,7 +9,7 @@ public struct HomeItemInfo
 {
     public HomeItemTag tag;
     public HomeColor color;
-    public HomeItemInfo(string str)
+    public HomeItemInfo(string str) : this()
     {
         string[] ss = str.Split(',');
         if (ss.Length < 2)
@@ -717,7 +717,7 @@ public class HomeData
             {
                 return true;
             }
-        }else if (count >= 49)
+        }else if (count >= 48)
         {
             if (m_SaveCharater.Count == 3)
             {

@@ -189,6 +189,7 @@ public class HomeTests
 		Host.RegisterPrefab("Home_Button_Item", MenuButton);
 		Host.RegisterPrefab("home_01_sofa_01", () => Piece("home_01_sofa_01", HomeDragBase.DragType.Floor));
 		Host.RegisterPrefab("home_01_chair_01", () => { GameObject go = Piece("home_01_chair_01", HomeDragBase.DragType.Floor); go.GetComponent<HomeDragItem>().Platform_A = true; return go; });
+		Host.RegisterPrefab("home_01_fireplace_01", () => { GameObject go = Piece("home_01_fireplace_01", HomeDragBase.DragType.Floor); go.GetComponent<HomeDragItem>().Platform_A = true; return go; });
 		Host.RegisterPrefab("home_01_vase_01", () => Piece<HomeDragProps>("home_01_vase_01", HomeDragBase.DragType.Props));
 		Host.RegisterPrefab("home_01_lamp_01", Lamp);
 		Host.RegisterPrefab("home_01_radio_01", () =>
@@ -229,7 +230,7 @@ public class HomeTests
 	}
 
 	const string Owned = "{\"1\":[{\"tag\":\"Home_01_Sofa\",\"data\":\"Color_1,2\"},{\"tag\":\"Wall_01\",\"data\":\"Color_1,1\"},"
-		+ "{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_03\",\"data\":\"Color_1,1\"}]}";
+		+ "{\"tag\":\"Floor_01\",\"data\":\"Color_1,1\"},{\"tag\":\"Wall_02\",\"data\":\"Color_1,1\"},{\"tag\":\"Floor_03\",\"data\":\"Color_1,1\"},{\"tag\":\"Home_01_Vase\",\"data\":\"\"}]}";
 	const string Room = "{\"1\":{\"items\":[{\"name\":\"Home_01_Sofa,Color_1\",\"position\":\"-1.5,0,-1\",\"props\":\"\"}],"
 		+ "\"background\":{\"wall\":\"Wall_02\",\"floor\":\"Floor_03\"},\"camera\":{\"camera\":0.5}}}";
 
@@ -320,6 +321,21 @@ public class HomeTests
 		Assert.True(Camera.main.transform.position.x > cameraX + 0.05f);
 		Assert.True(sofa.transform.position.x > 0.5f);
 		Assert.Equal(sofa.transform.position.x, sofa.LockPos.x, 2);
+	}
+
+	[Fact]
+	public void PropDroppedOnTheFireplaceSitsOnItsShelf()
+	{
+		StartHome("{\"1\":{\"items\":[" + Item("Home_01_Fireplace", "-1.5,0,-1") + "," + Item("Home_01_Vase", "1.5,0,-1") + "]}}");
+		HomeDragBase fire = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Fireplace);
+		HomeDragBase vase = Placed().First(p => p.m_info.tag == HomeItemTag.Home_01_Vase);
+		Vector2 grip = Screen(vase.transform.position + Vector3.up * 0.5f);
+		Drag(grip, Screen(fire.transform.position) + grip - Screen(vase.transform.position));
+		Host.Run(1f);
+		Assert.Same(fire.transform, vase.transform.parent);
+		Assert.Equal(fire.transform.position.y + 0.94f, vase.transform.position.y, 1);
+		Assert.Equal(fire.transform.position.z + 0.231f, vase.transform.position.z, 2);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
 	static string Item(string tag, string position)
@@ -440,7 +456,13 @@ public class HomeTests
 		Assert.Equal(0.02f, pet.position.y, 2);
 		Host.Run(2.5f);
 		Assert.True(Object.FindObjectOfType<HomeControlCharacter>().InMove);
-		Host.Run(12f);
+		grip = Screen(pet.position + Vector3.up * 0.5f);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Started, grip, Vector2.zero);
+		Host.Run(4f);
+		Assert.True(pet.GetComponent<Animation>().IsPlaying(GameData.Instance.CA_Home_Drag.AnimName));
+		Assert.False(Object.FindObjectOfType<HomeControlCharacter>().InMove);
+		FingerGesturesHost.Drag(ContinuousGesturePhase.Ended, grip, Vector2.zero);
+		Host.Run(16f);
 		Assert.Equal(-2.4f, pet.position.x, 1);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
@@ -491,6 +513,21 @@ public class HomeTests
 		Assert.Contains("Character_3", Record.GetString("HomeData_Character"));
 		Assert.Single(InBar<HomeButtonCharacter>());
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void GiftFromAPlaceIsTracedBackToThatPlace()
+	{
+		GameWorld.Start();
+		for (GameCharacterID pet = GameCharacterID.Character_1; pet <= GameCharacterID.Character_4; pet++)
+		{
+			GameData.CurCharaterID = pet;
+			foreach (GameSceneID scene in new[] { GameSceneID.Dress, GameSceneID.Feed, GameSceneID.HomePlay, GameSceneID.Singroom, GameSceneID.Clinic, GameSceneID.Spa })
+				for (int i = 0; i < 12; i++)
+					Assert.Equal(scene, HomeData.Instance.GetGiftSceneID(HomeData.Instance.GetEnableGift(scene)));
+		}
+		GameData.CurCharaterID = GameCharacterID.Character_1;
+		Assert.Equal(1, HomeData.Instance.GetIndex(HomeItemTag.Home_01_Stacker));
 	}
 
 	static void TapPromptUntil(string shown)
