@@ -133,7 +133,7 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerClickHandler,
 
 	protected virtual void OnButtonPress(bool press)
 	{
-		if (this.InDrag)
+		if (this.InDrag && press)
 		{
 			return;
 		}

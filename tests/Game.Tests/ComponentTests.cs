@@ -84,6 +84,28 @@ public class ComponentTests
 		NoException();
 	}
 
+	// A drag item grows while pressed and lets go of the press when the drag begins.
+	[Fact]
+	public void DragItemGrowsWhilePressedAndLetsGoWhenDragged()
+	{
+		GameWorld.Start();
+		GameWorld.Scene();
+		CCDragButton item = GameWorld.Child(GameMainController.Canvas_UI, "Item").AddComponent<CCDragButton>();
+		Host.Step();
+		bool? pressed = null;
+		item.onPress = (b, press) => pressed = press;
+		PointerHost.Down(item.gameObject, new Vector2(100, 100));
+		Near(1.1f, item.transform.localScale.x);
+		PointerHost.BeginDrag(item.gameObject, new Vector2(100, 100));
+		PointerHost.Drag(item.gameObject, new Vector2(300, 200), new Vector2(200, 100));
+		Assert.False(pressed);
+		Near(1f, item.transform.localScale.x);
+		PointerHost.Up(item.gameObject, new Vector2(300, 200));
+		PointerHost.EndDrag(item.gameObject, new Vector2(300, 200));
+		Host.Run(1f);
+		NoException();
+	}
+
 	[Fact]
 	public void LoopingTweensRunAndStartOverAfterADisable()
 	{
