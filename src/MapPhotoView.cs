@@ -21,7 +21,7 @@ public class MapPhotoView : GameView
 	{
 		string path = Application.persistentDataPath + "/" + imageName;
 		if (File.Exists (path)) {
-			WWW image = new WWW (path);
+			WWW image = new WWW ("file://" + path);
 			yield return image;
 
 			if (image.error == null) {
@@ -31,6 +31,7 @@ public class MapPhotoView : GameView
 			} else {
 				Debug.LogError ("No Path:" + path);
 			}
+			image.Dispose ();
 		} else {
 			photo.gameObject.SetActive (false);
 			initPhoto.gameObject.SetActive (true);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's WWW, WebCamTexture/WebCamDevice, Caching and Handheld: WWW reads
-// file:// URLs and http(s) on localhost only (other hosts answer "no network"); the web camera is
-// a device stand-in with one front and one back camera giving blank frames.
+// file:// URLs and http(s) on localhost only (other hosts answer "no network"; a bare path, with
+// no scheme, is a malformed URL as on a device); the web camera is a device stand-in with one
+// front and one back camera giving blank frames.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -20,7 +21,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             Uri uri;
-            if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out uri)) { m_Error = "malformed URL: " + url; return; }
+            if (string.IsNullOrEmpty(url) || !url.Contains("://") || !Uri.TryCreate(url, UriKind.Absolute, out uri)) { m_Error = "malformed URL: " + url; return; }
             if (uri.IsFile)
             {
                 string path = uri.LocalPath;
