@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -103,6 +104,23 @@ public class ComponentTests
 		PointerHost.Up(item.gameObject, new Vector2(300, 200));
 		PointerHost.EndDrag(item.gameObject, new Vector2(300, 200));
 		Host.Run(1f);
+		NoException();
+	}
+
+	// A checklist of ten items, three of them finished.
+	[Fact]
+	public void ChecklistShowsTheShareOfFinishedItems()
+	{
+		GameWorld.Start();
+		GameItemID[] ids = ((GameItemID[])System.Enum.GetValues(typeof(GameItemID))).Skip(1).Take(10).ToArray();
+		Host.RegisterPrefab("check_popup", () => FeedTests.CheckPopup("check_popup", ids));
+		foreach (GameItemID id in ids.Take(3))
+			GameData.Instance.SetCurSceneItemFinish(id);
+		GameMainController.Instance.ShowPopup("check_popup");
+		Host.Step();
+		GameCheckPopupView check = Object.FindObjectOfType<GameCheckPopupView>();
+		Assert.Equal("30%", check.ProcressText.text);
+		Near(0.3f, check.ProcressImage.fillAmount);
 		NoException();
 	}
 

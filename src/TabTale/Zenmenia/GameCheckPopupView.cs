@@ -1,7 +1,8 @@
 /*
  * Checks which of the current scene's items are finished by reading every check-list item under
- * this popup during Init, hiding the image of each unfinished one. Each finished item adds an
- * equal share to a running total, which then sets the bar fill and a rounded-up percentage.
+ * this popup during Init, hiding the image of each unfinished one. The count of finished items
+ * times the share of one item sets the bar fill, and the count over all items a rounded-up
+ * percentage.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,7 +16,7 @@ namespace TabTale.Zenmenia
 	public class GameCheckPopupView : CCPopupView {
 
 		/// <summary>
-		/// Running sum of the shares of finished items, from 0 to about 1.
+		/// Number of finished items.
 		/// </summary>
 		private float procress = 0f;
 
@@ -38,16 +39,16 @@ namespace TabTale.Zenmenia
 				SetItem (items[i]);
 			}
 
-			ProcressImage.fillAmount = procress;
+			ProcressImage.fillAmount = procress * procressNum;
 			// CeilToInt rounds up, e.g. 2 of 3 finished gives 66.67, shown as 67%.
-			ProcressText.text = Mathf.CeilToInt (procress * 100).ToString () + "%";
+			ProcressText.text = Mathf.CeilToInt (procress * 100 / items.Length).ToString () + "%";
 		}
 
 		private void SetItem(GameCheckListItem pItem){
 			if (!m_MainCtrl.gameData.GetCurSceneItemFinish (pItem.ItemID)) {
 				pItem.transform.GetComponent<Image> ().enabled = false;
 			} else {
-				procress += procressNum;
+				procress += 1;
 			}
 		}
 	}
