@@ -69,6 +69,9 @@ public class RulesTests
 		Assert.False(record.GetBool("no_such_key"));
 		record.SetData("a_flag", true);
 		record.SetData("a_number", 7);
+		Assert.True(GameData.Instance.isFirstEnterRaceScene);
+		GameData.Instance.isFirstEnterRaceScene = false;
+		Assert.False(GameData.Instance.isFirstEnterRaceScene);
 
 		GameWorld.Start(keepData: true);
 		Assert.True(GameMainController.Record.GetBool("a_flag"));

@@ -982,7 +982,7 @@ namespace TabTale.Zenmenia
 			if (pIsCur) {
 				return mCurRole.ToString();
 			} else {
-				GameCharacterTypes type = GameCharacterTypes.Ada;
+				GameCharacterTypes type = GameCharacterTypes.None;
 				while (type == GameCharacterTypes.None || type == mCurRole) {
 					type = (GameCharacterTypes)UnityEngine.Random.Range(1, 5);
 				}
@@ -1271,9 +1271,9 @@ namespace TabTale.Zenmenia
 			set{
 				mIsFirstEnterRaceScene = value;
 				if(value){
-					UnityEngine.PlayerPrefs.SetInt ("_IsFristEnterRace", 1);
-				}else{
 					UnityEngine.PlayerPrefs.SetInt ("_IsFristEnterRace", 0);
+				}else{
+					UnityEngine.PlayerPrefs.SetInt ("_IsFristEnterRace", 1);
 				}
 			}
 		}
