@@ -595,6 +595,9 @@ public class StoreTests
 		GameWorld.Instance<ShowOrHideMoreAppsSignal>().Dispatch(false);
 		Host.Run(1f);
 		Assert.Equal(view.hidePosVec, button.transform.localPosition);
+		GameWorld.Instance<ShowOrHideMoreAppsSignal>().Dispatch(true);
+		Host.Run(2f);
+		Assert.Equal(view.showPosVec, button.transform.localPosition);
 
 		int requests = 0;
 		GameWorld.Instance<RequestAppShelfSignal>().AddListener(() => requests++);

@@ -3,7 +3,8 @@
  * While showing is wanted, Update polls the location manager at most once a second; once the
  * more-apps slot is ready, it tweens the button in and clears hideIfNotReady, which stops the
  * polling. The show-or-hide signal is subscribed only between OnRegister and OnUnRegister; it sets
- * whether showing is wanted and tweens the button out on hide. A click counts an analytics event
+ * whether showing is wanted and, on hide, tweens the button out and sets hideIfNotReady again, so a
+ * later show polls and tweens it back in. A click counts an analytics event
  * for the Map or Cover scene and then requests the app shelf.
  */
 using strange.extensions.signal.impl;
@@ -112,6 +113,7 @@ namespace TabTale.Zenmenia
 			else
 			{
 				mIsNeedShow = false;
+				hideIfNotReady = true;
 				LeanTween.moveLocal(this.mTargetTransform.gameObject, hidePosVec, 0.5f).setEase(LeanTweenType.easeInBack);
 			}
 		}
