@@ -168,6 +168,12 @@ public class MapTests
 		Assert.Equal(-350f, car.localPosition.x, 1);
 		Assert.Equal(GameCharacterID.Character_1, ended);
 		Assert.True(GameMainController.Instance.GetTouchEnable());
+
+		// A second delivery shows the gift again at full size.
+		GameWorld.Instance<GiftCarStartSignal>().Dispatch(GameSceneID.Spa);
+		Host.Run(1.5f);
+		Assert.True(gift.gameObject.activeSelf);
+		Assert.True(gift.localScale.x > 0.5f);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 }

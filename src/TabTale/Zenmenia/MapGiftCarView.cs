@@ -131,6 +131,7 @@ namespace TabTale.Zenmenia
 		private IEnumerator MoveGift ()
 		{
 			m_Gift.localPosition = Vector3.zero;
+			m_Gift.localScale = Vector3.one;
 			m_Gift.gameObject.SetActive (true);	
 			Vector3 MiddlePos = GetMiddlePos ();
 			Vector3[] tv3Arr = { m_Gift.position, m_Gift.position, GetTopPos (), GetEndPos (), GetEndPos () };
