@@ -1,7 +1,8 @@
 /*
  * Turns pointer events into button callbacks: down and up go through OnButtonPress, which raises
  * onPress and, when PressAnimation is set, scales the object to 1.1 times its Awake scale with a
- * click sound on press and back on release, while a click raises onClick.
+ * click sound on press and back on release, while a click raises onClick. A button turned off by
+ * SetEnable(false) ignores the pointer.
  */
 using System;
 using TabTale;
@@ -50,16 +51,28 @@ public class CCButton : GameView, IPointerDownHandler, IPointerClickHandler, IPo
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
+		if (!this.m_Enable)
+		{
+			return;
+		}
 		this.OnButtonClick();
 	}
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
+		if (!this.m_Enable)
+		{
+			return;
+		}
 		this.OnButtonPress(true);
 	}
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
+		if (!this.m_Enable)
+		{
+			return;
+		}
 		this.OnButtonPress(false);
 	}
 

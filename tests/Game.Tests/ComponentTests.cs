@@ -82,6 +82,15 @@ public class ComponentTests
 		Near(1f, next.transform.localScale.x);
 		Host.Run(1f);
 		Near(1.1f, next.transform.localScale.x);
+
+		int clicks = 0;
+		next.onClick += b => clicks++;
+		next.SetEnable(false);
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Assert.Equal(0, clicks);
+		next.SetEnable(true);
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Assert.Equal(1, clicks);
 		NoException();
 	}
 
