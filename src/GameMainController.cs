@@ -286,6 +286,9 @@ using UnityEngine.EventSystems;
 		{
 			if(enableMask)
 			{
+				// One mask at a time: a second show keeps the mask already there.
+				if(shieldMaskObj != null)
+					return;
 				// The mask is parented under the sibling "DialogCanvas" so that it sits in the
 				// dialog layer.
 				canvasDialogTrans = transform.parent.FindChild("DialogCanvas");

@@ -95,6 +95,12 @@ public class StartTests
 		back.PressBack();
 		Assert.Equal("HomeSelect", Application.loadedLevelName);
 		GameMainController.Instance.SetTouchEnable(true);
+		Transform dialogs = GameWorld.Root.transform.Find("DialogCanvas");
+		GameMainController.Instance.ShowShieldMask(true);
+		GameMainController.Instance.ShowShieldMask(true);
+		GameMainController.Instance.ShowShieldMask(false);
+		Host.Step();
+		Assert.Equal(0, dialogs.childCount);
 
 		Host.RegisterPrefab("Panel_Test", () => new GameObject("Panel_Test"));
 		GameMainController.Instance.ShowPopup("Panel_Test");
