@@ -356,6 +356,9 @@ public class CCSceneBase : GameView, IBackButtonListener
 	}
 
 	protected virtual IEnumerator cameraAnim () {
+		if (mMainCameraAnimGamobject == null) {
+			yield break;
+		}
 		Transform animCamera = Camera.main.transform;
 		Transform cameraAnimPos = mMainCameraAnimGamobject.transform.FindChild ("camera001");
 		Transform cameraAnimTarget = mMainCameraAnimGamobject.transform.FindChild ("camera001.target");
@@ -395,7 +398,9 @@ public class CCSceneBase : GameView, IBackButtonListener
 		}
 		
 		yield return new WaitForSeconds (2.5f);
-		LeanTween.scale (mTakePhotoBtn, Vector3.one *1.1f, 1f).setLoopPingPong();
+		if (mTakePhotoBtn != null) {
+			LeanTween.scale (mTakePhotoBtn, Vector3.one *1.1f, 1f).setLoopPingPong();
+		}
 		
 		mCameraAnimation ["camera001"].normalizedTime = 0;
 		mCameraAnimation.Play ();

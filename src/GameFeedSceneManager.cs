@@ -318,6 +318,8 @@ public class GameFeedSceneManager : CCSceneBase
     /// </summary>
     protected override IEnumerator cameraAnim()
     {
+        if (mMainCameraAnimGamobject == null)
+            yield break;
         Transform animCamera = Camera.main.transform;
         Transform cameraAnimPos = mMainCameraAnimGamobject.transform.FindChild("camera001");
         Transform cameraAnimTarget = mMainCameraAnimGamobject.transform.FindChild("camera001.target");
@@ -365,7 +367,8 @@ public class GameFeedSceneManager : CCSceneBase
         // The 2.5 s wait covers the 2 s camera tween and the 0.8 s button tween.
         yield return new WaitForSeconds(2.5f);
         // Pulses the photo button between scale 1 and 1.1 repeatedly.
-        LeanTween.scale(mTakePhotoBtn, Vector3.one*1.1f, 1).setLoopPingPong();
+        if (mTakePhotoBtn != null)
+            LeanTween.scale(mTakePhotoBtn, Vector3.one*1.1f, 1).setLoopPingPong();
 		mCameraAnimation ["camera001"].normalizedTime = 0f;
 		mCameraAnimation.Play ();
 		// While the clip plays, the main camera follows the animated position and looks at the

@@ -786,7 +786,8 @@ public class RaceSceneManager : CCSceneBase
             LeanTween.move(mTakePhotoBtn, cameraBtnTargetPos, 0.8f);
         }
         yield return new WaitForSeconds(1f);
-        LeanTween.scale(mTakePhotoBtn, Vector3.one * 1.1f, 1f).setLoopPingPong();
+        if (mTakePhotoBtn != null)
+            LeanTween.scale(mTakePhotoBtn, Vector3.one * 1.1f, 1f).setLoopPingPong();
     }
     #endregion
 

@@ -250,6 +250,32 @@ public class PhotoFeedTests
 		NoExceptions();
 	}
 
+	// The bedroom's finale in a scene without the camera move, then in one without the snapshot button.
+	[Fact]
+	public void FinaleRunsWithoutTheCameraMoveOrTheSnapshotButton()
+	{
+		foreach (bool withCamera in new[] { false, true })
+		{
+			GameWorld.Start();
+			Host.RegisterScene("Bedroom", () =>
+			{
+				GameObject manager = GameWorld.Scene();
+				GameWorld.Child(GameObject.FindWithTag("UICamera"), "ProcessBar").AddComponent<GameProcessBarManager>().autoSendGift = false;
+				GameObject anim = new GameObject("CameraAnim");
+				anim.AddComponent<Animation>().AddClip(new AnimationClip(), "camera001");
+				GameWorld.Child(anim, "camera001");
+				GameWorld.Child(anim, "camera001.target").transform.position = new Vector3(0, 1, 5);
+				GameWorld.Set(manager.AddComponent<BedroomSceneManager>(), "mMainCameraAnimGamobjectPrefabs", withCamera ? anim : null);
+			});
+			GameMainController.EnterScene(GameSceneID.Bedroom);
+			Host.Run(1.5f);
+			GameMainController.UICamera.GetComponentInChildren<GameProcessBarManager>().SetValue(100);
+			Host.Run(5f);
+			Assert.Equal(SceneStatus.Complete, GameMainController.SceneStaus);
+			NoExceptions();
+		}
+	}
+
 	// A feed post's item: time and likes texts, the picture, and the delete button two levels down.
 	static GameObject MakeFeedItem()
 	{
