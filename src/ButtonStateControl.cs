@@ -70,6 +70,7 @@ public class ButtonStateControl : TabTale.GameView
         getFreeEffect = null;
         refreshRvSignal.RemoveListener(UpdateState);
         m_RequestUpdatePriceSignal.RemoveListener(UpdateState);
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
     }
 
     /// <summary>

@@ -133,7 +133,7 @@ public class CCSound
 			
 		}
 		
-		if (mAudioSource.clip != null && string.Compare( mAudioSource.clip.name, pAudioName) == 0) {
+		if (mAudioSource.clip != null && string.Compare( mAudioSource.clip.name, mAudioClip.name) == 0) {
 			//上一次也是loop模式就不继续更改了
 			if (mAudioSource.loop) {   return ;  }
 			

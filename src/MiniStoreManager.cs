@@ -62,7 +62,7 @@ public class MiniStoreManager : CCPopupView
 
 			if(Sko.ProductID == GameProductID.FullVersion)
 			{
-				gameObject.transform.localScale = Vector3.one*0.7f;
+				Sko.transform.localScale = Vector3.one*0.7f;
 				LeanTween.scale(Sko.gameObject, Vector3.one*0.95f, 0.7f).setLoopPingPong();
 			}
 		}

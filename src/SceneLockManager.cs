@@ -107,7 +107,7 @@ public class SceneLockManager : CCPopupView
         // reporting HomePlay as locked.
         while (remainingTime.TotalSeconds > 0 && storeData.IsSceneLocked(GameSceneID.HomePlay))
         {
-            string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
+            string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)remainingTime.TotalHours, remainingTime.Minutes, remainingTime.Seconds);
             mCountDownText.text = timeText;
 
             yield return new WaitForSeconds(1f);

@@ -159,7 +159,7 @@ using TabTale.Zenmenia;
 		public const string UB_FirstPartyInvitationOpen = "UB_First_Party_Invitation_Open";
 		public const string UB_FirstPartyInvitationClick = "UB_First_Party_Invitation_Click";
 		public const string UB_FirstParty = "First_Scene_Entry_PartyDesign_Progrssion";
-		public const string UB_SecondParty = "First_Scene_Entry_PartyDesign_Progrssion";
+		public const string UB_SecondParty = "Second_Scene_Entry_PartyDesign_Progrssion";
 		public const string UB_HomePromptGuide = "UB_HomePromptGuide";
 
 		public const string Camera_stagram_UI = "Panel_mobile";

@@ -68,16 +68,15 @@ namespace TabTale
 		{
 			string appVersion = appInfoService.BundleVersion;
 			
-			// Versions are compared as the integers left after removing the dots, so "1.2.3"
-			// becomes 123.
-			int currentVersion = Int32.Parse (appVersion.Replace (".", string.Empty));
+			// Versions are compared part by part, so "1.10" is newer than "1.9".
+			Version currentVersion = new Version (appVersion);
 			
-			int lastUpdateVersion;
-			string lastUpdateVersionString = rateUsStateModel.LastUpdateVersion.Replace (".", string.Empty);
+			Version lastUpdateVersion;
+			string lastUpdateVersionString = rateUsStateModel.LastUpdateVersion;
 			
-			bool parsedSuccessfuly = Int32.TryParse (lastUpdateVersionString, out lastUpdateVersion);
-			// When parsing fails, lastUpdateVersion is 0, so any positive current version leads to
-			// the reset below.
+			bool parsedSuccessfuly = Version.TryParse (lastUpdateVersionString, out lastUpdateVersion);
+			// When parsing fails, lastUpdateVersion is null, which every current version is newer
+			// than, so the reset below follows.
 			if (!parsedSuccessfuly) {
 				UnityEngine.Debug.LogWarning ("[RateUsService] Warning - Could not parse last version updated by rate us service");
 			}

@@ -34,6 +34,7 @@ namespace TabTale.Zenmenia
             control.Shadow.ResetRootOffset();
             control.Shadow.defaultScale = new Vector3(1f, 1f, 1.5f);
             control.Shadow.RootOffset = new Vector3(0.06f,0,0.13f);
+            tShadowOffsetY = control.Shadow.OffsetY;
             control.Shadow.OffsetY = -0.52f;
 
             mAnimCtrl.SetAnimationData(new GameCoverPageAnimation());
