@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -81,6 +82,54 @@ public class ComponentTests
 		Near(1f, next.transform.localScale.x);
 		Host.Run(1f);
 		Near(1.1f, next.transform.localScale.x);
+
+		int clicks = 0;
+		next.onClick += b => clicks++;
+		next.SetEnable(false);
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Assert.Equal(0, clicks);
+		next.SetEnable(true);
+		PointerHost.Click(next.gameObject, Vector2.zero);
+		Assert.Equal(1, clicks);
+		NoException();
+	}
+
+	// A drag item grows while pressed and lets go of the press when the drag begins.
+	[Fact]
+	public void DragItemGrowsWhilePressedAndLetsGoWhenDragged()
+	{
+		GameWorld.Start();
+		GameWorld.Scene();
+		CCDragButton item = GameWorld.Child(GameMainController.Canvas_UI, "Item").AddComponent<CCDragButton>();
+		Host.Step();
+		bool? pressed = null;
+		item.onPress = (b, press) => pressed = press;
+		PointerHost.Down(item.gameObject, new Vector2(100, 100));
+		Near(1.1f, item.transform.localScale.x);
+		PointerHost.BeginDrag(item.gameObject, new Vector2(100, 100));
+		PointerHost.Drag(item.gameObject, new Vector2(300, 200), new Vector2(200, 100));
+		Assert.False(pressed);
+		Near(1f, item.transform.localScale.x);
+		PointerHost.Up(item.gameObject, new Vector2(300, 200));
+		PointerHost.EndDrag(item.gameObject, new Vector2(300, 200));
+		Host.Run(1f);
+		NoException();
+	}
+
+	// A checklist of ten items, three of them finished.
+	[Fact]
+	public void ChecklistShowsTheShareOfFinishedItems()
+	{
+		GameWorld.Start();
+		GameItemID[] ids = ((GameItemID[])System.Enum.GetValues(typeof(GameItemID))).Skip(1).Take(10).ToArray();
+		Host.RegisterPrefab("check_popup", () => FeedTests.CheckPopup("check_popup", ids));
+		foreach (GameItemID id in ids.Take(3))
+			GameData.Instance.SetCurSceneItemFinish(id);
+		GameMainController.Instance.ShowPopup("check_popup");
+		Host.Step();
+		GameCheckPopupView check = Object.FindObjectOfType<GameCheckPopupView>();
+		Assert.Equal("30%", check.ProcressText.text);
+		Near(0.3f, check.ProcressImage.fillAmount);
 		NoException();
 	}
 
