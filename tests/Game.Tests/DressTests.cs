@@ -15,10 +15,13 @@ public class DressTests
 	static DressUIControl UI;
 	static DressColorButton[] Swatches;
 
-	// The first start and the way into the wardrobe; the player is Character_1.
-	internal static void Open()
+	// A start (the first unless the saved data is kept) and the way into the wardrobe; the player is
+	// Character_1 unless another pet is given.
+	internal static void Open(bool keepData = false, GameCharacterID? pet = null)
 	{
-		GameWorld.Start();
+		GameWorld.Start(keepData);
+		if (pet.HasValue)
+			GameWorld.Instance<CCCharacterManager>().SetCharacter(pet.Value);
 		RegisterPrefabs();
 		Host.RegisterScene("Dress", BuildScene);
 		Enter(GameSceneID.Dress);
@@ -191,10 +194,7 @@ public class DressTests
 		Click(Item(4));
 		Assert.Equal(new[] { 17, 17 }, stars);
 
-		GameWorld.Start(keepData: true);
-		RegisterPrefabs();
-		Host.RegisterScene("Dress", BuildScene);
-		Enter(GameSceneID.Dress);
+		Open(keepData: true);
 		Assert.Equal(4, Pet.GetDressItem(DressType.Top).m_index);
 		NoExceptions();
 	}
@@ -203,11 +203,7 @@ public class DressTests
 	[Fact]
 	public void AnEarHidingHeaddressKeepsThePetsOwnBodyAndTakingAllOffIsKept()
 	{
-		GameWorld.Start();
-		GameWorld.Instance<CCCharacterManager>().SetCharacter(GameCharacterID.Character_3);
-		RegisterPrefabs();
-		Host.RegisterScene("Dress", BuildScene);
-		Enter(GameSceneID.Dress);
+		Open(pet: GameCharacterID.Character_3);
 		Transform pet = GameWorld.Instance<CCCharacterManager>().MainCharacter.transform;
 		Assert.NotNull(pet.Find("pet_noear(Clone)"));
 		Click(Item(4));
@@ -218,11 +214,7 @@ public class DressTests
 		Assert.NotNull(pet.Find("pet_003(Clone)"));
 		Assert.Null(pet.Find("pet_noear(Clone)"));
 
-		GameWorld.Start(keepData: true);
-		GameWorld.Instance<CCCharacterManager>().SetCharacter(GameCharacterID.Character_3);
-		RegisterPrefabs();
-		Host.RegisterScene("Dress", BuildScene);
-		Enter(GameSceneID.Dress);
+		Open(keepData: true, pet: GameCharacterID.Character_3);
 		Assert.Equal(0, Pet.GetDressItem(DressType.Headdress).m_index);
 		NoExceptions();
 	}
