@@ -85,12 +85,12 @@ public class CCButton : GameView, IPointerDownHandler, IPointerClickHandler, IPo
 		{
 			return;
 		}
-		float d = (!press) ? 1f : 1.1f;
+		float scale = (!press) ? 1f : 1.1f;
 		if (press)
 		{
 			CCSound.Play("1.01");
 		}
-		base.transform.localScale = this._localScale * d;
+		base.transform.localScale = this._localScale * scale;
 	}
 
 	public void SetEnable(bool enable)

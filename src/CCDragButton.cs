@@ -53,7 +53,7 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerClickHandler,
 	{
 	};
 
-	public Action<CCDragButton, bool> onPress = delegate(CCDragButton CCDragButton, bool press)
+	public Action<CCDragButton, bool> onPress = delegate(CCDragButton button, bool press)
 	{
 	};
 
@@ -141,12 +141,12 @@ public class CCDragButton : GameView, IPointerDownHandler, IPointerClickHandler,
 		{
 			return;
 		}
-		float d = (!press) ? 1f : 1.1f;
+		float scale = (!press) ? 1f : 1.1f;
 		if (press)
 		{
 			CCSound.Play("1.01");
 		}
-		base.transform.localScale = this._localScale * d;
+		base.transform.localScale = this._localScale * scale;
 		this.onPress(this, press);
 	}
 

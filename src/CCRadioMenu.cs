@@ -30,8 +30,8 @@ public class CCRadioMenu : TabTale.GameView
 	{
 		base.Awake();
 		
-		IRadioButton[] enabledImages = transform.GetComponentsInChildren<IRadioButton>();
-		m_ButtonList = new List<IRadioButton>(enabledImages);
+		IRadioButton[] buttons = transform.GetComponentsInChildren<IRadioButton>();
+		m_ButtonList = new List<IRadioButton>(buttons);
 	}
 
 	void OnButtonSelected(IRadioButton button)

@@ -303,10 +303,10 @@ public class CCSceneBase : GameView, IBackButtonListener
 
     protected void SendEntytCount(string pSceneName = "") {
 
-        String scenesCoord = CCFlurry.SceneName(m_GameData.CurSceneID);
+        String sceneName = CCFlurry.SceneName(m_GameData.CurSceneID);
 
         if (!String.IsNullOrEmpty(pSceneName)) {
-            scenesCoord = pSceneName;
+            sceneName = pSceneName;
         }
 
 
@@ -316,7 +316,7 @@ public class CCSceneBase : GameView, IBackButtonListener
         
         String Lock = StoreData.Instance.IsSceneLocked(m_GameData.CurSceneID) ? "locked" : "unlocked";
 
-        String sceneEntyName = String.Format("{0}_entry_{1}", scenesCoord, Lock);
+        String sceneEntyName = String.Format("{0}_entry_{1}", sceneName, Lock);
         
         CCFlurry.CountWithLuanchInfo(sceneEntyName, "Scene_Entries_Count", m_Record.SceneEntryCount); 
         

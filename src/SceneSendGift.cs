@@ -26,12 +26,12 @@ public class SceneSendGift : GameView
 
     public static SceneSendGift Create() 
     {
-        Camera mainCamera = GameMainController.UICamera;
-        SceneSendGift Temp = CCLoad.LoadResource<SceneSendGift>("scene_gift_canvas", mainCamera.transform, true);
+        Camera uiCamera = GameMainController.UICamera;
+        SceneSendGift gift = CCLoad.LoadResource<SceneSendGift>("scene_gift_canvas", uiCamera.transform, true);
         // The loaded Canvas renders through the UI camera that it was parented under.
-        Temp.GetComponent<Canvas>().worldCamera = mainCamera;
+        gift.GetComponent<Canvas>().worldCamera = uiCamera;
         CCSound.Play("1.12");
-        return Temp;
+        return gift;
     }
 
 
