@@ -88,7 +88,7 @@ public class CCSceneBase : GameView, IBackButtonListener
 		PlayStart();
 
 		if (mMainCameraAnimGamobjectPrefabs != null) {
-			mMainCameraAnimGamobject = GameObject.Instantiate(mMainCameraAnimGamobjectPrefabs) as GameObject;
+			mMainCameraAnimGamobject = GameObject.Instantiate(mMainCameraAnimGamobjectPrefabs);
 			mCameraAnimation = mMainCameraAnimGamobject.GetComponent("Animation") as Animation;
 			mCameraAnimation.playAutomatically = false;
 		}

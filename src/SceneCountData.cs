@@ -20,8 +20,7 @@ public class SceneCountData
 
     public int Get( GameSceneID pSceneID )
     {
-        int count = m_Record.GetInt( GetKey( pSceneID ) );
-        return count;
+        return m_Record.GetInt( GetKey( pSceneID ) );
     }
 
     public void Add( GameSceneID pSceneID )
