@@ -327,9 +327,7 @@ public class BedroomDragItem : CCDragButton,IGameItem
 
     CCButtonAniData GetAnimData()
     {
-        GameItemID id = ItemID;
-        CCButtonAniData data = m_GameData.GetButtonAniData(id);
-        return data;
+        return m_GameData.GetButtonAniData(ItemID);
     }
 
     void AddStar(GameItemID pID)

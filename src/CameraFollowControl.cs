@@ -33,7 +33,7 @@ public class CameraFollowControl : MonoBehaviour {
     void Start()
     {
         // Needs an Animation with a default clip at Start; Length reports that clip's duration.
-        m_length = ((Animation)GetComponent<Animation>()).clip.length;
+        m_length = GetComponent<Animation>().clip.length;
     }
 
     public void PlayAnimation()

@@ -26,8 +26,7 @@ public struct HomeItemInfo
     }
     public override string ToString()
     {
-        string str = tag.ToString() + "," + color.ToString();
-        return str;
+        return tag.ToString() + "," + color.ToString();
     }
     public static bool operator ==(HomeItemInfo left, HomeItemInfo right)
     {
@@ -364,8 +363,7 @@ public class HomeData
             return string.Empty;
         }
         HomeIconData hid = dict[tag];
-        string name = string.Format("button/{0}", hid.IconName);
-        return name;
+        return string.Format("button/{0}", hid.IconName);
     }
 
     public string GetPrefabsName(HomeItemTag tag)
@@ -654,21 +652,17 @@ public class HomeData
 
     public string GetGiftName(HomeItemTag Tag)
     {
-        HomeData mHomeData = Instance;
-        HomeGiftSlot hg = mHomeData.mGiftDict[GameData.CurCharaterID];
+        HomeGiftSlot hg = Instance.mGiftDict[GameData.CurCharaterID];
         GameSceneID sid = hg.GetGiftSceneID(Tag);
         int idx = hg.GetIndex(Tag);
         string charStr = CCEnum.Get(GameData.CurCharaterID);
-        string art = string.Format("{0}_{1}_{2}", charStr, idx, Tag.ToString());
-        return art;
+        return string.Format("{0}_{1}_{2}", charStr, idx, Tag.ToString());
     }
 
     public GameSceneID GetGiftSceneID(HomeItemTag Tag)
     {
-        HomeData mHomeData = Instance;
-        HomeGiftSlot hg = mHomeData.mGiftDict[GameData.CurCharaterID];
-        GameSceneID sid = hg.GetGiftSceneID(Tag);
-        return sid;
+        HomeGiftSlot hg = Instance.mGiftDict[GameData.CurCharaterID];
+        return hg.GetGiftSceneID(Tag);
     }
 
     public GameCharacterID GetEnableCharacter()

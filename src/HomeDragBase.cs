@@ -364,12 +364,10 @@ public class HomeDragBase : GameView
 
         if (IsInCollision())
         {
-            var e1 = gameObject.GetComponentInChildren<MeshRenderer>();
             SetCollisionColor();
         }
         else
         {
-            var e1 = gameObject.GetComponentInChildren<MeshRenderer>();
             SetMoveColor();
         }
     }

@@ -108,8 +108,7 @@ public class HomeGiftSlot
     {
         GameSceneID ID = GetGiftSceneID(tag);
         List<HomeItemTag> tagList = mGiftDict[ID];
-        int index = tagList.IndexOf(tag)+1;
-        return index;
+        return tagList.IndexOf(tag)+1;
     }
 
     public GameSceneID GetGiftSceneID(HomeItemTag tag)

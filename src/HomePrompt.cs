@@ -64,8 +64,7 @@ public class HomePrompt : GameView
         {
             return null;
         }
-        var prompt = go.GetComponent<HomePrompt>();
-        return prompt;
+        return go.GetComponent<HomePrompt>();
     }
 
     protected override void Awake()

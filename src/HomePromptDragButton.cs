@@ -189,8 +189,7 @@ public class HomePromptDragButton : CCDragButton,IGameItem
         IsPlaying = false;
         OnCCDragEnd(endPointerData);
 
-        var _play = FindObjectOfType<HomeControlPlay>();
-        _play.HideHand();
+        FindObjectOfType<HomeControlPlay>().HideHand();
     }
 
     IEnumerator DelayDestory(GameObject obj, float time)

@@ -497,8 +497,8 @@ public class HomeSceneManager : CCSceneBase
             JsonData background = role["background"];
             string wall = background["wall"].ToString();
             string floor = background["floor"].ToString();
-            HomeItemTag walltag = (HomeItemTag)(int)System.Enum.Parse(typeof(HomeItemTag),wall);
-            HomeItemTag floortag = (HomeItemTag)(int)System.Enum.Parse(typeof(HomeItemTag),floor);
+            HomeItemTag walltag = (HomeItemTag)System.Enum.Parse(typeof(HomeItemTag),wall);
+            HomeItemTag floortag = (HomeItemTag)System.Enum.Parse(typeof(HomeItemTag),floor);
             m_BgControl.SetBg(walltag);
             m_BgControl.SetBg(floortag);
         }
@@ -556,8 +556,7 @@ public class HomeSceneManager : CCSceneBase
 
     HomeDragBase[] GetHomeBaseList()
     {
-        HomeDragBase[] curdragItems = m_GragItemRoot.GetComponentsInChildren<HomeDragBase>();
-        return curdragItems;
+        return m_GragItemRoot.GetComponentsInChildren<HomeDragBase>();
     }
 
     protected override void OnButtonClick(CCButton button)

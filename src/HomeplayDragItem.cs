@@ -274,8 +274,7 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 
 
         GameItemID ID = ItemID;
-        var next = CCTool.RandomBool ? (int)GameItemID.Homeplay_TV_01 : (int)GameItemID.Homeplay_TV_02;
-        ID = (GameItemID)next;
+        ID = CCTool.RandomBool ? GameItemID.Homeplay_TV_01 : GameItemID.Homeplay_TV_02;
 		if (mLastDiskAnimList.Contains(ID))
 		{
 			if (mLastDiskAnimList.Count < 2)
@@ -455,8 +454,7 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 	{
 		GameItemID ID = ItemID;
 		if (ItemID == GameItemID.Homeplay_Phone) {
-			var next1 = CCTool.RandomBool ? (int)GameItemID.Homeplay_Phone_01 : (int)GameItemID.Homeplay_Phone_02;
-			ID = (GameItemID)next1;
+			ID = CCTool.RandomBool ? GameItemID.Homeplay_Phone_01 : GameItemID.Homeplay_Phone_02;
 
 			if (mLastPhoneAnimList.Contains (ID)) {
 				if (mLastPhoneAnimList.Count < 2) {

@@ -230,8 +230,7 @@ namespace TabTale.Zenmenia
 
         private float GetRandomTime()
         {
-            float randomTime = Random.Range(2f, Min_Z);
-            return randomTime;
+            return Random.Range(2f, Min_Z);
         }
 
         private void BallMoveToCharacter(float MoveTime)
