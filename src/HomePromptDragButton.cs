@@ -284,9 +284,9 @@ public class HomePromptDragButton : CCDragButton,IGameItem
             {
                 start = time;
             }
-            int value = (int)(start/time * 100f);
+            int value = (int)(start/time * GameProcessBarManager.MaxValue);
             processBar.SetValue(value);
-            if (value == 100)
+            if (value == GameProcessBarManager.MaxValue)
             {
                 break;
             }
@@ -309,7 +309,7 @@ public class HomePromptDragButton : CCDragButton,IGameItem
     private void AddStar(GameItemID pID)
     {
         GameProcessBarManager pbm = FindObjectOfType<GameProcessBarManager>();
-        pbm.SetValue(100);
+        pbm.SetValue(GameProcessBarManager.MaxValue);
     }
 
     public void SetItemID(GameItemID ID)
