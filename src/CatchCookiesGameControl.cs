@@ -39,7 +39,7 @@ public class CatchCookiesGameControl : HomeGameControl
     private GameObject headBoneObject;
     private BoxCollider headBoxcollider;
     private CapsuleCollider bodyCollider;
-    private GameObject bubbleParentPanel;
+    private GameObject tipsPanel;
     
     private Camera mUICamera;
 
@@ -58,7 +58,7 @@ public class CatchCookiesGameControl : HomeGameControl
         recordBooStartPosX = mAnimCtrl.transform.position.x;
         headBoneObject = GameObject.FindWithTag("Head_Bone");
         bodyCollider = mAnimCtrl.gameObject.GetComponent<CapsuleCollider>();
-        bubbleParentPanel = GameMainController.Canvas_UI.transform.FindChild("panel_GameItem").gameObject;
+        tipsPanel = GameMainController.Canvas_UI.transform.FindChild("panel_GameItem").gameObject;
 
         mUICamera = GameMainController.UICamera;
         EnableGuide = GameMainController.Record.GetGuideEnale("Guide_Park_catchCookie");
@@ -360,7 +360,7 @@ public class CatchCookiesGameControl : HomeGameControl
     {
         Vector3 v3 = Camera.main.WorldToScreenPoint(go.transform.position);
         v3 = mUICamera.ScreenToWorldPoint(v3);
-        CreateTips(v3, bubbleParentPanel, score);
+        CreateTips(v3, tipsPanel, score);
         AddScore(score);
     }
 }

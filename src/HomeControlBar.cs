@@ -140,13 +140,13 @@ public class HomeControlBar : GameView
 	protected HomeBarData GetBarData()
 	{
 		HomeBarData checkData = new HomeBarData();
-		HomeBarData time1Data = HomeData.Instance.GetBarData(GameCharacterID.Character_1);
+		HomeBarData savedData = HomeData.Instance.GetBarData(GameCharacterID.Character_1);
 		
 		List<HomeItemTag> SortList = HomeData.Instance.GetSortList();
 
 		foreach(HomeItemTag tag in SortList)
 		{
-			HomeItemCount itemCount = time1Data.GetItemData(tag);
+			HomeItemCount itemCount = savedData.GetItemData(tag);
 			if(itemCount == null)
 				continue;
 			

@@ -240,9 +240,9 @@ public class HomeSceneManager : CCSceneBase
 
     protected HomeDragBase GetDragItem(Vector3 position)
     {
-        HomeDragBase m_DragItem = null;
+        HomeDragBase dragItem = null;
         if(m_CharacterControl.IsTouchCharacter())
-            return m_DragItem;
+            return dragItem;
 
         List<RaycastHit> DragItems = CCCollider.GetHitList<HomeDragBase>(position);
         RaycastHit curhit = new RaycastHit();
@@ -259,15 +259,15 @@ public class HomeSceneManager : CCSceneBase
         }
         if(curhit.collider != null)
         {
-            m_DragItem = curhit.transform.GetComponent<HomeDragBase>();//方块状体
-            HomeDragProps tItem = GetTouchItem<HomeDragProps>(m_DragItem.transform ,position);//道具查找
+            dragItem = curhit.transform.GetComponent<HomeDragBase>();//方块状体
+            HomeDragProps tItem = GetTouchItem<HomeDragProps>(dragItem.transform ,position);//道具查找
             if (tItem != null)
             {
-                m_DragItem = tItem;
+                dragItem = tItem;
             }
         }
 
-        return m_DragItem;
+        return dragItem;
     }
 
     private T GetTouchItem<T>(Transform root , Vector3 position) where T : HomeDragBase

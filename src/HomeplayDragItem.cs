@@ -97,8 +97,8 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 		}
 		if (press) {
 			OriginLocalPos = transform.localPosition;
-			Vector3 height = m_CharacterManager.MainCharacter.Bone.BodyMiddlePos;
-		    GameMainController.Guide.ShowFinger(transform.position,height);
+			Vector3 centerPos = m_CharacterManager.MainCharacter.Bone.BodyMiddlePos;
+		    GameMainController.Guide.ShowFinger(transform.position,centerPos);
 		}
 		else if (!InDrag) {
 			GameMainController.Guide.Hide ();
@@ -160,7 +160,7 @@ public class HomeplayDragItem : CCDragButton,IGameItem
                 if (ItemID != GameItemID.Homeplay_TV)
                     StartCoroutine(PlayAnimation());
                 else
-                    StartCoroutine(PlayAnimation2());
+                    StartCoroutine(PlayDiskAnimation());
                 LeanTween.move(itemPanel,new Vector3(150,0,0),0.3f);
             }
 			endPointerData = eventData;
@@ -267,7 +267,7 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 
 
 
-    private IEnumerator PlayAnimation2()
+    private IEnumerator PlayDiskAnimation()
     {
         GameMainController.SceneStaus = SceneStatus.Using;
 
