@@ -189,8 +189,7 @@ public class HomePromptDragButton : CCDragButton,IGameItem
         IsPlaying = false;
         OnCCDragEnd(endPointerData);
 
-        var _play = FindObjectOfType<HomeControlPlay>();
-        _play.HideHand();
+        FindObjectOfType<HomeControlPlay>().HideHand();
     }
 
     IEnumerator DelayDestory(GameObject obj, float time)
@@ -285,9 +284,9 @@ public class HomePromptDragButton : CCDragButton,IGameItem
             {
                 start = time;
             }
-            int value = (int)(start/time * 100f);
+            int value = (int)(start/time * GameProcessBarManager.MaxValue);
             processBar.SetValue(value);
-            if (value == 100)
+            if (value == GameProcessBarManager.MaxValue)
             {
                 break;
             }
@@ -310,7 +309,7 @@ public class HomePromptDragButton : CCDragButton,IGameItem
     private void AddStar(GameItemID pID)
     {
         GameProcessBarManager pbm = FindObjectOfType<GameProcessBarManager>();
-        pbm.SetValue(100);
+        pbm.SetValue(GameProcessBarManager.MaxValue);
     }
 
     public void SetItemID(GameItemID ID)

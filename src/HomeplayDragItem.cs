@@ -97,8 +97,8 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 		}
 		if (press) {
 			OriginLocalPos = transform.localPosition;
-			Vector3 height = m_CharacterManager.MainCharacter.Bone.BodyMiddlePos;
-		    GameMainController.Guide.ShowFinger(transform.position,height);
+			Vector3 centerPos = m_CharacterManager.MainCharacter.Bone.BodyMiddlePos;
+		    GameMainController.Guide.ShowFinger(transform.position,centerPos);
 		}
 		else if (!InDrag) {
 			GameMainController.Guide.Hide ();
@@ -160,7 +160,7 @@ public class HomeplayDragItem : CCDragButton,IGameItem
                 if (ItemID != GameItemID.Homeplay_TV)
                     StartCoroutine(PlayAnimation());
                 else
-                    StartCoroutine(PlayAnimation2());
+                    StartCoroutine(PlayDiskAnimation());
                 LeanTween.move(itemPanel,new Vector3(150,0,0),0.3f);
             }
 			endPointerData = eventData;
@@ -267,15 +267,14 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 
 
 
-    private IEnumerator PlayAnimation2()
+    private IEnumerator PlayDiskAnimation()
     {
         GameMainController.SceneStaus = SceneStatus.Using;
 
 
 
         GameItemID ID = ItemID;
-        var next = CCTool.RandomBool ? (int)GameItemID.Homeplay_TV_01 : (int)GameItemID.Homeplay_TV_02;
-        ID = (GameItemID)next;
+        ID = CCTool.RandomBool ? GameItemID.Homeplay_TV_01 : GameItemID.Homeplay_TV_02;
 		if (mLastDiskAnimList.Contains(ID))
 		{
 			if (mLastDiskAnimList.Count < 2)
@@ -455,8 +454,7 @@ public class HomeplayDragItem : CCDragButton,IGameItem
 	{
 		GameItemID ID = ItemID;
 		if (ItemID == GameItemID.Homeplay_Phone) {
-			var next1 = CCTool.RandomBool ? (int)GameItemID.Homeplay_Phone_01 : (int)GameItemID.Homeplay_Phone_02;
-			ID = (GameItemID)next1;
+			ID = CCTool.RandomBool ? GameItemID.Homeplay_Phone_01 : GameItemID.Homeplay_Phone_02;
 
 			if (mLastPhoneAnimList.Contains (ID)) {
 				if (mLastPhoneAnimList.Count < 2) {
