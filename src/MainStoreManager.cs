@@ -75,13 +75,13 @@ public class MainStoreManager : CCPopupView
 		popupkey = "store";
 
 		StoreItemButton[] StoreProdut = GetComponentsInChildren<StoreItemButton> ();
-		foreach(StoreItemButton Sko in StoreProdut)
+		foreach(StoreItemButton itemButton in StoreProdut)
 		{
-			Sko.afterPurchased = AfterPurchased;
-			if(Sko.ProductID == GameProductID.FullVersion)
+			itemButton.afterPurchased = AfterPurchased;
+			if(itemButton.ProductID == GameProductID.FullVersion)
 			{
-				Sko.transform.localScale = Vector3.one*0.95f;
-				LeanTween.scale(Sko.gameObject, Vector3.one*1.0f, 0.7f).setLoopPingPong();
+				itemButton.transform.localScale = Vector3.one*0.95f;
+				LeanTween.scale(itemButton.gameObject, Vector3.one*1.0f, 0.7f).setLoopPingPong();
 			}
 		}
 

@@ -56,14 +56,14 @@ public class MiniStoreManager : CCPopupView
 		popupkey = "store";
 
 		StoreItemButton[] StoreProdut = GetComponentsInChildren<StoreItemButton> ();
-		foreach(StoreItemButton Sko in StoreProdut)
+		foreach(StoreItemButton itemButton in StoreProdut)
 		{
-			Sko.afterPurchased = AfterPurchased;
+			itemButton.afterPurchased = AfterPurchased;
 
-			if(Sko.ProductID == GameProductID.FullVersion)
+			if(itemButton.ProductID == GameProductID.FullVersion)
 			{
-				Sko.transform.localScale = Vector3.one*0.7f;
-				LeanTween.scale(Sko.gameObject, Vector3.one*0.95f, 0.7f).setLoopPingPong();
+				itemButton.transform.localScale = Vector3.one*0.7f;
+				LeanTween.scale(itemButton.gameObject, Vector3.one*0.95f, 0.7f).setLoopPingPong();
 			}
 		}
 		
