@@ -275,11 +275,9 @@ public class ButtonStateControl : TabTale.GameView
     /// </summary>
     string GetRVName()
     {
-        GameSceneID m_CurSceneID = m_MainControl.gameData.CurSceneID;
-        string sender = string.Empty;
-        sender = CCFlurry.SceneName(m_CurSceneID);
-        if (string.IsNullOrEmpty(sender)) return sender;
+        string sceneName = CCFlurry.SceneName(m_MainControl.gameData.CurSceneID);
+        if (string.IsNullOrEmpty(sceneName)) return sceneName;
         if (string.IsNullOrEmpty(m_RVFlurry)) return m_RVFlurry;
-        return sender + "_" + m_RVFlurry;
+        return sceneName + "_" + m_RVFlurry;
     }
 }

@@ -40,17 +40,17 @@ public class GameCoverPageAnimation : ISceneAnimationData
     /// </summary>
     public CCAnimationData GetNextAnimData()
     {
-        int tempTuoI = UnityEngine.Random.Range(0, m_basicData.Count);
+        int randomIndex = UnityEngine.Random.Range(0, m_basicData.Count);
         if (m_isPlayData.Count == m_basicData.Count)
         {
             m_isPlayData.Clear();
         }
-        while (m_isPlayData.Contains(m_basicData[tempTuoI]))
+        while (m_isPlayData.Contains(m_basicData[randomIndex]))
         {
-            tempTuoI = UnityEngine.Random.Range(0, m_basicData.Count);
+            randomIndex = UnityEngine.Random.Range(0, m_basicData.Count);
         }
-        m_isPlayData.Add(m_basicData[tempTuoI]);
-        return m_basicData[tempTuoI];
+        m_isPlayData.Add(m_basicData[randomIndex]);
+        return m_basicData[randomIndex];
     }
 
     public CCAnimationData GetTouchData(CharacterPart part)

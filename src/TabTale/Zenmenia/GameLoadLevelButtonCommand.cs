@@ -210,7 +210,7 @@ namespace TabTale.Zenmenia
 
                 // The current sound setting is saved here and restored only after the ad reports
                 // closed.
-                bool tAudioMuteStatus = CCSound.GetSoundEnable();
+                bool tSoundEnabled = CCSound.GetSoundEnable();
                 m_CharacterManager.MainCharacter.Animation.SetStopSound();
                 CCSound.SetSoundEnable(false);
 
@@ -220,7 +220,7 @@ namespace TabTale.Zenmenia
                     yield return new WaitForEndOfFrame();
                 }
 
-                CCSound.SetSoundEnable(tAudioMuteStatus);
+                CCSound.SetSoundEnable(tSoundEnabled);
             }
         }
     }

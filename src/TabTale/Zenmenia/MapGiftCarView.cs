@@ -102,9 +102,9 @@ namespace TabTale.Zenmenia
 
 		private void MoveCarSignal (GameSceneID pID)
 		{
-			Image mTurnIconSprite = m_Gift.GetComponent<Image> ();
-			mTurnIconSprite.sprite = HomeData.CreateGiftSprite (pID);
-			mTurnIconSprite.SetNativeSize ();
+			Image giftImage = m_Gift.GetComponent<Image> ();
+			giftImage.sprite = HomeData.CreateGiftSprite (pID);
+			giftImage.SetNativeSize ();
 			StartCoroutine (MoveCar ());
 		}
 
