@@ -219,7 +219,7 @@ public class ButtonStateControl : TabTale.GameView
         {
             if(getFreeEffect != null)
             {
-                 GameObject tEffectObj = GameObject.Instantiate(getFreeEffect) as GameObject;
+                 GameObject tEffectObj = GameObject.Instantiate(getFreeEffect);
                  tEffectObj.transform.SetParent(transform);
                  tEffectObj.transform.localPosition = Vector3.zero;
                  tEffectObj.transform.localEulerAngles = Vector3.zero;

@@ -81,8 +81,7 @@ public class GameContext : BaseContext
 		
 		// Binding the existing GameData.Instance with ToValue means injected GameData is the same
 		// object that code reading GameData.Instance directly sees.
-		GameData _gameData = GameData.Instance;
-		injectionBinder.Bind<GameData>().ToValue(_gameData);
+		injectionBinder.Bind<GameData>().ToValue(GameData.Instance);
 
 		injectionBinder.Bind<GameLoadLevelSignal>().ToSingleton();
 		// Dispatching GameLoadLevelSignal runs GameLoadLevelButtonCommand. The delayed and

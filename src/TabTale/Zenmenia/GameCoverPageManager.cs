@@ -93,8 +93,7 @@ namespace TabTale.Zenmenia
         /// </summary>
         protected override void OnButtonClick(CCButton button)
         {
-            GameButtonID tType = button.ButtonID;
-            switch (tType)
+            switch (button.ButtonID)
             {
                 case GameButtonID.Scene_Back:
                     CCFlurry.Count("Cover", "Clicks", "Play");

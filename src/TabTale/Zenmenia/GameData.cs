@@ -695,8 +695,7 @@ namespace TabTale.Zenmenia
 			if (!targetSceneName.ContainsKey (pTargetSceneId)) {
 				pTargetSceneId = GameSceneID.CoverPage;
 			}
-			string lSceneName = targetSceneName [pTargetSceneId];
-			return lSceneName;
+			return targetSceneName [pTargetSceneId];
 		}
 
 		public string GetCurSceneName(){
@@ -749,8 +748,7 @@ namespace TabTale.Zenmenia
 
 		public void SetStatusCount (GameSceneID ID, int Count)
 		{
-			SceneProcessData L_SceneData = GetSceneProcessData (ID);
-			L_SceneData.SceneValue = Count;
+			GetSceneProcessData (ID).SceneValue = Count;
 		}
 
 		public static bool IsLeftClick

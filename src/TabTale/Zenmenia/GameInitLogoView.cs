@@ -25,8 +25,7 @@ namespace TabTale.Zenmenia
         {
             // English is the fallback when nothing below matches.
             GameLanguage language = GameLanguage.English;
-            RuntimePlatform platform = Application.platform;
-            switch (platform)
+            switch (Application.platform)
             {
                 case RuntimePlatform.Android:
                     {
