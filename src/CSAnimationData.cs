@@ -58,7 +58,7 @@ public class CSAnimationData : ISceneAnimationData {
         if (m_LastAnimation != null)
         {
             int index = Random.Range(1, 4);
-            m_RandomData.Insert(index, m_LastAnimation as CCAnimationData);
+            m_RandomData.Insert(index, m_LastAnimation);
         }
     }
 

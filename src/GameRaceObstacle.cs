@@ -9,7 +9,7 @@ public class GameRaceObstacle : MonoBehaviour {
     void Start(){
 		if(mObstacleId != GameObstacleId.Bone &&
             mObstacleId != GameObstacleId.Finish &&
-           (int)mObstacleId != 0){
+           mObstacleId != GameObstacleId.None){
 			gameObject.layer = LayerMask.NameToLayer("Obstacle");
 		}
 

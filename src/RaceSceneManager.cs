@@ -112,7 +112,7 @@ public class RaceSceneManager : CCSceneBase
         shadow.followY = false;
         shadow.gameObject.transform.localScale *= Init_Speed;
         m_CharacterManager.MainCharacter.transform.localScale = (Vector3.one * Init_Speed);
-        mShadowMaterial = UnityEngine.Object.Instantiate(shadow.gameObject.GetComponent<Renderer>().material) as Material;
+        mShadowMaterial = UnityEngine.Object.Instantiate(shadow.gameObject.GetComponent<Renderer>().material);
         mRaceShadow.SetVector("_QOffset", m_GameData.OfferSet);
         shadow.gameObject.GetComponent<Renderer>().material = mRaceShadow;
         m_GameData.needChangeWithTimeList.Add(mRaceShadow);
@@ -236,7 +236,7 @@ public class RaceSceneManager : CCSceneBase
             GameAIPlayerController pAIController = pRootObj.AddComponent<GameAIPlayerController>();
 
             string aiplayername = i == 0 ? "tallenor" : "molly";
-            GameObject roleTemp = (GameObject)CCTool.AddChild(pRootObj, Resources.Load(aiplayername) as GameObject);
+            GameObject roleTemp = CCTool.AddChild(pRootObj, Resources.Load(aiplayername) as GameObject);
             roleTemp.transform.parent = pRootObj.transform;
             roleTemp.transform.position = new Vector3(pX, 0, 0);
             roleTemp.transform.localScale = Vector3.one * 100f;
@@ -248,7 +248,7 @@ public class RaceSceneManager : CCSceneBase
             mAIPlayers[i].onTriggerPuppy += OnPuppyTriggerAI;
 
             //shadow
-            GameObject shodow = (GameObject)CCTool.AddChild(pRootObj, Resources.Load("CharacterShadow") as GameObject);
+            GameObject shodow = CCTool.AddChild(pRootObj, Resources.Load("CharacterShadow") as GameObject);
             GameShadow roleshdow = shodow.GetComponent<GameShadow>();
             roleshdow.SetFollowRootTrans(roleTemp.transform);
             roleshdow.followY = false;
@@ -447,7 +447,7 @@ public class RaceSceneManager : CCSceneBase
     private IEnumerator ShowGetBoneEffect(GameObject go)
     {
         CCSound.Play("3.04");
-        GameObject effect = (GameObject)CCTool.AddChild(go.transform.parent.gameObject, Resources.Load("GetBone_effect") as GameObject);
+        GameObject effect = CCTool.AddChild(go.transform.parent.gameObject, Resources.Load("GetBone_effect") as GameObject);
         effect.transform.position = go.transform.position;
         yield return new WaitForSeconds(2);
         GameObject.Destroy(effect);
@@ -675,7 +675,7 @@ public class RaceSceneManager : CCSceneBase
         mUIManager.setProgress(BooProgressType.Me, calculateProgress(mCharacterRootTrans), mCurTrackType);
         for (int i = 0; i < mAIPlayers.Length; i++)
         {
-            mUIManager.setProgress((BooProgressType)(i == 0 ? 1 : 2), calculateProgress(mAIPlayers[i].transform), TrackType.CenterTrack);
+            mUIManager.setProgress(i == 0 ? BooProgressType.LeftType : BooProgressType.RightType, calculateProgress(mAIPlayers[i].transform), TrackType.CenterTrack);
         }
     }
 
