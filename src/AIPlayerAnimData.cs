@@ -34,8 +34,7 @@ public class AIPlayerAnimData : ISceneAnimationData
 	{
 		// The upper bound is exclusive, so any of the five can come, including the pose just
 		// played.
-		int _index = Random.Range (0, m_basicData.Count);
-		return m_basicData [_index];
+		return m_basicData [Random.Range (0, m_basicData.Count)];
 	}
 	
 	public CCAnimationData GetTouchData(CharacterPart part)

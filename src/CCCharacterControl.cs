@@ -84,8 +84,7 @@ public class CCCharacterControl : MonoBehaviour
 	}
 	public bool IsTouch()
 	{
-		bool IsHit = CCCollider.GetHitEnable(m_colider,Input.mousePosition);
-		return IsHit;
+		return CCCollider.GetHitEnable(m_colider,Input.mousePosition);
 	}
 	public void SetLayer(int layer)
 	{

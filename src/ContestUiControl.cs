@@ -128,8 +128,7 @@ public class ContestUiControl : GameView
 
             if (!String.IsNullOrEmpty(myImageUrl))
             {
-                string tempStr = myImageUrl.Substring(myImageUrl.LastIndexOf("/") + 1);
-                m_StagramStateModel.AddItem(tempStr, true);
+                m_StagramStateModel.AddItem(myImageUrl.Substring(myImageUrl.LastIndexOf("/") + 1), true);
             }
         }
         else
@@ -218,8 +217,7 @@ public class ContestUiControl : GameView
     /// </summary>
     void ChangeWinerScoreNum(float score)
     {
-        int tempNum = (int)score;
-            SetVoteScoreNum(FirstRankPanel, tempNum);
+        SetVoteScoreNum(FirstRankPanel, (int)score);
     }
 
     /// <summary>
@@ -266,8 +264,7 @@ public class ContestUiControl : GameView
 
     void ChangeSecondScoreNum(float score)
     {
-        int tempNum = (int)score;
-        SetVoteScoreNum(SecondRankPanel, tempNum);
+        SetVoteScoreNum(SecondRankPanel, (int)score);
     }
 
     void SecondAnimCallback()
@@ -282,8 +279,7 @@ public class ContestUiControl : GameView
 
     void ChangeFinalScoreNum(float score)
     {
-        int tempNum = (int)score;
-        SetVoteScoreNum(FinalRankRanel, tempNum);
+        SetVoteScoreNum(FinalRankRanel, (int)score);
     }
 
     void FinalAnimCallback()
@@ -307,8 +303,7 @@ public class ContestUiControl : GameView
             return;
         }
         temptranform.gameObject.SetActive(true);
-        Text tempText = temptranform.GetComponent<Text>();
-        tempText.text = scoreNum.ToString();
+        temptranform.GetComponent<Text>().text = scoreNum.ToString();
     }
 
     /// <summary>
@@ -812,8 +807,7 @@ public class ContestUiControl : GameView
 
         string targetIcon = getRandomIcon();
 
-        Texture temp = Resources.Load(targetIcon, typeof(Texture)) as Texture;
-        tempImage.texture = temp;
+        tempImage.texture = Resources.Load(targetIcon, typeof(Texture)) as Texture;
     }
 
     /// <summary>

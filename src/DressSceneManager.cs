@@ -194,8 +194,7 @@ public class DressSceneManager: CCSceneBase
             min = x;
             max = y;
         }
-        value = Mathf.Clamp(value, min, max);
-        return value;
+        return Mathf.Clamp(value, min, max);
     }
 
     DressType currType = DressType.Top;

@@ -206,8 +206,7 @@ public class DressUIControl : GameView
 	{
 		if (!InDressHistory (button.Category, button.Index))
 		{
-			int s = GameData.Instance.GetSceneStar(GameSceneID.Dress, SceneStarState.Released);
-			GameSignal.Instance.ProcessBarAdd(s);
+			GameSignal.Instance.ProcessBarAdd(GameData.Instance.GetSceneStar(GameSceneID.Dress, SceneStarState.Released));
 			m_DressHistory.Add(new CCDressItemData(button.Category, button.Index, 1));
 		}
 	}

@@ -120,8 +120,7 @@ public class GameCoverShootSceneManager : CCSceneBase
         m_MainController.SetTouchEnable(false);
         LeanTween.color(m_Camera_White, Color.white, 0.1f);
         yield return new WaitForSeconds(0.1f);
-        Color _color = new Color(1, 1, 1, 0);
-        LeanTween.color(m_Camera_White, _color, 0.1f);
+        LeanTween.color(m_Camera_White, new Color(1, 1, 1, 0), 0.1f);
         yield return new WaitForSeconds(0.1f);
 
         if(m_CurShootView != null)
