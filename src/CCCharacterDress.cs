@@ -11,7 +11,7 @@ public class CCCharacterDress : MonoBehaviour
 	CCCharacterBody m_Body;
 	GameCharacterID m_CharacterID = GameCharacterID.Character_1;
 	
-	bool WithAir = false;
+	bool isNoEar = false;
 	bool isInDress=false;
 	List<int> NoEarDress = new List<int>(){1,2,3,5,7,8,10,12};
 	List<int> NoEarHeaddress = new List<int>(){6,9,10};
@@ -184,19 +184,19 @@ public class CCCharacterDress : MonoBehaviour
 	void SetEar()
 	{
 	
-		if( !WithAir)
+		if( !isNoEar)
 		{
 			if((m_DressData.ContainsKey(DressType.Dress) && NoEarDress.Contains(m_DressData[DressType.Dress].m_index))||
 			   (m_DressData.ContainsKey(DressType.Headdress) && NoEarHeaddress.Contains(m_DressData[DressType.Headdress].m_index)))
-			{	WithAir = true;
+			{	isNoEar = true;
 				GameObject.Destroy(m_Body.gameObject);
 				LoadCharacter(GetCharacterName(GameCharacterID.Character_Noear));
 			}
 		}else
 		{
-			if(!m_DressData.ContainsKey(DressType.Dress) && WithAir &&
+			if(!m_DressData.ContainsKey(DressType.Dress) && isNoEar &&
 			   !(m_DressData.ContainsKey(DressType.Headdress) && NoEarHeaddress.Contains(m_DressData[DressType.Headdress].m_index)))
-			{	WithAir = false;
+			{	isNoEar = false;
 				GameObject.Destroy(m_Body.gameObject);
 				LoadCharacter(GetCharacterName(m_CharacterID));
 			}

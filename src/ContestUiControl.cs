@@ -603,20 +603,20 @@ public class ContestUiControl : GameView
     /// </summary>
     void VsApperaAnim(float time)
     {
-        Image resultIcon = mVsIcon.transform.FindChild(@"light").GetComponent<Image>();
-        Image votingfor = mVsIcon.transform.FindChild(@"vs_icon").GetComponent<Image>();
+        Image lightImage = mVsIcon.transform.FindChild(@"light").GetComponent<Image>();
+        Image vsImage = mVsIcon.transform.FindChild(@"vs_icon").GetComponent<Image>();
 
-        Color tempColor = resultIcon.color;
+        Color tempColor = lightImage.color;
         tempColor.a = 0;
-        resultIcon.color = tempColor;
+        lightImage.color = tempColor;
 
-        tempColor = votingfor.color;
+        tempColor = vsImage.color;
         tempColor.a = 0;
-        votingfor.color = tempColor;
+        vsImage.color = tempColor;
 
         LeanTween.scale(mVsIcon, Vector3.one, time);
-        LeanTween.alpha(resultIcon.GetComponent<RectTransform>(), 1f, time / 3);
-        LeanTween.alpha(votingfor.GetComponent<RectTransform>(), 1f, time / 3);
+        LeanTween.alpha(lightImage.GetComponent<RectTransform>(), 1f, time / 3);
+        LeanTween.alpha(vsImage.GetComponent<RectTransform>(), 1f, time / 3);
 
     }
     #endregion

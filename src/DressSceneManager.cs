@@ -181,18 +181,18 @@ public class DressSceneManager: CCSceneBase
         }
     }
 
-    float CheckValue(float value, float x, float y)
+    float CheckValue(float value, float near, float far)
     {
         float min, max;
-        if (x > y)
+        if (near > far)
         {
-            min = y;
-            max = x;
+            min = far;
+            max = near;
         }
         else
         {
-            min = x;
-            max = y;
+            min = near;
+            max = far;
         }
         return Mathf.Clamp(value, min, max);
     }

@@ -55,7 +55,7 @@ public class GameAIPlayerController : GameView {
                 SetAITransform();
                 break;
             case AIStatus.AIStatus_Finished:
-                SetSpeed();
+                SetMoveAnimSpeed();
                 this.transform.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
                 break;
         }
@@ -167,7 +167,7 @@ public class GameAIPlayerController : GameView {
 
     private void SetAITransform()
     {
-        SetSpeed();
+        SetMoveAnimSpeed();
         this.transform.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
 
         RaycastHit hit;
@@ -259,7 +259,7 @@ public class GameAIPlayerController : GameView {
     }
 
 
-    void SetSpeed()
+    void SetMoveAnimSpeed()
     {
         mAiPlayerAnimtion[m_GameData.RaceMoveAnim.AnimName].speed = mRealSpeed / 70;
     }

@@ -67,9 +67,9 @@ public class RaceSceneTrackControl : GameView {
 
 
 	private void addMateralTrack(){
-		Renderer[] trackOneRenderer = GameMainController.Scene_3D.GetComponentsInChildren<Renderer>();
-		for (int i = 0; i < trackOneRenderer.Length; i++) {
-			Renderer mRen = trackOneRenderer [i];
+		Renderer[] sceneRenderers = GameMainController.Scene_3D.GetComponentsInChildren<Renderer>();
+		for (int i = 0; i < sceneRenderers.Length; i++) {
+			Renderer mRen = sceneRenderers [i];
 			for(int j = 0; j < mRen.materials.Length;j++){
 				mData.needChangeWithTimeList.Add (mRen.materials [j]);
 			}
