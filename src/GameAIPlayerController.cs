@@ -77,7 +77,7 @@ public class GameAIPlayerController : GameView {
 
     IEnumerator GameOverEffect()
     {
-        float time = Random.Range(1, Init_Speed);
+        float time = Random.Range(1, 1.5f);
         LeanTween.value(gameObject, CollideSpeedDown, mRealSpeed, 0, time);
         yield return new WaitForSeconds(time);
 
@@ -254,7 +254,7 @@ public class GameAIPlayerController : GameView {
         {
             clip.wrapMode = pAnimData.mWrapMode;
             mAiPlayerAnimtion.wrapMode = pAnimData.mWrapMode;
-            mAiPlayerAnimtion.CrossFade(pAnimData.AnimName, Min_Speed);
+            mAiPlayerAnimtion.CrossFade(pAnimData.AnimName, 0.1f);
         }
     }
 

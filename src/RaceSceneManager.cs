@@ -110,8 +110,8 @@ public class RaceSceneManager : CCSceneBase
         var shadow = m_CharacterManager.MainCharacter.Shadow;
         shadow.SetFollowRootTrans(m_CharacterManager.MainCharacter.Bone.MainBone.transform);
         shadow.followY = false;
-        shadow.gameObject.transform.localScale *= Init_Speed;
-        m_CharacterManager.MainCharacter.transform.localScale = (Vector3.one * Init_Speed);
+        shadow.gameObject.transform.localScale *= 10;
+        m_CharacterManager.MainCharacter.transform.localScale = (Vector3.one * 10);
         mShadowMaterial = UnityEngine.Object.Instantiate(shadow.gameObject.GetComponent<Renderer>().material);
         mRaceShadow.SetVector("_QOffset", m_GameData.OfferSet);
         shadow.gameObject.GetComponent<Renderer>().material = mRaceShadow;
@@ -142,7 +142,7 @@ public class RaceSceneManager : CCSceneBase
         cameraAnimParent = GameObject.Find("game@camera");
         cameraAnimPos = cameraAnimParent.transform.FindChild("Dummy001").gameObject;
         cameraAnimTarget = cameraAnimParent.transform.FindChild("Dummy002").gameObject;
-        cameraAnimParent.transform.localScale = Vector3.one * Init_Speed;
+        cameraAnimParent.transform.localScale = Vector3.one * 10;
 
         StartCoroutine(CreateAiPlayer());
 
@@ -617,19 +617,19 @@ public class RaceSceneManager : CCSceneBase
         UpdateSpeed(mRealSpeed / Normal_Speed);
         mCharacterRootTrans.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
         float posX = mCharacterRootTrans.localPosition.x;
-        mCurCharacterRootTransEulY = Mathf.Lerp(mCurCharacterRootTransEulY, 0, Time.deltaTime * Init_Speed);
-        mCurCharacterTransEulY = Mathf.Lerp(mCurCharacterTransEulY, mCurCharacterRootTransEulY, Time.deltaTime * Init_Speed);
+        mCurCharacterRootTransEulY = Mathf.Lerp(mCurCharacterRootTransEulY, 0, Time.deltaTime * 10);
+        mCurCharacterTransEulY = Mathf.Lerp(mCurCharacterTransEulY, mCurCharacterRootTransEulY, Time.deltaTime * 10);
 
         switch (mCurTrackType)
         {
             case TrackType.LeftTrack:
-                posX = Mathf.Lerp(posX, -1 * TrackWidth, Time.deltaTime * Init_Speed);
+                posX = Mathf.Lerp(posX, -1 * TrackWidth, Time.deltaTime * 10);
                 break;
             case TrackType.CenterTrack:
-                posX = Mathf.Lerp(posX, 0, Time.deltaTime * Init_Speed);
+                posX = Mathf.Lerp(posX, 0, Time.deltaTime * 10);
                 break;
             case TrackType.RightTrack:
-                posX = Mathf.Lerp(posX, TrackWidth, Time.deltaTime * Init_Speed);
+                posX = Mathf.Lerp(posX, TrackWidth, Time.deltaTime * 10);
                 break;
             default:
                 break;
