@@ -181,21 +181,20 @@ public class DressSceneManager: CCSceneBase
         }
     }
 
-    float CheckValue(float value, float x, float y)
+    float CheckValue(float value, float near, float far)
     {
         float min, max;
-        if (x > y)
+        if (near > far)
         {
-            min = y;
-            max = x;
+            min = far;
+            max = near;
         }
         else
         {
-            min = x;
-            max = y;
+            min = near;
+            max = far;
         }
-        value = Mathf.Clamp(value, min, max);
-        return value;
+        return Mathf.Clamp(value, min, max);
     }
 
     DressType currType = DressType.Top;

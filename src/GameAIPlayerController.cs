@@ -55,7 +55,7 @@ public class GameAIPlayerController : GameView {
                 SetAITransform();
                 break;
             case AIStatus.AIStatus_Finished:
-                SetSpeed();
+                SetMoveAnimSpeed();
                 this.transform.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
                 break;
         }
@@ -77,7 +77,7 @@ public class GameAIPlayerController : GameView {
 
     IEnumerator GameOverEffect()
     {
-        float time = Random.Range(1, Init_Speed);
+        float time = Random.Range(1, 1.5f);
         LeanTween.value(gameObject, CollideSpeedDown, mRealSpeed, 0, time);
         yield return new WaitForSeconds(time);
 
@@ -167,7 +167,7 @@ public class GameAIPlayerController : GameView {
 
     private void SetAITransform()
     {
-        SetSpeed();
+        SetMoveAnimSpeed();
         this.transform.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
 
         RaycastHit hit;
@@ -254,12 +254,12 @@ public class GameAIPlayerController : GameView {
         {
             clip.wrapMode = pAnimData.mWrapMode;
             mAiPlayerAnimtion.wrapMode = pAnimData.mWrapMode;
-            mAiPlayerAnimtion.CrossFade(pAnimData.AnimName, Min_Speed);
+            mAiPlayerAnimtion.CrossFade(pAnimData.AnimName, 0.1f);
         }
     }
 
 
-    void SetSpeed()
+    void SetMoveAnimSpeed()
     {
         mAiPlayerAnimtion[m_GameData.RaceMoveAnim.AnimName].speed = mRealSpeed / 70;
     }

@@ -110,9 +110,9 @@ public class RaceSceneManager : CCSceneBase
         var shadow = m_CharacterManager.MainCharacter.Shadow;
         shadow.SetFollowRootTrans(m_CharacterManager.MainCharacter.Bone.MainBone.transform);
         shadow.followY = false;
-        shadow.gameObject.transform.localScale *= Init_Speed;
-        m_CharacterManager.MainCharacter.transform.localScale = (Vector3.one * Init_Speed);
-        mShadowMaterial = UnityEngine.Object.Instantiate(shadow.gameObject.GetComponent<Renderer>().material) as Material;
+        shadow.gameObject.transform.localScale *= 10;
+        m_CharacterManager.MainCharacter.transform.localScale = (Vector3.one * 10);
+        mShadowMaterial = UnityEngine.Object.Instantiate(shadow.gameObject.GetComponent<Renderer>().material);
         mRaceShadow.SetVector("_QOffset", m_GameData.OfferSet);
         shadow.gameObject.GetComponent<Renderer>().material = mRaceShadow;
         m_GameData.needChangeWithTimeList.Add(mRaceShadow);
@@ -142,7 +142,7 @@ public class RaceSceneManager : CCSceneBase
         cameraAnimParent = GameObject.Find("game@camera");
         cameraAnimPos = cameraAnimParent.transform.FindChild("Dummy001").gameObject;
         cameraAnimTarget = cameraAnimParent.transform.FindChild("Dummy002").gameObject;
-        cameraAnimParent.transform.localScale = Vector3.one * Init_Speed;
+        cameraAnimParent.transform.localScale = Vector3.one * 10;
 
         StartCoroutine(CreateAiPlayer());
 
@@ -236,7 +236,7 @@ public class RaceSceneManager : CCSceneBase
             GameAIPlayerController pAIController = pRootObj.AddComponent<GameAIPlayerController>();
 
             string aiplayername = i == 0 ? "tallenor" : "molly";
-            GameObject roleTemp = (GameObject)CCTool.AddChild(pRootObj, Resources.Load(aiplayername) as GameObject);
+            GameObject roleTemp = CCTool.AddChild(pRootObj, Resources.Load(aiplayername) as GameObject);
             roleTemp.transform.parent = pRootObj.transform;
             roleTemp.transform.position = new Vector3(pX, 0, 0);
             roleTemp.transform.localScale = Vector3.one * 100f;
@@ -248,7 +248,7 @@ public class RaceSceneManager : CCSceneBase
             mAIPlayers[i].onTriggerPuppy += OnPuppyTriggerAI;
 
             //shadow
-            GameObject shodow = (GameObject)CCTool.AddChild(pRootObj, Resources.Load("CharacterShadow") as GameObject);
+            GameObject shodow = CCTool.AddChild(pRootObj, Resources.Load("CharacterShadow") as GameObject);
             GameShadow roleshdow = shodow.GetComponent<GameShadow>();
             roleshdow.SetFollowRootTrans(roleTemp.transform);
             roleshdow.followY = false;
@@ -447,7 +447,7 @@ public class RaceSceneManager : CCSceneBase
     private IEnumerator ShowGetBoneEffect(GameObject go)
     {
         CCSound.Play("3.04");
-        GameObject effect = (GameObject)CCTool.AddChild(go.transform.parent.gameObject, Resources.Load("GetBone_effect") as GameObject);
+        GameObject effect = CCTool.AddChild(go.transform.parent.gameObject, Resources.Load("GetBone_effect") as GameObject);
         effect.transform.position = go.transform.position;
         yield return new WaitForSeconds(2);
         GameObject.Destroy(effect);
@@ -617,19 +617,19 @@ public class RaceSceneManager : CCSceneBase
         UpdateSpeed(mRealSpeed / Normal_Speed);
         mCharacterRootTrans.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
         float posX = mCharacterRootTrans.localPosition.x;
-        mCurCharacterRootTransEulY = Mathf.Lerp(mCurCharacterRootTransEulY, 0, Time.deltaTime * Init_Speed);
-        mCurCharacterTransEulY = Mathf.Lerp(mCurCharacterTransEulY, mCurCharacterRootTransEulY, Time.deltaTime * Init_Speed);
+        mCurCharacterRootTransEulY = Mathf.Lerp(mCurCharacterRootTransEulY, 0, Time.deltaTime * 10);
+        mCurCharacterTransEulY = Mathf.Lerp(mCurCharacterTransEulY, mCurCharacterRootTransEulY, Time.deltaTime * 10);
 
         switch (mCurTrackType)
         {
             case TrackType.LeftTrack:
-                posX = Mathf.Lerp(posX, -1 * TrackWidth, Time.deltaTime * Init_Speed);
+                posX = Mathf.Lerp(posX, -1 * TrackWidth, Time.deltaTime * 10);
                 break;
             case TrackType.CenterTrack:
-                posX = Mathf.Lerp(posX, 0, Time.deltaTime * Init_Speed);
+                posX = Mathf.Lerp(posX, 0, Time.deltaTime * 10);
                 break;
             case TrackType.RightTrack:
-                posX = Mathf.Lerp(posX, TrackWidth, Time.deltaTime * Init_Speed);
+                posX = Mathf.Lerp(posX, TrackWidth, Time.deltaTime * 10);
                 break;
             default:
                 break;
@@ -675,7 +675,7 @@ public class RaceSceneManager : CCSceneBase
         mUIManager.setProgress(BooProgressType.Me, calculateProgress(mCharacterRootTrans), mCurTrackType);
         for (int i = 0; i < mAIPlayers.Length; i++)
         {
-            mUIManager.setProgress((BooProgressType)(i == 0 ? 1 : 2), calculateProgress(mAIPlayers[i].transform), TrackType.CenterTrack);
+            mUIManager.setProgress(i == 0 ? BooProgressType.LeftType : BooProgressType.RightType, calculateProgress(mAIPlayers[i].transform), TrackType.CenterTrack);
         }
     }
 
