@@ -60,8 +60,8 @@ namespace TabTale
 
 			GameObject canvas = GameObject.Find("DialogCanvas");
 			GameObject popup = canvas != null
-				? (GameObject)Object.Instantiate(prefab, canvas.transform)
-				: (GameObject)Object.Instantiate(prefab);
+				? Object.Instantiate(prefab, canvas.transform)
+				: Object.Instantiate(prefab);
 
 			AppModalView view = popup.GetComponent<AppModalView>();
 			if (view == null)

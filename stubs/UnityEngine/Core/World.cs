@@ -370,7 +370,7 @@ namespace UnityEngine
             Time.Advance(dt);
             Application.RunPendingLoad();
             RunStarts();
-            try { Physics.Step(); } catch (Exception e) { Debug.LogException(e); }   // E2: fires trigger/collision messages
+            try { Physics.Step(); } catch (Exception e) { Debug.LogException(e); }   // fires trigger/collision messages
             RunPass("FixedUpdate");
             RunPass("Update");
             RunInvokes();

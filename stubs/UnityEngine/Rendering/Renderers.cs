@@ -143,7 +143,7 @@ namespace UnityEngine
         Material Own(Material m)
         {
             if (m != null && ReferenceEquals(m.m_Owner, this)) return m;
-            Material copy = m != null ? (Material)Instantiate(m) : new Material(Shader.Find("Standard"));
+            Material copy = m != null ? Instantiate(m) : new Material(Shader.Find("Standard"));
             if (m != null) copy.name = m.name + " (Instance)";
             copy.m_Owner = this;
             return copy;
