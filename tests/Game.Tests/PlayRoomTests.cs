@@ -255,7 +255,7 @@ public class PlayRoomTests
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
 	}
 
-	// Job 1: locked (no Park, the daily present hours away, no temporary release) the room waits
+	// Locked (no Park, the daily present hours away, no temporary release), the room waits
 	// behind the lock popup; once the daily present is due, the free visit is recorded and the room
 	// stays open until the scene ends.
 	[Fact]
@@ -299,7 +299,7 @@ public class PlayRoomTests
 		NoExceptions();
 	}
 
-	// Job 2: an item dragged onto the pet plays its prop and animation, then the scene's stars and
+	// An item dragged onto the pet plays its prop and animation, then the scene's stars and
 	// a smile; the phone and the TV vary their plays.
 	[Fact]
 	public void PlayWithItems()
@@ -370,7 +370,7 @@ public class PlayRoomTests
 		return GameWorld.Get<ButtonStateControl>(item, "m_StateControl");
 	}
 
-	// Job 3: a locked park item opens the mini store when no video is ready; with a video ready a
+	// A locked park item opens the mini store when no video is ready; with a video ready a
 	// tap asks for it, and only a finished one releases the item, which then plays.
 	[Fact]
 	public void UnlockParkItem()
@@ -435,7 +435,7 @@ public class PlayRoomTests
 		throw new Exception("no ball in reach");
 	}
 
-	// Job 4: catch the ball. The first game waits on the guide until the first tap; taps score by
+	// Catch the ball. The first game waits on the guide until the first tap; taps score by
 	// the ball's distance, a missed ball counts Miss; 10 or more wins and adds the scene's stars.
 	[Fact]
 	public void CatchTheBall()
@@ -484,7 +484,7 @@ public class PlayRoomTests
 		return int.Parse(GameWorld.Get<Text>(GameUI, "mScoreNum").text);
 	}
 
-	// Job 5: catch the cookies. Holding the left or right half of the screen moves the pet; each
+	// Catch the cookies. Holding the left or right half of the screen moves the pet; each
 	// falling cookie its head touches scores 1 to 3; 15 or more wins.
 	[Fact]
 	public void CatchTheCookies()
@@ -537,7 +537,7 @@ public class PlayRoomTests
 		NoExceptions();
 	}
 
-	// Job 6: pop the bubbles. Bubbles rise while the wand plays; the first game waits on the guide
+	// Pop the bubbles. Bubbles rise while the wand plays; the first game waits on the guide
 	// for the first tap; each tapped bubble scores 1 to 3; 60 or more wins.
 	[Fact]
 	public void PopTheBubbles()
@@ -596,7 +596,7 @@ public class PlayRoomTests
 		PointerHost.Click(UnityEngine.Object.FindObjectsOfType<CCButton>().First(b => b.ButtonID == id).gameObject, Vector2.zero);
 	}
 
-	// Job 7: a popup pauses a game and its closing resumes it after a countdown; the stop button or
+	// A popup pauses a game and its closing resumes it after a countdown; the stop button or
 	// back ends a game with no stars.
 	[Fact]
 	public void PauseAndStopGames()
@@ -642,7 +642,7 @@ public class PlayRoomTests
 		return UnityEngine.Object.FindObjectOfType<GameProcessBarManager>().label_Value.text;
 	}
 
-	// Job 8: dropped stars fly to the bar on a tap, when the next item is played, or after eight
+	// Dropped stars fly to the bar on a tap, when the next item is played, or after eight
 	// seconds; a full bar plays the win, frames the photo and, the photo taken, ends at the Map.
 	[Fact]
 	public void CollectStarsAndFinish()
@@ -690,7 +690,7 @@ public class PlayRoomTests
 		NoExceptions();
 	}
 
-	// Job 9: the grid pages down and up (touch held off while it slides); a tap on the pet plays
+	// The grid pages down and up (touch held off while it slides); a tap on the pet plays
 	// its reaction for the part touched.
 	[Fact]
 	public void PageGridAndTapPet()
@@ -752,7 +752,7 @@ public class PlayRoomTests
 		Host.Run(1.5f);
 	}
 
-	// Job 10: the bedroom is sold; bought, a blanket, the nipple, a toy, a radio or the alarm clock
+	// The bedroom is sold; bought, a blanket, the nipple, a toy, a radio or the alarm clock
 	// (dropped on the clock) played on the pet runs its animation and then adds the stars and a smile.
 	[Fact]
 	public void Bedtime()
@@ -790,7 +790,7 @@ public class PlayRoomTests
 		NoExceptions();
 	}
 
-	// Job 11: holding the pointer on a collider tagged "toy" plays its sound.
+	// Holding the pointer on a collider tagged "toy" plays its sound.
 	[Fact]
 	public void ToySound()
 	{

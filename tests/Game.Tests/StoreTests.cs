@@ -129,7 +129,7 @@ public class StoreTests
 		return go;
 	}
 
-	// Job 1: GoStore opens the main store, sliding in on the Map, with the billing prices; the back
+	// GoStore opens the main store, sliding in on the Map, with the billing prices; the back
 	// key closes it with OnPopupClosedSingnal("store").
 	[Fact]
 	public void MainStoreOpensFromGoStoreWithPricesAndClosesByBack()
@@ -177,7 +177,7 @@ public class StoreTests
 		GameMainController.Record.SetData("DailyPresentTime", time.ToString("G"));
 	}
 
-	// Job 2: offline a product asks for the connection popup; unpaid nothing becomes owned; paid,
+	// Offline a product asks for the connection popup; unpaid nothing becomes owned; paid,
 	// the purchase signal fills the inventory, the buttons show unlocked and the scenes open.
 	[Fact]
 	public void BuyingAProductNeedsConnectionAndPaymentThenUnlocks()
@@ -223,7 +223,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 3 (and job 1's scaling off the Map): the store hides its restore button; in test mode God
+	// Off the Map the store scales in and hides its restore button; in test mode God
 	// grants every product and Reset clears PlayerPrefs and the saved game, so after a restart
 	// nothing is owned and the record is new; out of test mode (the default) both are hidden.
 	[Fact]
@@ -260,7 +260,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 4 (and job 1's locked-scene close): in a locked Spa the lock hands over to the mini store,
+	// In a locked Spa the lock hands over to the mini store,
 	// which shows only the Spa product; Gostore swaps to the main store, whose close reopens the
 	// lock; a paid purchase in the mini store closes it and leaves the scene open.
 	[Fact]
@@ -293,7 +293,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 5: a locked scene's lock goes back to the Map; the hand-over to the mini store happens
+	// A locked scene's lock goes back to the Map; the hand-over to the mini store happens
 	// once per scene; in HomePlay it counts down to the daily unlock and closes when the time is up.
 	[Fact]
 	public void SceneLockCountsDownInHomePlayHandsOverOnceAndGoesBack()
@@ -325,7 +325,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 6: the park is free once "DailyPresentTime" has passed; the countdown shows the time
+	// The park is free once "DailyPresentTime" has passed; the countdown shows the time
 	// left each second and at zero asks for a price update and hides itself.
 	[Fact]
 	public void DailyCountDownRunsToTheParkUnlock()
@@ -366,7 +366,7 @@ public class StoreTests
 		return food;
 	}
 
-	// Job 7: a locked food with no video opens the mini store; once the ad SDK reports a video
+	// A locked food with no video opens the mini store; once the ad SDK reports a video
 	// ready, a press requests it and the finished video releases the food (one more of it) and
 	// refreshes every button.
 	[Fact]
@@ -428,7 +428,7 @@ public class StoreTests
 		return popup.gameObject;
 	}
 
-	// Job 8: the daily gift card marks its message shown and at its first showing hides Later;
+	// The daily gift card marks its message shown and at its first showing hides Later;
 	// Close only closes; Sure goes to the play room and records the entry.
 	[Fact]
 	public void DailyGiftCardClosesOrGoesToThePlayRoom()
@@ -466,7 +466,7 @@ public class StoreTests
 		return popup.gameObject;
 	}
 
-	// Job 9: GameShowRateUsSignal shows the popup unless never-show is set; Close keeps the
+	// GameShowRateUsSignal shows the popup unless never-show is set; Close keeps the
 	// toggle's choice; Rate opens the store page and sets never-show.
 	[Fact]
 	public void RateUsPopupKeepsTheChoiceOrOpensTheStorePage()
@@ -516,7 +516,7 @@ public class StoreTests
 		return GameWorld.Get<Text>(Open<GotoSceneTipPopupView>(), "GoSceneText").text;
 	}
 
-	// Job 10: the tip offers Feed from the Map and Race from Feed, and Sure enters it; from Race it
+	// The tip offers Feed from the Map and Race from Feed, and Sure enters it; from Race it
 	// offers one of Clinic, Spa, Bedroom or Feed.
 	[Fact]
 	public void GotoSceneTipOffersTheNextSceneAndEntersIt()
@@ -537,7 +537,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 11: after a lost contest the tip goes to Dress or back to the Map.
+	// After a lost contest the tip goes to Dress or back to the Map.
 	[Fact]
 	public void ContestFailTipGoesToDressOrTheMap()
 	{
@@ -560,7 +560,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 12: For parents counts the click on the Map and opens the privacy page off Android (on
+	// For parents counts the click on the Map and opens the privacy page off Android (on
 	// Android the plugin's web view shows it).
 	[Fact]
 	public void ForParentsCountsAndOpensThePrivacyPage()
@@ -578,7 +578,7 @@ public class StoreTests
 		NoExceptions();
 	}
 
-	// Job 13: the more-apps button stays hidden until the location is ready, then slides in, hides
+	// The more-apps button stays hidden until the location is ready, then slides in, hides
 	// on ShowOrHideMoreAppsSignal(false); a click counts and asks for the app shelf.
 	[Fact]
 	public void MoreAppsSlidesInWhenReadyAndRequestsTheShelf()
