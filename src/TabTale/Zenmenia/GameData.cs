@@ -792,99 +792,99 @@ namespace TabTale.Zenmenia
 		}
 
 		private void InitHomeplayItemsData(){
-			CCButtonAniData clothes;
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "homeplay@baozhi";
-			clothes.charactor_data = CA_Homeplay_Baozhi;
-			mButtonAniData.Add (GameItemID.Homeplay_Baozhi, clothes);
+			CCButtonAniData aniData;
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "homeplay@baozhi";
+			aniData.charactor_data = CA_Homeplay_Baozhi;
+			mButtonAniData.Add (GameItemID.Homeplay_Baozhi, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "homeplay@juanzhi";
-			clothes.charactor_data = CA_Homeplay_Juanzhi;
-			mButtonAniData.Add (GameItemID.Homeplay_Juanzhi, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "homeplay@juanzhi";
+			aniData.charactor_data = CA_Homeplay_Juanzhi;
+			mButtonAniData.Add (GameItemID.Homeplay_Juanzhi, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "homeplay@penhu";
-			clothes.charactor_data = CA_Homeplay_Penhu;
-			mButtonAniData.Add (GameItemID.Homeplay_Penhu, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "homeplay@penhu";
+			aniData.charactor_data = CA_Homeplay_Penhu;
+			mButtonAniData.Add (GameItemID.Homeplay_Penhu, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "park_dogbones";
-			clothes.charactor_data = CA_Homeplay_Phone_01;
-			mButtonAniData.Add (GameItemID.Homeplay_Phone_01, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "park_dogbones";
+			aniData.charactor_data = CA_Homeplay_Phone_01;
+			mButtonAniData.Add (GameItemID.Homeplay_Phone_01, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "park_dogbones01";
-			clothes.charactor_data = CA_Homeplay_Phone_02;
-			mButtonAniData.Add (GameItemID.Homeplay_Phone_02, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "park_dogbones01";
+			aniData.charactor_data = CA_Homeplay_Phone_02;
+			mButtonAniData.Add (GameItemID.Homeplay_Phone_02, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "park_radio";
-			clothes.charactor_data = CA_Homeplay_Shouyinji;
-			mButtonAniData.Add (GameItemID.Homeplay_Shouyinji, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "park_radio";
+			aniData.charactor_data = CA_Homeplay_Shouyinji;
+			mButtonAniData.Add (GameItemID.Homeplay_Shouyinji, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "park@skateboard";
-			clothes.charactor_data = CA_Homeplay_Skate;
-			mButtonAniData.Add (GameItemID.Homeplay_Skate, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "park@skateboard";
+			aniData.charactor_data = CA_Homeplay_Skate;
+			mButtonAniData.Add (GameItemID.Homeplay_Skate, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "park_flyingdisk";
-			clothes.charactor_data = CA_Homeplay_TV_01;
-			mButtonAniData.Add (GameItemID.Homeplay_TV_01, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "park_flyingdisk";
+			aniData.charactor_data = CA_Homeplay_TV_01;
+			mButtonAniData.Add (GameItemID.Homeplay_TV_01, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "park_flyingdisk01a";
-			clothes.charactor_data = CA_Homeplay_TV_02;
-			mButtonAniData.Add (GameItemID.Homeplay_TV_02, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "park_flyingdisk01a";
+			aniData.charactor_data = CA_Homeplay_TV_02;
+			mButtonAniData.Add (GameItemID.Homeplay_TV_02, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "homeplay@xiezi";
-			clothes.charactor_data = CA_Homeplay_Xiezi;
-			mButtonAniData.Add (GameItemID.Homeplay_Xiezi, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "homeplay@xiezi";
+			aniData.charactor_data = CA_Homeplay_Xiezi;
+			mButtonAniData.Add (GameItemID.Homeplay_Xiezi, aniData);
 		}
 
 		private void InitBedroomItemsData(){
-			CCButtonAniData clothes;
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@blanket01";
-			clothes.charactor_data = CA_Bedroom_Blanket_Down;
-			mButtonAniData.Add (GameItemID.Bedroom_blanket_001, clothes);
+			CCButtonAniData aniData;
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@blanket01";
+			aniData.charactor_data = CA_Bedroom_Blanket_Down;
+			mButtonAniData.Add (GameItemID.Bedroom_blanket_001, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@blanket02";
-			clothes.charactor_data = CA_Bedroom_Blanket_Down;
-			mButtonAniData.Add (GameItemID.Bedroom_blanket_002, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@blanket02";
+			aniData.charactor_data = CA_Bedroom_Blanket_Down;
+			mButtonAniData.Add (GameItemID.Bedroom_blanket_002, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@nipple";
-			clothes.charactor_data = CA_Bedroom_Nipple;
-			mButtonAniData.Add (GameItemID.Bedroom_nipple, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@nipple";
+			aniData.charactor_data = CA_Bedroom_Nipple;
+			mButtonAniData.Add (GameItemID.Bedroom_nipple, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@toys01";
-			clothes.charactor_data = CA_Bedroom_Toys;
-			mButtonAniData.Add (GameItemID.Bedroom_toys_001, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@toys01";
+			aniData.charactor_data = CA_Bedroom_Toys;
+			mButtonAniData.Add (GameItemID.Bedroom_toys_001, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@toys02";
-			clothes.charactor_data = CA_Bedroom_Toys;
-			mButtonAniData.Add (GameItemID.Bedroom_toys_002, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@toys02";
+			aniData.charactor_data = CA_Bedroom_Toys;
+			mButtonAniData.Add (GameItemID.Bedroom_toys_002, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@clock";
-			clothes.charactor_data = CA_Bedroom_Clock;
-			mButtonAniData.Add (GameItemID.Bedroom_alarm_clock, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@clock";
+			aniData.charactor_data = CA_Bedroom_Clock;
+			mButtonAniData.Add (GameItemID.Bedroom_alarm_clock, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@radio01";
-			clothes.charactor_data = CA_Bedroom_Radio;
-			mButtonAniData.Add (GameItemID.Bedroom_radio_001, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@radio01";
+			aniData.charactor_data = CA_Bedroom_Radio;
+			mButtonAniData.Add (GameItemID.Bedroom_radio_001, aniData);
 
-			clothes = new CCButtonAniData ();
-			clothes.itemName = "bedroom@radio02";
-			clothes.charactor_data = CA_Bedroom_Radio;
-			mButtonAniData.Add (GameItemID.Bedroom_radio_002, clothes);
+			aniData = new CCButtonAniData ();
+			aniData.itemName = "bedroom@radio02";
+			aniData.charactor_data = CA_Bedroom_Radio;
+			mButtonAniData.Add (GameItemID.Bedroom_radio_002, aniData);
 		}
 
 		private void initFeedItemsData(){
