@@ -34,12 +34,12 @@ public class ClinicXrayManager : MonoBehaviour {
 
 	private void HiedBone (GameItemChildID pID) 
 	{
-		foreach (GameItemIDColliderObject X in mBones) {
-			if (X.m_ChildID!= pID){
-				X.gameObject.SetActive(false);
+		foreach (GameItemIDColliderObject bone in mBones) {
+			if (bone.m_ChildID!= pID){
+				bone.gameObject.SetActive(false);
 			}
 			else{
-				X.gameObject.SetActive(true);
+				bone.gameObject.SetActive(true);
 			}
 		}
 	}

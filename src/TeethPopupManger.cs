@@ -31,7 +31,7 @@ public class TeethPopupManger: CCPopupView
     }
     public void aaa()
     {
-        TabTale.Zenmenia.ClinicItemBrush tTeethColor = GameObject.Find("clinic_item (8)").GetComponentInChildren<TabTale.Zenmenia.ClinicItemBrush>();
-        tTeethColor.getRe();
+        TabTale.Zenmenia.ClinicItemBrush tBrush = GameObject.Find("clinic_item (8)").GetComponentInChildren<TabTale.Zenmenia.ClinicItemBrush>();
+        tBrush.SetBrushFinished();
     }
 }

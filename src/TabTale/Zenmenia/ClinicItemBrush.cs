@@ -52,24 +52,24 @@ namespace TabTale.Zenmenia
         }
 
 
-        bool msdsda = false;
+        bool mPopupOpened = false;
 
         protected override void OnCCDragMove(PointerEventData eventData)
         {
             base.OnCCDragMove(eventData);
 
-            if(msdsda)
+            if(mPopupOpened)
                 return;
 
             foreach (var iter in m_ItemChild)
             {
                 if (CCCollider.GetHitEnable(GetCollider(iter), CCTool.GetUIToScreenPos(m_TriggerPoint.position)))
                 {
-                    msdsda = true;
+                    mPopupOpened = true;
 
                     CCSound.Play("5.19");
                     m_MainController.ShowPopup("clinic_brushteeth", IModalMaskType.Masked);
-                    StartCoroutine(go());
+                    StartCoroutine(ShowPopupFinger());
                     mIconImage.enabled = false;
                     mToolImage.enabled = false;
 
@@ -78,7 +78,7 @@ namespace TabTale.Zenmenia
             }
         }
 
-        IEnumerator go()
+        IEnumerator ShowPopupFinger()
         {
             yield return new WaitForSeconds(0.2f);
             GameObject.Find("UI_Guide").GetComponent<CCGuideManager>().ShowFinger(new Vector3(2.5f,-2.5f,0),Vector3.zero);
@@ -101,10 +101,10 @@ namespace TabTale.Zenmenia
 
             mIconImage.raycastTarget = true;
             mToolImage.raycastTarget = true;
-            msdsda = false;
+            mPopupOpened = false;
         }
 
-        public void getRe()
+        public void SetBrushFinished()
         {
             SetFinishStatus();
             CCLoad.LoadGameObject("particle_clinic_drag_finished",transform.position);

@@ -39,7 +39,7 @@ namespace TabTale.Zenmenia
 		public int perA;
 
 		int R = 45;
-		bool b1 = true;
+		bool repairPending = true;
 		public bool haveEnd = false;
 
 		Color[] colorArray;
@@ -175,8 +175,8 @@ namespace TabTale.Zenmenia
 
 
 				}
-				if (haveEnd && dirtyCount == 0 && b1) {
-					b1 = false;
+				if (haveEnd && dirtyCount == 0 && repairPending) {
+					repairPending = false;
 					star.Play ();
 					StartCoroutine (playSound ());
 					OnBoneRepaired ();
@@ -184,13 +184,13 @@ namespace TabTale.Zenmenia
 					transform.position = startPos;
 				}
 			} 
-			if (isallture ())
+			if (IsNearAnyPoint ())
 				parTran.Play ();
-			if (!isallture ())
+			if (!IsNearAnyPoint ())
 				parTran.Stop ();
 		}
 
-		bool isallture ()
+		bool IsNearAnyPoint ()
 		{
 			foreach (Transform tran in tranArr) {
 				if (Vector3.Distance (m_TriggerPoint.position, tran.position) <= 0.6)
