@@ -20,11 +20,11 @@ public class SpaNozzleDragButton : GameItemBaseDragButton
     public float mParticleOriginZPos = 1.5f;
     private SpaWaterTracescontrol m_SpaWaterCtrl;
     private Vector3 _localScale2;
-    private GameObject setMaterial;
+    private GameObject mWaterBody;
     private GameObject paopao;
     private List<TabTale.Zenmenia.GameItemIDColliderObject> mSoapColliderObjs;
     private bool hasTouchDog;
-    SPAAnimationData GetAnimData = new SPAAnimationData();
+    SPAAnimationData mSpaAnimData = new SPAAnimationData();
 
     protected override void Start()
     {
@@ -32,7 +32,7 @@ public class SpaNozzleDragButton : GameItemBaseDragButton
         mIcon = transform.GetComponent<Image>();
         mOriginIcon = mIcon.sprite; 
         m_SpaWaterCtrl = GameMainController.SceneManagerRoot.GetComponentInChildren<SpaWaterTracescontrol>();
-        setMaterial = GameObject.Find("body_shui");
+        mWaterBody = GameObject.Find("body_shui");
         paopao = GameObject.Find("Canvas_bubble");
     }
 
@@ -54,12 +54,12 @@ public class SpaNozzleDragButton : GameItemBaseDragButton
     /// <summary>
     /// Run the specified anim after current anim finished
     /// </summary>
-    /// <param name="one"></param>
-    IEnumerator aniC(CCAnimationData one)
+    /// <param name="animData"></param>
+    IEnumerator PlayAfterCurrentAnim(CCAnimationData animData)
     {
         float val = (1 - mAnimCtrl.mCurNormalizedTime) * mAnimCtrl.GetNowAnimLength();
         yield return new WaitForSeconds(val);
-        mAnimCtrl.PlayAnimation(one);
+        mAnimCtrl.PlayAnimation(animData);
     }
 
     protected override void OnCCDragStart(PointerEventData eventData)
@@ -79,7 +79,7 @@ public class SpaNozzleDragButton : GameItemBaseDragButton
         this.mIcon.rectTransform.localScale = Vector3.one;
         m_Particle.transform.position = getParticlePosition;
         m_Particle.Play(true);
-        StartCoroutine(aniC(TabTale.Zenmenia.GameData.Instance.CA_SPA_Xizao));
+        StartCoroutine(PlayAfterCurrentAnim(TabTale.Zenmenia.GameData.Instance.CA_SPA_Xizao));
         CCSound.Play(gameObject, "4.03",true);
 
     }
@@ -129,7 +129,7 @@ public class SpaNozzleDragButton : GameItemBaseDragButton
     {
         base.OnCCDragEnd(eventData);
         m_Particle.Stop(true);
-        StartCoroutine(aniC(GetAnimData.GetNextAnimData()));
+        StartCoroutine(PlayAfterCurrentAnim(mSpaAnimData.GetNextAnimData()));
         if (mAnimCtrl!=null && hasTouchDog) {
             hasTouchDog = false;                
         }
@@ -146,7 +146,7 @@ public class SpaNozzleDragButton : GameItemBaseDragButton
 		yield return new WaitForSeconds(time - m_AnimParticle_Start - m_AnimParticle_End);
         m_Anim_Particle.Stop();
         yield return new WaitForSeconds(time - m_AnimParticle_Start - (time - m_AnimParticle_Start - m_AnimParticle_End));
-        StartCoroutine(aniC(TabTale.Zenmenia.GameData.Instance.CA_SPA_Smile));
+        StartCoroutine(PlayAfterCurrentAnim(TabTale.Zenmenia.GameData.Instance.CA_SPA_Smile));
     }
     IEnumerator TailAnim(float pTime)
     {

@@ -19,7 +19,7 @@ public class SpaWaterTracescontrol : GameView
 
 	public ProceduralMaterial proMat;
 
-	private ProceduralPropertyDescription[] ppp;
+	private ProceduralPropertyDescription[] mPropertyDescriptions;
 
 	private bool isStart;
 
@@ -45,7 +45,7 @@ public class SpaWaterTracescontrol : GameView
 		mHeadMaterial = mHeadRenderer.material;
 
 		proMat = mHeadMaterial as ProceduralMaterial;
-		ppp = proMat.GetProceduralPropertyDescriptions();
+		mPropertyDescriptions = proMat.GetProceduralPropertyDescriptions();
 
 		proMat.SetProceduralFloat("zangji_Opacity", 1);
 		proMat.RebuildTexturesImmediately();

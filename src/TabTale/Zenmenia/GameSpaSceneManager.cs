@@ -52,8 +52,8 @@ namespace TabTale.Zenmenia
 			m_CharacterManager.MainCharacter.gameObject.SetActive (false);
 
 
-			GameProcessBarManager mGame = GameMainController.UICamera.GetComponentInChildren<GameProcessBarManager>();
-			mGame.onFinish = OnProcessFinish;
+			GameProcessBarManager mProcessbar = GameMainController.UICamera.GetComponentInChildren<GameProcessBarManager>();
+			mProcessbar.onFinish = OnProcessFinish;
 
 
 

@@ -11,7 +11,7 @@ namespace TabTale.Zenmenia
     {
         private int mItemCollider;
         private bool isPlay;
-        SPAAnimationData GetAnimData = new SPAAnimationData();
+        SPAAnimationData mSpaAnimData = new SPAAnimationData();
         private bool mCanClean = true;
 
         protected override void Start ()
@@ -73,12 +73,12 @@ namespace TabTale.Zenmenia
         /// <summary>
         /// Run the specified anim after current anim finished
         /// </summary>
-        /// <param name="one"></param>
-        IEnumerator aniC(CCAnimationData one)
+        /// <param name="animData"></param>
+        IEnumerator PlayAfterCurrentAnim(CCAnimationData animData)
         {
             float val = (1 - mAnimCtrl.mCurNormalizedTime) * mAnimCtrl.GetNowAnimLength();
             yield return new WaitForSeconds(val);
-            mAnimCtrl.PlayAnimation(one);
+            mAnimCtrl.PlayAnimation(animData);
         }
         protected override void OnPressUp()
         {
@@ -89,7 +89,7 @@ namespace TabTale.Zenmenia
         protected override void OnCCDragStart(PointerEventData eventData)
         {
             base.OnCCDragStart(eventData);
-            StartCoroutine(aniC(GameData.Instance.CA_SPA_Xizao));
+            StartCoroutine(PlayAfterCurrentAnim(GameData.Instance.CA_SPA_Xizao));
         }
 
         protected override void OnCCDragMove(PointerEventData eventData)
@@ -124,7 +124,7 @@ namespace TabTale.Zenmenia
                     {
                         this.SetFinishStatus();
                         this.StopDrag();
-                        StartCoroutine(aniC(GameData.Instance.CA_SPA_Smile));
+                        StartCoroutine(PlayAfterCurrentAnim(GameData.Instance.CA_SPA_Smile));
                     }
 
                     break;
@@ -145,7 +145,7 @@ namespace TabTale.Zenmenia
             base.OnCCDragEnd(eventData);
             GameSpaSceneManager.HideGuides();
             isPlay = false;
-            StartCoroutine(aniC(GetAnimData.GetNextAnimData()));
+            StartCoroutine(PlayAfterCurrentAnim(mSpaAnimData.GetNextAnimData()));
 		}
 
     }

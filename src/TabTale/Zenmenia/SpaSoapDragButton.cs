@@ -20,7 +20,7 @@ namespace TabTale.Zenmenia
         private List<SpaSoapPopupData> mSoapPopupStatus;
         private List<BoxCollider> mBoxCollider;
         private SpaWaterTracescontrol m_SpaWaterCtrl;
-        SPAAnimationData GetAnimData = new SPAAnimationData();
+        SPAAnimationData mSpaAnimData = new SPAAnimationData();
 
         protected override void Start()
         {
@@ -66,17 +66,17 @@ namespace TabTale.Zenmenia
             base.OnCCDragStart(eventData);
             mIcon.sprite = m_DragIcon;
             mIcon.SetNativeSize();
-            StartCoroutine(aniC(GameData.Instance.CA_SPA_Xizao));
+            StartCoroutine(PlayAfterCurrentAnim(GameData.Instance.CA_SPA_Xizao));
         }
         /// <summary>
         /// Run the specified anim after current anim finished
         /// </summary>
-        /// <param name="one"></param>
-        IEnumerator aniC(CCAnimationData one)
+        /// <param name="animData"></param>
+        IEnumerator PlayAfterCurrentAnim(CCAnimationData animData)
         {
             float val = (1 - mAnimCtrl.mCurNormalizedTime) * mAnimCtrl.GetNowAnimLength();
             yield return new WaitForSeconds(val);
-            mAnimCtrl.PlayAnimation(one);
+            mAnimCtrl.PlayAnimation(animData);
         }
         protected override void OnCCDragMove(PointerEventData eventData)
         {
@@ -114,7 +114,7 @@ namespace TabTale.Zenmenia
         {
             base.OnCCDragEnd(eventData);
             GameSpaSceneManager.guide.Hide();
-            StartCoroutine(aniC(GetAnimData.GetNextAnimData()));
+            StartCoroutine(PlayAfterCurrentAnim(mSpaAnimData.GetNextAnimData()));
         }
         IEnumerator ScaleSoapCollider(GameObject pGo)
         {
@@ -163,7 +163,7 @@ namespace TabTale.Zenmenia
             {
                 this.SetFinishStatus();
                 this.StopDrag();
-                StartCoroutine(aniC(GameData.Instance.CA_SPA_Smile));
+                StartCoroutine(PlayAfterCurrentAnim(GameData.Instance.CA_SPA_Smile));
             }
             float tTime = 0;
             while (tTime < 20f)

@@ -8,7 +8,7 @@ namespace TabTale.Zenmenia
     public class SpaTowelDragButton : GameItemBaseDragButton
     {
         private SpaWaterTracescontrol m_SpaWaterCtrl;
-        SPAAnimationData GetAnimData = new SPAAnimationData();
+        SPAAnimationData mSpaAnimData = new SPAAnimationData();
 
         protected override void Start()
         {
@@ -30,11 +30,11 @@ namespace TabTale.Zenmenia
             base.OnPressUp();
             GameSpaSceneManager.guide.Hide();
         }
-        IEnumerator aniC(CCAnimationData one)
+        IEnumerator PlayAfterCurrentAnim(CCAnimationData animData)
         {
             float val = (1 - mAnimCtrl.mCurNormalizedTime) * mAnimCtrl.GetNowAnimLength();
             yield return new WaitForSeconds(val);
-            mAnimCtrl.PlayAnimation(one);
+            mAnimCtrl.PlayAnimation(animData);
         }
 
         protected override void OnCCDragStart(PointerEventData eventData)
@@ -42,7 +42,7 @@ namespace TabTale.Zenmenia
             base.OnCCDragStart(eventData);
             if (mAnimCtrl != null)
             {
-                StartCoroutine(aniC(GameData.Instance.CA_SPA_Xizao));
+                StartCoroutine(PlayAfterCurrentAnim(GameData.Instance.CA_SPA_Xizao));
             }
         }
         protected override void OnCCDragMove(PointerEventData eventData)
@@ -68,7 +68,7 @@ namespace TabTale.Zenmenia
                         m_SpaWaterCtrl.setFloat = 0.0f;
                         this.SetFinishStatus();
                         this.StopDrag();
-                        StartCoroutine(aniC(GameData.Instance.CA_SPA_Smile));
+                        StartCoroutine(PlayAfterCurrentAnim(GameData.Instance.CA_SPA_Smile));
                     }
                     else
                     {
@@ -82,7 +82,7 @@ namespace TabTale.Zenmenia
         {
             base.OnCCDragEnd(eventData);
             GameSpaSceneManager.guide.Hide();
-            StartCoroutine(aniC(GetAnimData.GetNextAnimData()));
+            StartCoroutine(PlayAfterCurrentAnim(mSpaAnimData.GetNextAnimData()));
             
         }
         private IEnumerator PlaySound()
