@@ -458,7 +458,7 @@ public class MobilestagramManager : CCPopupView
     #endregion
 
     
-    private void RequestStoragePermissions()
+    private void RequestCameraPermission()
     {
         Debug.Log("Requesting Permissions ...");
         // Subscribes before requesting so the result callback is caught.
@@ -540,7 +540,7 @@ public class MobilestagramManager : CCPopupView
                 else
                 {
                     Debug.Log("Yout need permissions...");
-                    RequestStoragePermissions();
+                    RequestCameraPermission();
                 }
                 break;
 

@@ -312,9 +312,9 @@ public class PhotoSceneManager : CCSceneBase
 						// The vertical margin grows with the pinch scale: on a 768 pixel high
 						// screen it is 768/8 = 96 pixels at scale 1 and 192 at scale 2. 80 pixels
 						// are kept from each side.
-						float characterFlag = Screen.height / 8 * mCharaterRoot.localScale.x;
+						float verticalMargin = Screen.height / 8 * mCharaterRoot.localScale.x;
 						pPos.x = Mathf.Clamp(pPos.x,80,Screen.width - 80);
-						pPos.y = Mathf.Clamp(pPos.y,characterFlag,Screen.height - characterFlag);
+						pPos.y = Mathf.Clamp(pPos.y,verticalMargin,Screen.height - verticalMargin);
 						// Moves the root, the same transform the pinch scales, rather than the hit
 						// character transform.
 						Vector3 pWorldPos = GetWorldPos(mainCamera,pPos, mCharacterTrans.position.z) - mHitPointOffset;

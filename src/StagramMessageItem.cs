@@ -40,9 +40,9 @@ public class StagramMessageItem : GameView
 			}
 			itemMessage=value;
 			timeText.text=CCTool.GetTimeTitle(itemMessage.time);
-			string gostr=GameLocalization.Get("txt_photo_likes");
+			string likesWord=GameLocalization.Get("txt_photo_likes");
 			// For example, 12 likes gives "12", two spaces, then the localized likes word.
-			peoplelikeText.text=itemMessage.peopleLikeNum.ToString() + "  " +gostr;
+			peoplelikeText.text=itemMessage.peopleLikeNum.ToString() + "  " +likesWord;
 			StartCoroutine(LoadImage(itemMessage.imageUrl));
 		}
 	}

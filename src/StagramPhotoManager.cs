@@ -152,19 +152,19 @@ public class StagramPhotoManager : CCPopupView
 			Vector2 startV=eventData.position-new Vector2(stickScreenPos.x,stickScreenPos.y);
 			Vector2 lastV=startV-eventData.delta;
 			float curSize=mCurSelectSticker.transform.localScale.x;
-			float maxMaxScaleZoom0OrOut=startV.magnitude/lastV.magnitude;
+			float scaleFactor=startV.magnitude/lastV.magnitude;
 			// Equal lengths give exactly 1 and leave the zoom guide unflagged.
-			if(maxMaxScaleZoom0OrOut!=1)
+			if(scaleFactor!=1)
 			{
 				isGuideZoom=true;
 			}
-			mCurSelectSticker.transform.localScale=mCurSelectSticker.transform.localScale*maxMaxScaleZoom0OrOut;
+			mCurSelectSticker.transform.localScale=mCurSelectSticker.transform.localScale*scaleFactor;
 
 			// The arccos of the dot product of the unit vectors gives the unsigned angle (the
 			// product is clamped, as rounding can take parallel vectors past 1); the sign of their
 			// cross product below chooses its sign.
-			float angle=Vector2.Dot(startV.normalized,lastV.normalized);
-			float xiabiao=Mathf.Acos(Mathf.Clamp(angle,-1f,1f));
+			float cosAngle=Vector2.Dot(startV.normalized,lastV.normalized);
+			float xiabiao=Mathf.Acos(Mathf.Clamp(cosAngle,-1f,1f));
 
 			if(lastV.x*startV.y-lastV.y*startV.x<0)
 			{
@@ -219,13 +219,13 @@ public class StagramPhotoManager : CCPopupView
 		mEnableGuide=GameMainController.Record.GetGuideEnale("Guide_Photo_Sticker");
 		// Children carrying a CCButton are the paging arrows and are skipped; every other child is
 		// expected to have a DragStickerItem.
-		foreach(Transform ta in stickerParent.transform.GetChildren())
+		foreach(Transform child in stickerParent.transform.GetChildren())
 		{
-			if(ta.GetComponent<CCButton>()!=null)
+			if(child.GetComponent<CCButton>()!=null)
 			{
 				continue;
 			}
-			DragStickerItem stickerItem =ta.gameObject.GetComponent<DragStickerItem>();
+			DragStickerItem stickerItem =child.gameObject.GetComponent<DragStickerItem>();
 
 			stickerItem.endDragOnceCallBack=SetTickerParentAndGenerNewTicker;
 			if(mEnableGuide)

@@ -208,14 +208,14 @@ namespace TabTale
 							// 768 canvas and a 640 by 480 camera give 0.75 > 0.562. The scaled
 							// height is (1366/640)*480 = 1024.5, so the uv height is 768/1024.5 ≈
 							// 0.75 and y is 0.125, showing the middle three quarters of the rows.
-							bool isFrontTexture = ((float)webCamTexture.height / (float)webCamTexture.width) > (imageHeight / imageWidth);
-							if (isFrontTexture) {
-								float finalWidth = (imageWidth / (float)webCamTexture.width) * (float)webCamTexture.height;
-								imageSize.height = imageHeight / finalWidth;
+							bool isTallerTexture = ((float)webCamTexture.height / (float)webCamTexture.width) > (imageHeight / imageWidth);
+							if (isTallerTexture) {
+								float scaledHeight = (imageWidth / (float)webCamTexture.width) * (float)webCamTexture.height;
+								imageSize.height = imageHeight / scaledHeight;
 								imageSize.y = Mathf.Abs(1 - imageSize.height) / 2;
 							} else {
-								float finalHeight = (imageHeight / (float)webCamTexture.height) * (float)webCamTexture.width;
-								imageSize.width = imageWidth /finalHeight;
+								float scaledWidth = (imageHeight / (float)webCamTexture.height) * (float)webCamTexture.width;
+								imageSize.width = imageWidth /scaledWidth;
 								imageSize.x = Mathf.Abs(1 - imageSize.width) / 2;
 							}
 							selfImage.uvRect = imageSize;

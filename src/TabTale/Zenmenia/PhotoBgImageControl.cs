@@ -85,12 +85,12 @@ namespace TabTale.Zenmenia
 			}
 			CanvasScaler pScaler = GetComponentInParent<CanvasScaler> ();
 			imageWidth = pScaler.GetComponent<RectTransform>().GetWidth();
-			float pHeightWidth = pScaler.GetComponent<RectTransform>().GetHeight();
+			float pCanvasHeight = pScaler.GetComponent<RectTransform>().GetHeight();
 
 			imageHeight = GetComponent<RectTransform>().GetHeight();
 
 
-			float pAssetScale = pHeightWidth / imageWidth;
+			float pAssetScale = pCanvasHeight / imageWidth;
 			float pScreenScale = Screen.height/(float)Screen.width;
 
 			if (Mathf.Abs (pAssetScale - pScreenScale) > 0.001f) {
@@ -99,8 +99,8 @@ namespace TabTale.Zenmenia
 
 			initImageScale = true;
 
-			GetComponent<RectTransform> ().offsetMin = new Vector2 (-imageWidth/2, -pHeightWidth/2);
-			GetComponent<RectTransform> ().offsetMax = new Vector2 (imageWidth/2, pHeightWidth/2);
+			GetComponent<RectTransform> ().offsetMin = new Vector2 (-imageWidth/2, -pCanvasHeight/2);
+			GetComponent<RectTransform> ().offsetMax = new Vector2 (imageWidth/2, pCanvasHeight/2);
 
 			Vector3 pPos = new Vector3(imageWidth*(selfBgIndex-1),transform.localPosition.y,0);
 			transform.localPosition = pPos;
