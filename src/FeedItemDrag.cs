@@ -345,8 +345,6 @@ public class FeedItemDragBase : CCDragButton, IGameItem
 			return Vector2.one * 0.5f;
 		}
 		
-		Vector3 temp = mTipTarget.transform.position;
-		Vector2 pos = Camera.main.WorldToViewportPoint(temp);
-		return pos;
+		return Camera.main.WorldToViewportPoint(mTipTarget.transform.position);
 	}
 }

@@ -86,7 +86,7 @@ public class GameFeedSceneManager : CCSceneBase
             if (mainController.gameData.IsFeedFinish)
             {
                 GetComponentInChildren<GameProcessBarManager>().SetValue(0);
-                GetComponentInChildren<GameProcessBarManager>().SetValue(100);
+                GetComponentInChildren<GameProcessBarManager>().SetValue(GameProcessBarManager.MaxValue);
             }
         }
 		/// <summary>
@@ -192,8 +192,7 @@ public class GameFeedSceneManager : CCSceneBase
     protected override void OnButtonClick(CCButton button)
     {
         base.OnButtonClick(button);
-        GameButtonID _buttonID_ = button.ButtonID;
-        switch (_buttonID_)
+        switch (button.ButtonID)
         {
 			case GameButtonID.Feed_OpenGift :
 			{

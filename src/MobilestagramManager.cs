@@ -268,7 +268,7 @@ public class MobilestagramManager : CCPopupView
 
         // The grid reserves one full item height per post plus 80. For example, 10 posts give 10 ×
         // 573 + 80 = 5810.
-        GridHeight = AllPageCount * 573.0f + 80;
+        GridHeight = AllPageCount * itemHeight + 80;
 
         itemGird.GetComponent<RectTransform>().SetHeight(GridHeight);
 

@@ -421,8 +421,7 @@ public class PhotoSceneManager : CCSceneBase
 
 	Vector3 GetScreenToWorldPos(Camera pTargetCamera,Vector3 pScreenPos)
 	{
-		Vector3 pos = pTargetCamera.ScreenToWorldPoint(pScreenPos);
-		return pos;
+		return pTargetCamera.ScreenToWorldPoint(pScreenPos);
 	}
 
 	Vector3 GetWorldPos(Camera pCamera,Vector2 pScreenPos,float pZ)

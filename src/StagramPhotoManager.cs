@@ -337,8 +337,7 @@ public class StagramPhotoManager : CCPopupView
 
 	private void SetPhoto()
 	{
-		Sprite tempSprite = CCTool.TextureToSprite(m_ShotTexture);
-		m_MainPhoto.sprite = tempSprite;
+		m_MainPhoto.sprite = CCTool.TextureToSprite(m_ShotTexture);
 		// Texture pixels per UI unit: a 1024-pixel shot shown 512 units wide gives 2.
 		imageScale = m_ShotTexture.width / m_MainPhoto.rectTransform.GetWidth();
 	}
