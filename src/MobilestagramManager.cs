@@ -268,7 +268,7 @@ public class MobilestagramManager : CCPopupView
 
         // The grid reserves one full item height per post plus 80. For example, 10 posts give 10 ×
         // 573 + 80 = 5810.
-        GridHeight = AllPageCount * 573.0f + 80;
+        GridHeight = AllPageCount * itemHeight + 80;
 
         itemGird.GetComponent<RectTransform>().SetHeight(GridHeight);
 
@@ -458,7 +458,7 @@ public class MobilestagramManager : CCPopupView
     #endregion
 
     
-    private void RequestStoragePermissions()
+    private void RequestCameraPermission()
     {
         Debug.Log("Requesting Permissions ...");
         // Subscribes before requesting so the result callback is caught.
@@ -540,7 +540,7 @@ public class MobilestagramManager : CCPopupView
                 else
                 {
                     Debug.Log("Yout need permissions...");
-                    RequestStoragePermissions();
+                    RequestCameraPermission();
                 }
                 break;
 
